@@ -1,0 +1,495 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using EVVADEX.OBJECT;
+
+namespace EVVADEX.FUNC
+{
+    public static class FUNC_URL
+    {
+        #region __Function__
+        public static URL_RESULT SEND_URL_DIRECT(this CONNECT xConnect, string url)
+        {
+            var xres = new URL_RESULT();
+            if (!xConnect.Ip.IS_IP())
+            {
+                xres.STATUS = URL_STATUS.ERROR_IP_FORMAT;
+                return xres;
+            }
+            if (!xConnect.IS_CONNECT())
+            {
+                xres.STATUS = URL_STATUS.CONNECT_FAIL;
+                return xres;
+            }
+            try
+            {
+                xConnect.H.CONSOLE(Regex.Replace(url, "PWD=[^&]*", "PWD=***"));
+                var webRequest = (HttpWebRequest) WebRequest.Create(new Uri(url));
+                webRequest.Method = "GET";
+                webRequest.Timeout = xConnect.H.URL_TIMEOUT_MTIME;
+                webRequest.KeepAlive = false;
+                webRequest.Headers.Add("Authorization",
+                    "Basic " + Convert.ToBase64String(Encoding.Default.GetBytes(string.Format("{0}:{1}", xConnect.User, xConnect.Pwd))));
+
+                var response = webRequest.GetResponse();
+                var streamReader = new StreamReader(response.GetResponseStream());
+                var data = streamReader.ReadToEnd();
+                xres.STATUS = data.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
+                    data.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
+                xres.RESULT = data.Replace("'", "");
+            }
+            catch (WebException ex)
+            {
+                xres.STATUS = ex.Status == WebExceptionStatus.Timeout ? URL_STATUS.URL_TIMEOUT : URL_STATUS.CONNECT_FAIL;
+            }
+            return xres;
+        }
+
+        public static URL_RESULT SEND_URL_ASYNC(this CONNECT xConnect, string url, string filter = null, int timeout = 3000)
+        {
+            var xres = new URL_RESULT();
+            if (!xConnect.Ip.IS_IP())
+            {
+                xres.STATUS = URL_STATUS.ERROR_IP_FORMAT;
+                return xres;
+            }
+
+            if (!xConnect.IS_CONNECT())
+            {
+                xres.STATUS = URL_STATUS.CONNECT_FAIL;
+                return xres;
+            }
+
+            try
+            {
+                xConnect.H.CONSOLE(Regex.Replace(url, "PWD=[^&]*", "PWD=***"));
+                var h = xConnect.H;
+                var webRequest = (HttpWebRequest) WebRequest.Create(new Uri(url));
+                webRequest.Method = "GET";
+                webRequest.Timeout = xConnect.H.URL_TIMEOUT_MTIME;
+                webRequest.KeepAlive = false;
+                webRequest.Headers.Add("Authorization",
+                    "Basic " + Convert.ToBase64String(Encoding.Default.GetBytes(xConnect.User + ":" + xConnect.Pwd)));
+                var request = new URL_ASYNC(h, xConnect, webRequest, xres, filter);
+                IAsyncResult result = webRequest.BeginGetResponse(URLAysnc, request);
+                ThreadPool.RegisterWaitForSingleObject(result.AsyncWaitHandle,
+                    TimeoutCallback, webRequest, xConnect.H.URL_TIMEOUT_MTIME, true);
+            }
+            catch (WebException ex)
+            {
+                xres.STATUS = ex.Status == WebExceptionStatus.Timeout ? URL_STATUS.URL_TIMEOUT : URL_STATUS.CONNECT_FAIL;
+            }
+
+            return xres;
+        }
+
+        private static void URLAysnc(IAsyncResult iar)
+        {
+            var request = (URL_ASYNC) iar.AsyncState;
+            var response = (HttpWebResponse) request.HttpWebRequest.EndGetResponse(iar);
+            var responseStream = response.GetResponseStream();
+            request.STREAM = responseStream;
+            if (responseStream != null)
+                responseStream.BeginRead(request.BufferRead, 0, request.BufferSize, READ_ASYNC_DATA, request);
+        }
+
+        public delegate void URL_CALLBACK(IntPtr UserParam, URL_RESULT data);
+
+        private static void TimeoutCallback(object state, bool timedOut)
+        {
+            if (!timedOut)
+            {
+                return;
+            }
+            if (state is HttpWebRequest request)
+            {
+                request.Abort();
+                Console.WriteLine(@"TimeoutCallback");
+            }
+        }
+        private static void READ_ASYNC_DATA(IAsyncResult asyncResult)
+        {
+            #region __Process Data
+            var param = (URL_ASYNC) asyncResult.AsyncState;
+            var h = param.H;
+            var stream = param.STREAM;
+            var read = stream.EndRead(asyncResult);
+            if (read > 0)
+            {
+                var charBuffer = new char[param.BufferSize];
+                var len = param.StreamDecode.GetChars(param.BufferRead, 0, read, charBuffer, 0);
+                var str = new string(charBuffer, 0, len);
+                param.RequestData.Append(Encoding.ASCII.GetString(param.BufferRead, 0, read));
+                var tmp = str.Replace("\n", "");
+                h.CONSOLE(string.Format("[AYSNC]\r\n{0}", tmp));
+                if (tmp.IndexOf(param.FILTER, StringComparison.Ordinal) == -1)
+                {
+                    return;
+                }
+
+                #region __Url Callback__
+
+                var keyip = param.XConnect.Ip.ToString();
+                h.COM_STATUS.CD_STORE(keyip, param.URL);
+                if (h.URL == null) return;
+                param.URL.STATUS = tmp.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
+                    tmp.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
+                param.URL.RESULT = tmp.Replace("'", "");
+                h.URL.Invoke((h.URL_CALLBACK_USER_PARAM), param.URL);
+                #endregion
+            }
+            else
+            {
+                if (param.RequestData.Length > 0)
+                {
+                    Console.WriteLine(param.RequestData.ToString());
+                }
+                stream.Close();
+            }
+            #endregion
+        }
+        #endregion
+        public static URL_RESULT SEND_URL(this CONNECT xConnect, URL_CMD cmd, object value = null)
+        {
+            var xres = new URL_RESULT();
+            #region __Function__
+            string TARGET = string.Format("http://{0}:{1}/cgi-bin/", xConnect.Ip, xConnect.Port);
+            string URL = string.Format("?USER={0}&PWD={1}&CHANNEL={2}&", xConnect.User, xConnect.Pwd, xConnect.Ch);
+            string URL3 = string.Format("?USER={0}&PWD={1}&", xConnect.User, xConnect.Pwd);
+            string VALUE = value == null ? "" : string.Format("={0}", value);
+
+            string URL_CMD = "";
+            switch (cmd)
+            {
+                case global::URL_CMD.SYSTEM_INFO:
+                    URL_CMD = string.Format("{0}system{1}SYSTEM_INFO", TARGET, URL);
+                    break;
+                case global::URL_CMD.SYSTEM_LOG:
+                    URL_CMD = string.Format("{0}system{1}SYSTEM_LOG", TARGET, URL);
+                    break;
+                case global::URL_CMD.OEM_INFO:
+                    URL_CMD = string.Format("{0}system{1}OEM_INFO", TARGET, URL);
+                    break;
+                case global::URL_CMD.AUDIO_MIC_TYPE:
+                    URL_CMD = string.Format("{0}system{1}AUDIO_MIC_TYPE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.V2_WAN_STATUS:
+                    URL_CMD = string.Format("{0}system{1}V2_WAN_STATUS{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.WAN_TYPE:
+                    URL_CMD = string.Format("{0}system{1}WAN_TYPE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.SAVE_REBOOT:
+                    URL_CMD = string.Format("{0}system{1}SAVE_REBOOT", TARGET, URL);
+                    break;
+                case global::URL_CMD.WAN_IP:
+                    URL_CMD = string.Format("{0}system{1}WAN_IP{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.WAN_NETMASK:
+                    URL_CMD = string.Format("{0}system{1}WAN_NETMASK{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.WAN_GATEWAY:
+                    URL_CMD = string.Format("{0}system{1}WAN_GATEWAY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.DNS_PRIMARY:
+                    URL_CMD = string.Format("{0}system{1}DNS_PRIMARY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.DNS_SECONDARY:
+                    URL_CMD = string.Format("{0}system{1}DNS_SECONDARY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.V2_MULTICAST_IP:
+                    URL_CMD = string.Format("{0}system{1}V2_MULTICAST_IP{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.MACDEV:
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str = default(SETMAC_REQ);
+                    str = (SETMAC_REQ) value;
+                    URL_CMD = string.Format("{0}macdev?mac={1}&dev={2}&serial={3}&model={4}",
+                        TARGET, str.MAC.Replace(":", ""), str.DEV, str.SN, str.MODEL);
+                    break;
+                case global::URL_CMD.MACDEV_ENR:
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str2 = default(SETMAC_ENR_REQ);
+                    str2 = (SETMAC_ENR_REQ) value;
+                    URL_CMD = string.Format("{0}macdev?mac1={1}&mac2={2}&serial={3}", TARGET, str2.MAC1.Replace(":", ""), str2.MAC2.Replace(":", ""), str2.SN);
+                    break;
+                case global::URL_CMD.DATE_CONFIG:
+                    URL_CMD = string.Format("{0}system{1}DATE_CONFIG{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.DAYLIGHT_SAVING_CONFIG:
+                    URL_CMD = string.Format("{0}system{1}DAYLIGHT_SAVING_CONFIG{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.MOTION_CONFIG:
+                    URL_CMD = string.Format("{0}encoder{1}MOTION_CONFIG{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.OBJ_MD_REGION:
+                    URL_CMD = string.Format("{0}encoder{1}OBJ_MD_REGION{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.OBJ_MD_EXCLUDE_REGIONS:
+                    URL_CMD = string.Format("{0}encoder{1}OBJ_MD_EXCLUDE_REGIONS{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_RESOLUTION:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_RESOLUTION{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_ENCODER:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_ENCODER{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_FPS_NUM:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_FPS_NUM{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_MAX_BITRATE:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MAX_BITRATE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_BITRATE:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_BITRATE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_MJPEG_QUALITY:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MJPEG_QUALITY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_MPEG4_QUALITY:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MPEG4_QUALITY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_H264_QUALITY:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_H264_QUALITY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_H265_QUALITY:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_H265_QUALITY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_GOP:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_GOP{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_GOP_LENGTH:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_GOP_LENGTH{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.V2_AUDIO_ENABLED:
+                    if (value != null)
+                    {
+                        var oo = (ONOFF) value;
+                        URL_CMD = string.Format("{0}system{1}V2_AUDIO_ENABLED={2}", TARGET, URL, (int) oo);
+                    }
+                    else
+                        URL_CMD = string.Format("{0}system{1}V2_AUDIO_ENABLED", TARGET, URL);
+                    break;
+
+                case global::URL_CMD.AUDIO_OUT_VOLUME:
+                    URL_CMD = string.Format("{0}system{1}AUDIO_OUT_VOLUME{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.AUDIO_IN_SENSITIVITY:
+                    URL_CMD = string.Format("{0}system{1}AUDIO_IN_SENSITIVITY{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.AUDIO_IN_LEVEL:
+                    URL_CMD = string.Format("{0}system{1}AUDIO_IN_LEVEL{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_CAMERA_NAME:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_CAMERA_NAME", TARGET, URL);
+                    break;
+                case global::URL_CMD.PORT:
+                    URL_CMD = string.Format("{0}system{1}PORT", TARGET, URL);
+                    break;
+                case global::URL_CMD.V2_PORT_RTSP:
+                    URL_CMD = string.Format("{0}system{1}V2_PORT_RTSP", TARGET, URL);
+                    break;
+                case global::URL_CMD.DIO_OUTPUT:
+                    URL_CMD = string.Format("{0}encoder{1}DIO_OUTPUT{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.DIO_STATUS:
+                    URL_CMD = string.Format("{0}encoder{1}DIO_STATUS", TARGET, URL);
+                    break;
+                case global::URL_CMD.DIO_PORT_CONFIG:
+                    if (value != null)
+                    {
+                        var str3 = (DIO_PORT_CONFIG) value;
+                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL3, str3.DIO, (int) str3.VALUE);
+                    }
+                    else
+                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG", TARGET, URL3);
+                    break;
+                case global::URL_CMD.SERIAL_HEX:
+                    URL_CMD = string.Format("{0}encoder{1}SERIAL_HEX{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.SERIAL_HEX_VPLATFORM:
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str4 = (SET_VALUE_VPLATFORM) value;
+                    URL_CMD = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_HEX{3}", TARGET, URL, str4.CH, str4.VALUE);
+                    break;
+                case global::URL_CMD.SERIAL_SETTING:
+                    URL_CMD = string.Format("{0}encoder{1}SERIAL_SETTING{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.SERIAL_SETTING_VPLATFORM:
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str5 = (SET_VALUE_VPLATFORM) value;
+                    URL_CMD = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_SETTING{3}", TARGET, URL, str5.CH, str5.VALUE);
+                    break;
+                case global::URL_CMD.SERIAL_PORT:
+                    URL_CMD = string.Format("{0}system{1}SERIAL_PORT{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_STREAM:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_STREAM{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIEW_MODE:
+                    URL_CMD = string.Format("{0}encoder{1}VIEW_MODE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.FISHEYE_INSTALL:
+                    URL_CMD = string.Format("{0}encoder{1}FISHEYE_INSTALL{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.AUDIO_ECHO:
+                    URL_CMD = string.Format("{0}test{1}AUDIO_ECHO{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_DAYNIGHT_MODE:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_DAYNIGHT_MODE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.VIDEO_DN_IRLED:
+                    URL_CMD = string.Format("{0}encoder{1}VIDEO_DN_IRLED{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.ADAPT_LR_LED:
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str6 = (SET_ADAPT_LR_LED) value;
+                    URL_CMD = string.Format("{0}test{1}reg_Set{2}", TARGET, URL, string.Format("{0},{1}", str6.TYPE.ToString("X").Replace("0000", "0x"), str6.ONOFF.ToString("X").Replace("000000", "0x")));
+                    break;
+                case global::URL_CMD.DATE_MANUAL_ZONE:
+                    URL_CMD = string.Format("{0}system{1}DATE_MANUAL_ZONE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.FACTORY_DEFAULT:
+                    URL_CMD = string.Format("{0}system{1}FACTORY_DEFAULT", TARGET, URL);
+                    break;
+                case global::URL_CMD.OEM_REMOVE:
+                    URL_CMD = string.Format("{0}80503736?OEM_REMOVE", TARGET);
+                    break;
+                case global::URL_CMD.POSITION:
+                    URL_CMD = string.Format("{0}encoder{1}POSITION{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PTZ_PRESET_SET:
+                    URL_CMD = string.Format("{0}encoder{1}PTZ_PRESET_SET{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PTZ_TOUR_SET:
+                    URL_CMD = string.Format("{0}encoder{1}PTZ_TOUR_SET{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PTZ_TOUR_STATE:
+                    URL_CMD = string.Format("{0}encoder{1}PTZ_TOUR_STATE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PTZ_AUTO_SPEED:
+                    URL_CMD = string.Format("{0}encoder{1}PTZ_AUTO_SPEED{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.FOCUS:
+                    URL_CMD = string.Format("{0}encoder{1}FOCUS{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PT_ERROR_IN_STEPS:
+                    URL_CMD = string.Format("{0}test{1}&reg_set=0x20a5,0x05,0x05,0xbb,0x40,0x11,0x94", TARGET, URL3);
+                    var xsend = xConnect.SEND_URL_DIRECT(URL_CMD);
+                    if (xsend.STATUS != URL_STATUS.OK)
+                    {
+                        return xsend;
+                    }
+                    URL_CMD = string.Format("{0}test{1}PT_ERROR_IN_STEPS", TARGET, URL3);
+                    break;
+                case global::URL_CMD.INVERT_DI:
+                    URL_CMD = string.Format("{0}system{1}INVERT_DI{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.PTZ_VENDOR:
+                    URL_CMD = string.Format("{0}encoder{1}PTZ_VENDOR{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.ADDR:
+                    URL_CMD = string.Format("{0}encoder{1}ADDR{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.MOVE:
+                    URL_CMD = string.Format("{0}encoder{1}MOVE{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.ZOOM:
+                    URL_CMD = string.Format("{0}encoder{1}ZOOM{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.V2_STREAMING_METHOD:
+                    URL_CMD = string.Format("{0}system{1}V2_STREAMING_METHOD{2}", TARGET, URL, VALUE);
+                    break;
+                case global::URL_CMD.GET_CTRL_MSG:
+                    #region __SPECIAL_CASE__
+                    if (value == null)
+                    {
+                        xres.STATUS = URL_STATUS.NG;
+                        return xres;
+                    }
+                    var str8 = (SET_ASYNC_URL) value;
+                    URL_CMD = string.Format("{0}encoder{1}GET_CTRL_MSG{2}", TARGET, URL, str8.CMD);
+                    return xConnect.SEND_URL_ASYNC(URL_CMD, str8.FILTER);
+                    #endregion
+                case global::URL_CMD.CHECK_NEW_FIRMWARE:
+                    URL_CMD = string.Format("{0}update{1}CHECK_NEW_FIRMWARE", TARGET, URL3);
+                    break;
+                case global::URL_CMD.FIRMWARE_NETWORK:
+                    URL_CMD = string.Format("{0}update{1}FIRMWARE_NETWORK", TARGET, URL3);
+                    break;
+                case global::URL_CMD.VIDEO_FPS_CAP:
+                    URL_CMD = string.Format("{0}system{1}VIDEO_FPS_CAP", TARGET, URL3);
+                    break;
+                case global::URL_CMD.VIDEO_RESOLUTION_CAP:
+                    URL_CMD = string.Format("{0}system{1}VIDEO_RESOLUTION_CAP", TARGET, URL);
+                    break;
+                case global::URL_CMD.FIRMWARE_NETWORK_TEST:
+                    URL_CMD = string.Format("{0}test{1}FIRMWARE_NETWORK_TEST{2}", TARGET, URL3, VALUE);
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException("cmd", cmd, null);
+            }
+
+            xres = xConnect.SEND_URL_DIRECT(URL_CMD);
+            #endregion
+            return xres;
+        }
+
+        public static STATUS CK_URL(this URL_RESULT r, STATUS status)
+        {
+            if (r.IsErrorIP())
+            {
+                return STATUS.ERROR_IP;
+            }
+            if (r.IsUrlTm())
+            {
+                return STATUS.URL_TIMEOUT;
+            }
+            if (r.IsConnectNg())
+            {
+                return STATUS.CONNECT_FAIL;
+            }
+            if (r.IsBadAccunt())
+            {
+                return STATUS.ACCOUNT_FAIL;
+            }
+            return r.IsUrkNg() ? status : STATUS.OK;
+        }
+        #region __Is__
+        private static bool IS_BADACCOUNT(this string r)
+        {
+            return r.IndexOf("bad account/password", StringComparison.Ordinal) != -1 ||
+                   r.IndexOf("missing USER/PWD", StringComparison.Ordinal) != -1;
+        }
+
+        private static bool IS_URL_ERROR(this string r)
+        {
+            return r.IndexOf("ERROR:", StringComparison.Ordinal) != -1 ||
+                   r.IndexOf("WARNING:", StringComparison.Ordinal) != -1;
+        }
+        #endregion
+    }
+}
