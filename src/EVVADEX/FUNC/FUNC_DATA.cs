@@ -244,7 +244,7 @@ namespace EVVADEX.FUNC
 
         public static PLATFORM FW2PLATFORM(this string fw)
         {
-            var part = fw.Substring(0, 7);
+            var part = fw.Length < 7 ? fw : fw.Substring(0, 7);
             if (part == FW_RULE.A1.GET_STRING()) return PLATFORM.A1;
             if (part == FW_RULE.AS.GET_STRING()) return PLATFORM.AS;
             if (part == FW_RULE.AB288.GET_STRING()) return PLATFORM.AB_S288;
@@ -659,7 +659,7 @@ namespace EVVADEX.FUNC
 
         public static bool IsUrlTm(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.TIMEOUT;
+            var result = r.STATUS == URL_STATUS.URL_TIMEOUT;
             return result;
         }
 
@@ -671,7 +671,7 @@ namespace EVVADEX.FUNC
 
         public static bool IsBadAccunt(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.ACCOUNT_FAIL;
+            var result = r.STATUS == URL_STATUS.BAD_ACCOUNT;
             return result;
         }
 
@@ -790,7 +790,7 @@ namespace EVVADEX.FUNC
 
         public static string GetNameFormPath(this string str)
         {
-            var path = str.Split('\\');
+            var path = str.Split('\\', '/');
             var result = path.Length == 0 ? str : path[path.Length - 1];
             return result;
         }

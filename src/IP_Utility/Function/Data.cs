@@ -308,7 +308,7 @@ namespace IP_Utility.Function
             }
         }
 
-        public static ICollection<string> Select(string filed, bool check)
+        public static ICollection<string> Select(string filed, bool check = true)
         {
             EndView();
             var list =

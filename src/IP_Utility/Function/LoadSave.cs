@@ -1006,6 +1006,7 @@ namespace IP_Utility.Function
                         );
                 xdoc.Add(root);
             }
+            SaveXml();
             
         }
 
@@ -1028,6 +1029,7 @@ namespace IP_Utility.Function
                 return;
             }
             date2.Remove();
+            SaveXml();
             
             
         }

@@ -195,9 +195,9 @@ namespace IP_Utility.Function
             //--------------
             var setGet1 = new EVVADEX.CONNECT(FormMain.H, ip.ToString(), port, x.StreamNum,
                 Parameter.Default.CUser, Parameter.Default.CPwd);
-            var res1 = FUNC_URL.SEND_URL(setGet1, EVVADEX.URL_CMD.VIDEO_FPS_CAP);
+            var res1 = FUNC_URL.SEND_URL(setGet1, global::URL_CMD.VIDEO_FPS_CAP);
             var statusF = FUNC_URL.CK_URL(res1, EVVADEX.STATUS.GET_VIDEO_FPS_CAP_NG);
-            if (statusF != EVVADEX.STATUS.GET_VIDEO_FPS_CAP_OK) return;
+            if (statusF != EVVADEX.STATUS.OK) return;
 
             var capStr = FUNC_DATA.GET_VALUE(res1);
             if (capStr == string.Empty) return;

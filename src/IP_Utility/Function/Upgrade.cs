@@ -10,6 +10,7 @@ using IP_Utility.Parameter;
 using IP_Utility.XForm;
 using EVVADEX;
 using EVVADEX.FUNC;
+using G = IP_Utility.Parameter.G;
 
 namespace IP_Utility.Function
 {

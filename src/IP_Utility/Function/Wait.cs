@@ -49,7 +49,7 @@ namespace IP_Utility.Function
                 System.Threading.Thread.Sleep(1000);
             }
         }
-        public static void Ping(string mac, string ip, bool on, bool noshow = false)
+        public static void Ping(string mac, string ip, bool on = false, bool noshow = false)
         {
             var quantity = 0;
             var cmd = on ? 15 : 16;

@@ -212,6 +212,17 @@ namespace IP_Utility.Parameter
 
         public const string OK = "OK";
 
+        public const int IDS_ST_OK_COLR = Code.IDS_ST_OK;
+        public const int IDS_ST_FAIL_COLR = Code.IDS_ST_FAIL;
+        public const int IDS_ST_PROCESS_COLR = Code.IDS_ST_PROCESS;
+        public const int IDS_ST_TCP_FAIL_COLR = Code.IDS_ST_TCP_FAIL;
+        public const int IDS_ST_AUTH_FAIL_COLR = Code.IDS_ST_AUTH_FAIL;
+        public const int IDS_ST_UPLOAD_FAIL_COLR = Code.IDS_ST_UPLOAD_FAIL;
+        public const int IDS_ST_UPLOAD_TM_COLR = Code.IDS_ST_UPLOAD_TM;
+        public const int IDS_ST_OK_RESET_COLR = Code.IDS_ST_OK_RESET;
+        public const int IDS_ST_FAIL_RESET_COLR = Code.IDS_ST_FAIL_RESET;
+        public const int NEW_NOT_SUPPORT_COLR = Code.NEW_NOT_SUPPORT;
+
         public static void ChangeLanguage(CultureInfo ci)
         {
             XDocument xml;

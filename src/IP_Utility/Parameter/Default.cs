@@ -12,7 +12,7 @@ namespace IP_Utility.Parameter
         public static string CUser = "admin";
         public static string CPwd = "123456";
         public static ParallelOptions ParallelMax = new ParallelOptions { MaxDegreeOfParallelism = 20 };
-        public static G H;
+        public static EVVADEX.G H = new EVVADEX.G();
         public const int AutoScanTimes = 20;
         public const int AutoScanSec = 5;
         public const int WaitBootSec = 60;

@@ -1,0 +1,8 @@
+namespace EVVADEX
+{
+    public enum ONOFF
+    {
+        OFF,
+        ON
+    }
+}

@@ -1,0 +1,8 @@
+namespace EVVADEX
+{
+    public class URL_RESULT
+    {
+        public URL_STATUS STATUS;
+        public string RESULT;
+    }
+}

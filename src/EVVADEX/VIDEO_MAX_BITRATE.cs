@@ -1,0 +1,7 @@
+namespace EVVADEX
+{
+    public enum VIDEO_MAX_BITRATE
+    {
+        [StringValue("UNLIMITED")] UNLIMITED
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using IP_Utility.Design;
+using IP_Utility.Function;
+using IP_Utility.Parameter;
+
+namespace IP_Utility.XForm
+{
+    // factory reset of the selected devices after a confirm (Config.Reset closes the form)
+    internal class FormConfigReset : Form
+    {
+        public FormConfigReset()
+        {
+            Name = "FormConfigReset";
+            Text = CText.IDC_BT_RESET;
+            ClientSize = new Size(320, 130);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+            CForm.ConfigReset = this;
+            var label = new Label { Text = CText.IDS_PP_RESET, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
+            CPictureBox.ConfigResetConfirm = new PictureBox { Location = new Point(60, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
+            CPictureBox.ConfigResetCancel = new PictureBox { Location = new Point(170, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
+            foreach (var box in new[] { CPictureBox.ConfigResetConfirm, CPictureBox.ConfigResetCancel })
+            {
+                box.Paint += DoEvent.PictureBoxPaint;
+                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
+                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
+                box.MouseDown += DoEvent.PictureBoxMouseDown;
+                box.MouseUp += DoEvent.PictureBoxMouseUp;
+            }
+            CPictureBox.ConfigResetConfirm.Click += ConfirmClick;
+            CPictureBox.ConfigResetCancel.Click += (sender, e) => Close();
+            Controls.AddRange(new Control[] { label, CPictureBox.ConfigResetConfirm, CPictureBox.ConfigResetCancel });
+        }
+
+        internal void ConfirmClick(object sender, EventArgs e)
+        {
+            CPictureBox.ConfigResetConfirm.Enabled = false;
+            CPictureBox.ConfigResetCancel.Enabled = false;
+            Config.Reset();
+        }
+    }
+}

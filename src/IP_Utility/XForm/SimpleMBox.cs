@@ -1,0 +1,34 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using IP_Utility.Design;
+using IP_Utility.Parameter;
+
+namespace IP_Utility.XForm
+{
+    // a message (CLabel.MBox, set by the caller) with an OK picture button
+    internal class SimpleMBox : Form
+    {
+        public SimpleMBox()
+        {
+            Name = "SimpleMBox";
+            Text = string.Empty;
+            ClientSize = new Size(320, 130);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+            CLabel.MBox = new Label { Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
+            CPictureBox.MBox = new PictureBox { Location = new Point(115, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
+            CPictureBox.MBox.Paint += DoEvent.PictureBoxPaint;
+            CPictureBox.MBox.MouseEnter += DoEvent.PictureBoxMouseEnter;
+            CPictureBox.MBox.MouseLeave += DoEvent.PictureBoxMouseLeave;
+            CPictureBox.MBox.MouseDown += DoEvent.PictureBoxMouseDown;
+            CPictureBox.MBox.MouseUp += DoEvent.PictureBoxMouseUp;
+            CPictureBox.MBox.Click += (sender, e) => Close();
+            Controls.Add(CLabel.MBox);
+            Controls.Add(CPictureBox.MBox);
+        }
+    }
+}
