@@ -110,6 +110,10 @@ namespace IP_Utility.Design
             else if (sender == CButon.OpenConfigReset) App.OpenForm(new XForm.FormConfigReset());
             else if (sender == CButon.OpenUpdate) { Upgrade.CanUpgType(); App.OpenForm(new XForm.FormUpdate()); }
             else if (sender == CButon.OpenXScan) App.OpenForm(new XForm.XScan());
+            else if (sender == CButon.OpenChangeIp) App.OpenForm(new XForm.FormChangeIp());
+            else if (sender == CButon.OpenTroubleShooting) App.OpenForm(new XForm.FormDeBug());
+            else if (sender == CButon.OpenSaveReboot) App.OpenForm(new XForm.FormSaveReboot());
+            else if (sender == CButon.OpenSetting) App.OpenForm(new XForm.Setting());
         }
 
         public static void ButtonMouseEnter(object sender, EventArgs e)

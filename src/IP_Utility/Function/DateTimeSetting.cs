@@ -51,6 +51,7 @@ namespace IP_Utility.Function
             }
             TimeZoneInfo localZone = TimeZoneInfo.Local;
             CComboBox.TimeZone.SelectedItem = localZone.ToString();
+            if (CComboBox.TimeZone.SelectedIndex == -1) CComboBox.TimeZone.SelectedIndex = CComboBox.TimeZone.Items.Add(localZone.ToString());
             //--
             CComboBox.TimeSavingSType.Items.Add(CText.SELECT_DATE_TIME_TYPE1);
             CComboBox.TimeSavingSType.Items.Add(CText.SELECT_DATE_TIME_TYPE2);
@@ -131,9 +132,9 @@ namespace IP_Utility.Function
             string tz = "+00";
             string disp = CComboBox.TimeZone.Items[CComboBox.TimeZone.SelectedIndex].ToString();
             var idx1 = disp.IndexOf("+", StringComparison.Ordinal);
-            if (idx1 != -1) tz = disp.Substring(idx1, 6).Replace(":00", "");
+            if (idx1 != -1) tz = disp.Substring(idx1, Math.Min(6, disp.Length - idx1)).Replace(":00", "");
             var idx2 = disp.IndexOf("-", StringComparison.Ordinal);
-            if (idx2 != -1) tz = disp.Substring(idx2, 6).Replace(":00", "");
+            if (idx2 != -1) tz = disp.Substring(idx2, Math.Min(6, disp.Length - idx2)).Replace(":00", "");
             //--
             string datecmd;
             if (CStatus.TimeServer)

@@ -17,6 +17,7 @@ namespace IP_Utility.Parameter
         public const int IDS_ST_OK_RESET = 14;
         public const int IDS_ST_PROCESS = 15;
         public const int IDS_ST_REBOOTING = 16;
+        public const int IDS_ST_OK_GLOBAL = 18;
         public const int IDS_ST_FAIL_RESET = 19;
         public const int IDS_ST_OK = 20;
         public const int IDS_ST_UPLOAD_FAIL = 23;

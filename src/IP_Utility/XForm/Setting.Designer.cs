@@ -72,6 +72,7 @@ namespace IP_Utility.XForm
             Controls.AddRange(new Control[] { pictureBox1, pictureBox2, pictureBox3, pictureBox4, pictureBox5, tabControl1, SettingConfirm });
 
             FormClosed += Setting_FormClosed;
+            SettingConfirm.Click += SettingConfirm_Click;
             Move += Setting_Move;
             tabControl1.SelectedIndexChanged += tabControl1_SelectedIndexChanged;
             foreach (PictureBox tab in new[] { pictureBox1, pictureBox2, pictureBox3, pictureBox4 })

@@ -57,6 +57,7 @@ namespace IP_Utility.XForm
             CPictureBox.SettingPage3 = pictureBox3;
             CPictureBox.SettingPage4 = pictureBox4;
             CPictureBox.SettingConfirm = SettingConfirm;
+            CForm.Setting = this;
             CStatus.SettingPage1 = true;
 
             CDataGridView.XUrl = dataGridView_url;

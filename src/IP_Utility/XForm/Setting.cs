@@ -116,6 +116,7 @@ namespace IP_Utility.XForm
             CStatus.SettingPage4MouseIn = false;
             // Reset Time Saving
             CStatus.TimeSaving = false;
+            CStatus.Montion1 = CStatus.Montion2 = CStatus.Montion3 = false;
         }
 
         private static void pictureBox1_Paint(object sender, PaintEventArgs e)

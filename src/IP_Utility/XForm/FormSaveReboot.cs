@@ -1,0 +1,83 @@
+using System;
+using System.Drawing;
+using System.Net;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using IP_Utility.Design;
+using IP_Utility.Function;
+using IP_Utility.Parameter;
+
+namespace IP_Utility.XForm
+{
+    // save & reboot of the selected devices after a confirm; each is waited for until it is found again
+    internal class FormSaveReboot : Form
+    {
+        // status codes of the two results (green / red in Data.GetColor)
+        private const int OkReboot = 17;
+        private const int FailReboot = 21;
+
+        public FormSaveReboot()
+        {
+            Name = "FormSaveReboot";
+            Text = CText.IDS_TT_REBOOT;
+            ClientSize = new Size(320, 130);
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = false;
+            MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.Manual;
+            CForm.SaveReboot = this;
+            var label = new Label { Text = CText.IDS_PP_REBOOT, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
+            CPictureBox.SaveRebootConfirm = new PictureBox { Location = new Point(60, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
+            CPictureBox.SaveRebootCancel = new PictureBox { Location = new Point(170, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
+            foreach (var box in new[] { CPictureBox.SaveRebootConfirm, CPictureBox.SaveRebootCancel })
+            {
+                box.Paint += DoEvent.PictureBoxPaint;
+                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
+                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
+                box.MouseDown += DoEvent.PictureBoxMouseDown;
+                box.MouseUp += DoEvent.PictureBoxMouseUp;
+            }
+            CPictureBox.SaveRebootConfirm.Click += ConfirmClick;
+            CPictureBox.SaveRebootCancel.Click += (sender, e) => Close();
+            Controls.AddRange(new Control[] { label, CPictureBox.SaveRebootConfirm, CPictureBox.SaveRebootCancel });
+        }
+
+        internal void ConfirmClick(object sender, EventArgs e)
+        {
+            CPictureBox.SaveRebootConfirm.Enabled = false;
+            CPictureBox.SaveRebootCancel.Enabled = false;
+            Task.Factory.StartNew(() =>
+            {
+                Parallel.ForEach(Data.Select("DEVICE_WAN_IP", true), Default.ParallelMax, Reboot);
+                if (InvokeRequired) BeginInvoke((MethodInvoker)Close);
+                else Close();
+            });
+        }
+
+        private static void Reboot(string sip)
+        {
+            var ip = IPAddress.Parse(sip);
+            var port = (int)Data.QGet(sip, "DEVICE_PORT", true);
+            var mac = (string)Data.QGet(sip, "DEVICE_MAC_ADDRESS", false);
+            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_PROCESS, CText.IDS_ST_PROCESS_COLR);
+            using (var sr = CUrl.SAVE_REBOOT(ip, port))
+            {
+                if (CUrl.CheckError(ip, sr))
+                {
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_FAIL_REBOOT, FailReboot);
+                    return;
+                }
+            }
+            Wait.Ping(mac, sip, false, false);
+            Wait.Loop(Default.WaitBootSec, mac);
+            Wait.AutoScan(mac, CText.OK);
+            // AutoScan leaves 11 (still waiting) or 13 (timed out) when the device was not found again
+            var code = (int)Data.QGet(mac, "CMD_RETURN", true);
+            var back = code != 11 && code != Code.IDS_ST_UPLOAD_TM;
+            Console.WriteLine("SaveReboot {0} back = {1}", sip, back);
+            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", back ? CText.IDS_ST_OK_REBOOT : CText.IDS_ST_FAIL_REBOOT,
+                back ? OkReboot : FailReboot);
+        }
+    }
+}
