@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -27,7 +28,7 @@ namespace Camera
         public void Start(IPAddress ip, int port)
         {
             var listener = new TcpListener(ip, port);
-            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+            ReuseAddressOnly(listener.Server);
             listener.Start();
             _listener = listener;
             new Thread(() => Accept(listener)) { IsBackground = true, Name = "http " + ip + ":" + port }.Start();
@@ -38,6 +39,26 @@ namespace Camera
             var listener = _listener;
             _listener = null;
             if (listener != null) listener.Stop();
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int setsockopt(int socket, int level, int name, ref int value, int size);
+
+        /// <summary>
+        /// SO_REUSEADDR alone (Linux: SOL_SOCKET 1, SO_REUSEADDR 2), so that a restarting device gets its
+        /// port back at once; Mono's ReuseAddress would add SO_REUSEPORT and let two devices share a port.
+        /// </summary>
+        private static void ReuseAddressOnly(Socket socket)
+        {
+            try
+            {
+                var one = 1;
+                setsockopt(socket.Handle.ToInt32(), 1, 2, ref one, sizeof(int));
+            }
+            catch (Exception)
+            {
+                // no libc (Windows): the default binding rules apply
+            }
         }
 
         private void Accept(TcpListener listener)
@@ -53,7 +74,7 @@ namespace Camera
                 {
                     return;
                 }
-                ThreadPool.QueueUserWorkItem(_ => Serve(client));
+                new Thread(() => Serve(client)) { IsBackground = true }.Start(); // not the pool: the program's own work may fill it
             }
         }
 

@@ -68,10 +68,15 @@ namespace Camera
             }
         }
 
+        private const int AnswerDelayMs = 50;
+
         private void Handle(byte[] data, IPEndPoint from)
         {
             if (Ascii(data, 0, data.Length) == "80503736")
             {
+                // a device answers after a short while, as real ones do (the program closes the
+                // socket it broadcast from, bound to its listening port, right after sending)
+                Thread.Sleep(AnswerDelayMs);
                 foreach (var d in Lab.Listening(Port))
                 {
                     Send(d, d.Family == Family.ENR ? Encoding.ASCII.GetBytes(EnrXml(d)) : Packet(d), from);

@@ -46,6 +46,25 @@ namespace IP_Utility.Tests
             Ui(() => CForm.Main.Close());
         }
 
+        /// <summary>
+        /// Call from each test class's constructor: stops the devices earlier tests left, puts the
+        /// account and search type back and empties the list.
+        /// </summary>
+        public static void Reset()
+        {
+            Camera.Lab.Stop();
+            Ui(() =>
+            {
+                CTextBox.User.Text = Default.CUser = "admin";
+                CTextBox.Pwd.Text = Default.CPwd = "123456";
+                CComboBox.SearchType.SelectedIndex = 0;
+                G.Mip.Clear();
+                G.Lip.Clear();
+                G.Lmac.Clear();
+                CDataGridView.View.Rows.Clear();
+            });
+        }
+
         public static void Ui(Action action)
         {
             CForm.Main.Invoke(action);
@@ -83,7 +102,7 @@ namespace IP_Utility.Tests
         /// <summary>Refresh, as the button does, until every given device is listed.</summary>
         public static void Search(params Camera.Device[] devices)
         {
-            Ui(() => CButon.Reset.PerformClick());
+            Ui(() => Design.DoEvent.ButtonClick(CButon.Reset, EventArgs.Empty));
             Assert.True(WaitFor(() => devices.All(d => Row(d.Mac) != null)), "not every device was listed");
         }
 

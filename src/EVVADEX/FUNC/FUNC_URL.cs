@@ -37,6 +37,7 @@ namespace EVVADEX.FUNC
                 var response = webRequest.GetResponse();
                 var streamReader = new StreamReader(response.GetResponseStream());
                 var data = streamReader.ReadToEnd();
+                response.Close(); // frees the connection for the next request to this device
                 xres.STATUS = data.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
                     data.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
                 xres.RESULT = data.Replace("'", "");

@@ -180,7 +180,7 @@ namespace IP_Utility.Function
             CDataGridView.View.SuspendLayout();
             EndView();
             foreach (DataGridViewRow row in CDataGridView.View.Rows.Cast<DataGridViewRow>()
-                .Where(r => (string) r.Cells[d.FilterField].Value == d.FilterText))
+                .Where(r => (string) r.Cells[d.FilterField].Value == d.FilterText).ToList())
             {
                 var mac = row.Cells["DEVICE_MAC_ADDRESS"].Value;
                 if (mac != null)
@@ -218,7 +218,7 @@ namespace IP_Utility.Function
             return null;
         }
 
-        public static object QGet(string filtertext, string selectfield, bool isint = false)
+        public static object QGet(string filtertext, string selectfield, bool isint = true)
         {
             IPAddress ip;
             var filterfield = IPAddress.TryParse(filtertext, out ip) ? "DEVICE_WAN_IP" : "DEVICE_MAC_ADDRESS";

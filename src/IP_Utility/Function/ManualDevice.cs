@@ -67,6 +67,7 @@ namespace IP_Utility.Function
                     }
                 }
                 //--
+                System.Threading.SpinWait.SpinUntil(() => CForm.SimpleWait != null && CForm.SimpleWait.Visible && CForm.SimpleWait.IsHandleCreated, 5000); // the wait window is open
                 if (CForm.SimpleWait.InvokeRequired)
                 {
                     CForm.SimpleWait.BeginInvoke((MethodInvoker)delegate ()

@@ -608,7 +608,7 @@ namespace IP_Utility.Function
                         {
                             Data.QCheckSelect(sip, false);
                         }
-                    });
+                    }).Wait();
                 });
 
                 Thread.Sleep(1000);

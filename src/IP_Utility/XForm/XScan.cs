@@ -83,7 +83,7 @@ namespace IP_Utility.XForm
                 new DataGridViewTextBoxColumn { Name = "IP_END", HeaderText = CText.NEW_END_RANGE, Width = 130, ReadOnly = true },
                 new DataGridViewTextBoxColumn { Name = "PORT", HeaderText = CText.IDS_UI_HTTPPORT, Width = 80, ReadOnly = true },
                 new DataGridViewTextBoxColumn { Name = "QTY", HeaderText = CText.NEW_QTY, Width = 60, ReadOnly = true },
-                new DataGridViewTextBoxColumn { Name = "ZONE_REMOVE", HeaderText = string.Empty, AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill, ReadOnly = true }
+                new DataGridViewTextBoxColumn { Name = "ZONE_REMOVE", HeaderText = string.Empty, Width = 80, ReadOnly = true }
             });
             foreach (DataGridViewColumn column in CDataGridView.XScan.Columns)
             {
