@@ -59,8 +59,8 @@ namespace IP_Utility
             buttonTroubleShooting = NewButton("buttonTroubleShooting", 9);
 
             comboBoxIpInterface = new ComboBox { Name = "comboBoxIpInterface", Location = new Point(5, 48), Size = new Size(230, 21), DropDownStyle = ComboBoxStyle.DropDownList };
-            comboBoxSearchType = new ComboBox { Name = "comboBoxSearchType", Location = new Point(240, 48), Size = new Size(110, 21), DropDownStyle = ComboBoxStyle.DropDownList };
-            labelUser = new Label { Name = "labelUser", Location = new Point(355, 51), Size = new Size(75, 18), TextAlign = ContentAlignment.MiddleRight };
+            comboBoxSearchType = new ComboBox { Name = "comboBoxSearchType", Location = new Point(240, 48), Size = new Size(135, 21), DropDownStyle = ComboBoxStyle.DropDownList };
+            labelUser = new Label { Name = "labelUser", Location = new Point(378, 51), Size = new Size(52, 18), TextAlign = ContentAlignment.MiddleRight };
             textBoxUser = new TextBox { Name = "textBoxUser", Location = new Point(432, 48), Size = new Size(90, 21) };
             labelPwd = new Label { Name = "labelPwd", Location = new Point(525, 51), Size = new Size(75, 18), TextAlign = ContentAlignment.MiddleRight };
             textBoxPwd = new TextBox { Name = "textBoxPwd", Location = new Point(602, 48), Size = new Size(90, 21), UseSystemPasswordChar = true };

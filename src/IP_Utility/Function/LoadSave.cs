@@ -469,9 +469,9 @@ namespace IP_Utility.Function
             var xx_1 = m1.Element("All");
             if(xx_1 != null)
             {
-                data.AllV1 = xx_1.Attribute("AllV1").Value.Equals("True");
-                data.AllV2 = xx_1.Attribute("AllV2").Value.Equals("True");
-                data.AllV3 = xx_1.Attribute("AllV3").Value.Equals("True");
+                data.AllV1 = xx_1.Attribute("AllV1").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
+                data.AllV2 = xx_1.Attribute("AllV2").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
+                data.AllV3 = xx_1.Attribute("AllV3").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
             }
            
             
@@ -588,9 +588,9 @@ namespace IP_Utility.Function
             var xx_9 = m1.Element("Old");
             if(xx_9 != null)
             {
-                data.Old1 = xx_9.Attribute("Old1").Value.Equals("True");
-                data.Old2 = xx_9.Attribute("Old2").Value.Equals("True");
-                data.Old3 = xx_9.Attribute("Old3").Value.Equals("True");
+                data.Old1 = xx_9.Attribute("Old1").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
+                data.Old2 = xx_9.Attribute("Old2").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
+                data.Old3 = xx_9.Attribute("Old3").Value.Equals("True", StringComparison.OrdinalIgnoreCase);
             }
             
 

@@ -17,9 +17,11 @@ namespace IP_Utility.Parameter
         public const int IDS_ST_OK_RESET = 14;
         public const int IDS_ST_PROCESS = 15;
         public const int IDS_ST_REBOOTING = 16;
+        public const int IDS_ST_OK_REBOOT = 17;
         public const int IDS_ST_OK_GLOBAL = 18;
         public const int IDS_ST_FAIL_RESET = 19;
         public const int IDS_ST_OK = 20;
+        public const int IDS_ST_FAIL_REBOOT = 21;
         public const int IDS_ST_UPLOAD_FAIL = 23;
         public const int IDS_ST_FINDFILE_FW = 25;
         public const int NEW_NOT_SUPPORT = 26;

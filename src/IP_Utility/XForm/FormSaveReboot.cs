@@ -12,10 +12,6 @@ namespace IP_Utility.XForm
     // save & reboot of the selected devices after a confirm; each is waited for until it is found again
     internal class FormSaveReboot : Form
     {
-        // status codes of the two results (green / red in Data.GetColor)
-        private const int OkReboot = 17;
-        private const int FailReboot = 21;
-
         public FormSaveReboot()
         {
             Name = "FormSaveReboot";
@@ -65,7 +61,7 @@ namespace IP_Utility.XForm
             {
                 if (CUrl.CheckError(ip, sr))
                 {
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_FAIL_REBOOT, FailReboot);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_FAIL_REBOOT, Code.IDS_ST_FAIL_REBOOT);
                     return;
                 }
             }
@@ -77,7 +73,7 @@ namespace IP_Utility.XForm
             var back = code != 11 && code != Code.IDS_ST_UPLOAD_TM;
             Console.WriteLine("SaveReboot {0} back = {1}", sip, back);
             Data.QUpdate(mac, "DEVICE_STATUS_REPORT", back ? CText.IDS_ST_OK_REBOOT : CText.IDS_ST_FAIL_REBOOT,
-                back ? OkReboot : FailReboot);
+                back ? Code.IDS_ST_OK_REBOOT : Code.IDS_ST_FAIL_REBOOT);
         }
     }
 }

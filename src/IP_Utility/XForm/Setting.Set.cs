@@ -120,7 +120,7 @@ namespace IP_Utility.XForm
                     {
                         textBox_ip4.Text = array[3];
                     }
-                    comboBox_cycle.Text = saving.Tb;
+                    comboBox_cycle.SelectedIndex = Math.Max(0, Array.IndexOf(new[] { "300", "3600", "21600", "43200", "86400" }, saving.Tc));
 
                     panel_timeserver.Visible = true;
                     comboBox_cycle.Visible = true;
