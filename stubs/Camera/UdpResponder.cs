@@ -68,7 +68,7 @@ namespace Camera
             }
         }
 
-        private const int AnswerDelayMs = 50;
+        private const int AnswerDelayMs = 100;
 
         private void Handle(byte[] data, IPEndPoint from)
         {
