@@ -260,6 +260,19 @@ namespace IP_Utility.Design
             return ip.GetAddressBytes().Aggregate(0u, (n, b) => n << 8 | b);
         }
 
+        // a picture box drawn as a button: its CPictureBox name gives the caption (Captions)
+        public static PictureBox PictureButton(Point location, Size size, EventHandler click)
+        {
+            var box = new PictureBox { Location = location, Size = size, Cursor = Cursors.Hand };
+            box.Paint += PictureBoxPaint;
+            box.MouseEnter += PictureBoxMouseEnter;
+            box.MouseLeave += PictureBoxMouseLeave;
+            box.MouseDown += PictureBoxMouseDown;
+            box.MouseUp += PictureBoxMouseUp;
+            box.Click += click;
+            return box;
+        }
+
         public static void PictureBoxPaint(object sender, PaintEventArgs e)
         {
             var name = PictureBoxName(sender);

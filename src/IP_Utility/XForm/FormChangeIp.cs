@@ -49,13 +49,7 @@ namespace IP_Utility.XForm
             {
                 StartIpBox.Enabled = MaskBox.Enabled = GatewayBox.Enabled = Static.Checked;
             };
-            CPictureBox.ChangeIpConfirm = new PictureBox { Location = new Point(135, 186), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            CPictureBox.ChangeIpConfirm.Paint += DoEvent.PictureBoxPaint;
-            CPictureBox.ChangeIpConfirm.MouseEnter += DoEvent.PictureBoxMouseEnter;
-            CPictureBox.ChangeIpConfirm.MouseLeave += DoEvent.PictureBoxMouseLeave;
-            CPictureBox.ChangeIpConfirm.MouseDown += DoEvent.PictureBoxMouseDown;
-            CPictureBox.ChangeIpConfirm.MouseUp += DoEvent.PictureBoxMouseUp;
-            CPictureBox.ChangeIpConfirm.Click += ConfirmClick;
+            CPictureBox.ChangeIpConfirm = DoEvent.PictureButton(new Point(135, 186), new Size(90, 28), ConfirmClick);
             Controls.AddRange(new Control[] { Dynamic, FollowDhcp, Static, StartIpBox, MaskBox, GatewayBox });
             Controls.AddRange(labels);
             Controls.Add(CPictureBox.ChangeIpConfirm);

@@ -27,19 +27,9 @@ namespace IP_Utility.XForm
             CForm.ConfigGet = this;
             var label = new Label { Text = CText.NEW_SAVE_FILE_PATH, Location = new Point(12, 14), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 35), Size = new Size(300, 21) };
-            CPictureBox.ConfigGetSelect = new PictureBox { Location = new Point(320, 32), Size = new Size(90, 26), Cursor = Cursors.Hand };
+            CPictureBox.ConfigGetSelect = DoEvent.PictureButton(new Point(320, 32), new Size(90, 26), SelectClick);
             var rule = new Label { Text = CText.IDS_UI_BK_RULE, Location = new Point(12, 66), Size = new Size(396, 36) };
-            CPictureBox.ConfigGetConfirm = new PictureBox { Location = new Point(165, 110), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.ConfigGetSelect, CPictureBox.ConfigGetConfirm })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.ConfigGetSelect.Click += SelectClick;
-            CPictureBox.ConfigGetConfirm.Click += ConfirmClick;
+            CPictureBox.ConfigGetConfirm = DoEvent.PictureButton(new Point(165, 110), new Size(90, 28), ConfirmClick);
             Controls.AddRange(new Control[] { label, PathBox, CPictureBox.ConfigGetSelect, rule, CPictureBox.ConfigGetConfirm });
             var last = LoadSave.PathFileLoad(PathKey);
             PathBox.Text = last != null ? last[0] : Application.StartupPath;

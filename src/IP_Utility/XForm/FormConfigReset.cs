@@ -22,18 +22,8 @@ namespace IP_Utility.XForm
             StartPosition = FormStartPosition.Manual;
             CForm.ConfigReset = this;
             var label = new Label { Text = CText.IDS_PP_RESET, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
-            CPictureBox.ConfigResetConfirm = new PictureBox { Location = new Point(60, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            CPictureBox.ConfigResetCancel = new PictureBox { Location = new Point(170, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.ConfigResetConfirm, CPictureBox.ConfigResetCancel })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.ConfigResetConfirm.Click += ConfirmClick;
-            CPictureBox.ConfigResetCancel.Click += (sender, e) => Close();
+            CPictureBox.ConfigResetConfirm = DoEvent.PictureButton(new Point(60, 88), new Size(90, 28), ConfirmClick);
+            CPictureBox.ConfigResetCancel = DoEvent.PictureButton(new Point(170, 88), new Size(90, 28), (sender, e) => Close());
             Controls.AddRange(new Control[] { label, CPictureBox.ConfigResetConfirm, CPictureBox.ConfigResetCancel });
         }
 

@@ -35,19 +35,9 @@ namespace IP_Utility.XForm
             RadioManual = new RadioButton { Text = CText.IDC_RA_CR_MANUAL, Location = new Point(212, 10), Size = new Size(195, 22) };
             _pathLabel = new Label { Location = new Point(12, 42), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 62), Size = new Size(300, 21) };
-            CPictureBox.ConfigSetSelect = new PictureBox { Location = new Point(320, 59), Size = new Size(90, 26), Cursor = Cursors.Hand };
+            CPictureBox.ConfigSetSelect = DoEvent.PictureButton(new Point(320, 59), new Size(90, 26), SelectClick);
             var rule = new Label { Text = CText.IDS_UI_BK_RULE, Location = new Point(12, 93), Size = new Size(396, 36) };
-            CPictureBox.ConfigSetConfirm = new PictureBox { Location = new Point(165, 135), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.ConfigSetSelect, CPictureBox.ConfigSetConfirm })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.ConfigSetSelect.Click += SelectClick;
-            CPictureBox.ConfigSetConfirm.Click += ConfirmClick;
+            CPictureBox.ConfigSetConfirm = DoEvent.PictureButton(new Point(165, 135), new Size(90, 28), ConfirmClick);
             Controls.AddRange(new Control[]
             {
                 RadioLatest, RadioManual, _pathLabel, PathBox, CPictureBox.ConfigSetSelect, rule, CPictureBox.ConfigSetConfirm

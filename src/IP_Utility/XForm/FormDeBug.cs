@@ -30,18 +30,8 @@ namespace IP_Utility.XForm
             CForm.DeBug = this;
             var label = new Label { Text = CText.NEW_SAVE_FILE_PATH, Location = new Point(12, 14), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 35), Size = new Size(300, 21) };
-            CPictureBox.DeBugSelect = new PictureBox { Location = new Point(320, 32), Size = new Size(90, 26), Cursor = Cursors.Hand };
-            CPictureBox.DeBugConfirm = new PictureBox { Location = new Point(165, 70), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.DeBugSelect, CPictureBox.DeBugConfirm })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.DeBugSelect.Click += SelectClick;
-            CPictureBox.DeBugConfirm.Click += ConfirmClick;
+            CPictureBox.DeBugSelect = DoEvent.PictureButton(new Point(320, 32), new Size(90, 26), SelectClick);
+            CPictureBox.DeBugConfirm = DoEvent.PictureButton(new Point(165, 70), new Size(90, 28), ConfirmClick);
             Controls.AddRange(new Control[] { label, PathBox, CPictureBox.DeBugSelect, CPictureBox.DeBugConfirm });
             var last = LoadSave.PathFileLoad(PathKey);
             PathBox.Text = last != null ? last[0] : Application.StartupPath;

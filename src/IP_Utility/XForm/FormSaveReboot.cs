@@ -24,18 +24,8 @@ namespace IP_Utility.XForm
             StartPosition = FormStartPosition.Manual;
             CForm.SaveReboot = this;
             var label = new Label { Text = CText.IDS_PP_REBOOT, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
-            CPictureBox.SaveRebootConfirm = new PictureBox { Location = new Point(60, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            CPictureBox.SaveRebootCancel = new PictureBox { Location = new Point(170, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.SaveRebootConfirm, CPictureBox.SaveRebootCancel })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.SaveRebootConfirm.Click += ConfirmClick;
-            CPictureBox.SaveRebootCancel.Click += (sender, e) => Close();
+            CPictureBox.SaveRebootConfirm = DoEvent.PictureButton(new Point(60, 88), new Size(90, 28), ConfirmClick);
+            CPictureBox.SaveRebootCancel = DoEvent.PictureButton(new Point(170, 88), new Size(90, 28), (sender, e) => Close());
             Controls.AddRange(new Control[] { label, CPictureBox.SaveRebootConfirm, CPictureBox.SaveRebootCancel });
         }
 

@@ -42,24 +42,14 @@ namespace IP_Utility.XForm
             _hit = new Label { Text = CText.IDC_RA_FW_LATEST_HIT, Location = new Point(12, 36), Size = new Size(396, 32) };
             _pathLabel = new Label { Location = new Point(12, 72), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 92), Size = new Size(300, 21) };
-            CPictureBox.UpdateSelect = new PictureBox { Location = new Point(320, 89), Size = new Size(90, 26), Cursor = Cursors.Hand };
+            CPictureBox.UpdateSelect = DoEvent.PictureButton(new Point(320, 89), new Size(90, 26), SelectClick);
             ItemBox = new ComboBox { Name = "ItemBox", Location = new Point(12, 128), Size = new Size(200, 21), DropDownStyle = ComboBoxStyle.DropDownList };
             ItemBox.Items.Add(ItemFirmware);
             // Upgrade.CanUpgType names it when a selected device takes an ISP image
             if (G.CanIspUpgItem != string.Empty) ItemBox.Items.Add(G.CanIspUpgItem);
             ItemBox.Items.AddRange(new object[] { ItemFirmwareAll, ItemBootloader, CText.NEW_DOWNLOAD_CENTER });
             ItemBox.SelectedIndex = 0;
-            CPictureBox.UpdateConfirm = new PictureBox { Location = new Point(165, 168), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            foreach (var box in new[] { CPictureBox.UpdateSelect, CPictureBox.UpdateConfirm })
-            {
-                box.Paint += DoEvent.PictureBoxPaint;
-                box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-                box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-                box.MouseDown += DoEvent.PictureBoxMouseDown;
-                box.MouseUp += DoEvent.PictureBoxMouseUp;
-            }
-            CPictureBox.UpdateSelect.Click += SelectClick;
-            CPictureBox.UpdateConfirm.Click += ConfirmClick;
+            CPictureBox.UpdateConfirm = DoEvent.PictureButton(new Point(165, 168), new Size(90, 28), ConfirmClick);
             Controls.AddRange(new Control[]
             {
                 RadioLatest, RadioManual, _hit, _pathLabel, PathBox, CPictureBox.UpdateSelect, ItemBox,

@@ -20,13 +20,7 @@ namespace IP_Utility.XForm
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.Manual;
             CLabel.MBox = new Label { Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
-            CPictureBox.MBox = new PictureBox { Location = new Point(115, 88), Size = new Size(90, 28), Cursor = Cursors.Hand };
-            CPictureBox.MBox.Paint += DoEvent.PictureBoxPaint;
-            CPictureBox.MBox.MouseEnter += DoEvent.PictureBoxMouseEnter;
-            CPictureBox.MBox.MouseLeave += DoEvent.PictureBoxMouseLeave;
-            CPictureBox.MBox.MouseDown += DoEvent.PictureBoxMouseDown;
-            CPictureBox.MBox.MouseUp += DoEvent.PictureBoxMouseUp;
-            CPictureBox.MBox.Click += (sender, e) => Close();
+            CPictureBox.MBox = DoEvent.PictureButton(new Point(115, 88), new Size(90, 28), (sender, e) => Close());
             Controls.Add(CLabel.MBox);
             Controls.Add(CPictureBox.MBox);
         }

@@ -54,9 +54,9 @@ namespace IP_Utility.XForm
             CTextBox.EIp4 = NewIpBox(3, 58);
             CTextBox.SPort = new TextBox { Location = new Point(120, 86), Size = new Size(50, 21), MaxLength = 5, Text = "80" };
             CTextBox.SPort.KeyPress += DoEvent.DigitFilter;
-            CPictureBox.MScanAdd = NewPictureButton(new Point(300, 82), ZoneAdd);
-            CPictureBox.MScanGo = NewPictureButton(new Point(420, 28), ScanGo);
-            CPictureBox.MScanStop = NewPictureButton(new Point(420, 62), ScanStop);
+            CPictureBox.MScanAdd = DoEvent.PictureButton(new Point(300, 82), new Size(100, 28), ZoneAdd);
+            CPictureBox.MScanGo = DoEvent.PictureButton(new Point(420, 28), new Size(100, 28), ScanGo);
+            CPictureBox.MScanStop = DoEvent.PictureButton(new Point(420, 62), new Size(100, 28), ScanStop);
 
             CDataGridView.XScan = new DataGridView
             {
@@ -284,18 +284,6 @@ namespace IP_Utility.XForm
             var box = new TextBox { Location = new Point(120 + n * 42, y), Size = new Size(38, 21), MaxLength = 3 };
             box.KeyPress += DoEvent.DigitFilter;
             box.TextChanged += DoEvent.AutoTab;
-            return box;
-        }
-
-        private static PictureBox NewPictureButton(Point location, EventHandler click)
-        {
-            var box = new PictureBox { Location = location, Size = new Size(100, 28), Cursor = Cursors.Hand };
-            box.Paint += DoEvent.PictureBoxPaint;
-            box.MouseEnter += DoEvent.PictureBoxMouseEnter;
-            box.MouseLeave += DoEvent.PictureBoxMouseLeave;
-            box.MouseDown += DoEvent.PictureBoxMouseDown;
-            box.MouseUp += DoEvent.PictureBoxMouseUp;
-            box.Click += click;
             return box;
         }
     }
