@@ -143,6 +143,19 @@ namespace IP_Utility.Design
             CForm.Main.Resize += DoEvent.FormResize;
         }
 
+        // a dialog: fixed size, no maximise / minimise, placed by App.OpenForm
+        public static void Dialog(Form form, string name, string title, Size size)
+        {
+            form.Name = name;
+            form.Text = title;
+            form.ClientSize = size;
+            form.FormBorderStyle = FormBorderStyle.FixedDialog;
+            form.MaximizeBox = false;
+            form.MinimizeBox = false;
+            form.ShowInTaskbar = false;
+            form.StartPosition = FormStartPosition.Manual;
+        }
+
         public static void RePageLoction()
         {
             var subTop = CPanel.View.Top;

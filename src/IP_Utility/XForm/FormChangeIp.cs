@@ -24,14 +24,7 @@ namespace IP_Utility.XForm
 
         public FormChangeIp()
         {
-            Name = "FormChangeIp";
-            Text = CText.IDC_BT_IP_SET;
-            ClientSize = new Size(360, 230);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormChangeIp", CText.IDC_BT_IP_SET, new Size(360, 230));
             CForm.ChangeIp = this;
             Dynamic = new RadioButton { Text = CText.IDC_RA_DYNAMIC, Location = new Point(12, 10), Size = new Size(330, 20) };
             FollowDhcp = new RadioButton { Text = CText.NEW_CHANGE_IP_FOLLOW_DHCP, Location = new Point(12, 34), Size = new Size(330, 20) };

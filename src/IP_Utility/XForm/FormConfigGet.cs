@@ -16,14 +16,7 @@ namespace IP_Utility.XForm
 
         public FormConfigGet()
         {
-            Name = "FormConfigGet";
-            Text = CText.IDC_BT_CONFIG_BK;
-            ClientSize = new Size(420, 150);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormConfigGet", CText.IDC_BT_CONFIG_BK, new Size(420, 150));
             CForm.ConfigGet = this;
             var label = new Label { Text = CText.NEW_SAVE_FILE_PATH, Location = new Point(12, 14), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 35), Size = new Size(300, 21) };

@@ -12,14 +12,7 @@ namespace IP_Utility.XForm
     {
         public FormConfigReset()
         {
-            Name = "FormConfigReset";
-            Text = CText.IDC_BT_RESET;
-            ClientSize = new Size(320, 130);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormConfigReset", CText.IDC_BT_RESET, new Size(320, 130));
             CForm.ConfigReset = this;
             var label = new Label { Text = CText.IDS_PP_RESET, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
             CPictureBox.ConfigResetConfirm = DoEvent.PictureButton(new Point(60, 88), new Size(90, 28), ConfirmClick);

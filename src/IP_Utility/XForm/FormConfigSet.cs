@@ -22,14 +22,7 @@ namespace IP_Utility.XForm
 
         public FormConfigSet()
         {
-            Name = "FormConfigSet";
-            Text = CText.IDC_BT_CONFIG_RS;
-            ClientSize = new Size(420, 175);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormConfigSet", CText.IDC_BT_CONFIG_RS, new Size(420, 175));
             CForm.ConfigSet = this;
             RadioLatest = new RadioButton { Text = CText.IDC_RA_CR_LATEST, Location = new Point(12, 10), Size = new Size(195, 22), Checked = true };
             RadioManual = new RadioButton { Text = CText.IDC_RA_CR_MANUAL, Location = new Point(212, 10), Size = new Size(195, 22) };

@@ -19,14 +19,7 @@ namespace IP_Utility.XForm
 
         public FormDeBug()
         {
-            Name = "FormDeBug";
-            Text = CText.IDC_BT_DEBUG;
-            ClientSize = new Size(420, 110);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormDeBug", CText.IDC_BT_DEBUG, new Size(420, 110));
             CForm.DeBug = this;
             var label = new Label { Text = CText.NEW_SAVE_FILE_PATH, Location = new Point(12, 14), Size = new Size(300, 18) };
             PathBox = new TextBox { Name = "PathBox", Location = new Point(12, 35), Size = new Size(300, 21) };

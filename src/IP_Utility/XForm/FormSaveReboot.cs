@@ -14,14 +14,7 @@ namespace IP_Utility.XForm
     {
         public FormSaveReboot()
         {
-            Name = "FormSaveReboot";
-            Text = CText.IDS_TT_REBOOT;
-            ClientSize = new Size(320, 130);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormSaveReboot", CText.IDS_TT_REBOOT, new Size(320, 130));
             CForm.SaveReboot = this;
             var label = new Label { Text = CText.IDS_PP_REBOOT, Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
             CPictureBox.SaveRebootConfirm = DoEvent.PictureButton(new Point(60, 88), new Size(90, 28), ConfirmClick);

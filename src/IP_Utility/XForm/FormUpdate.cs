@@ -28,14 +28,7 @@ namespace IP_Utility.XForm
 
         public FormUpdate()
         {
-            Name = "FormUpdate";
-            Text = CText.IDC_BT_FW_UPG;
-            ClientSize = new Size(420, 210);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "FormUpdate", CText.IDC_BT_FW_UPG, new Size(420, 210));
             CForm.Update = this;
             RadioLatest = new RadioButton { Text = CText.IDC_RA_FW_LATEST, Location = new Point(12, 10), Size = new Size(195, 22), Checked = true };
             RadioManual = new RadioButton { Text = CText.IDC_RA_FW_MANUAL, Location = new Point(212, 10), Size = new Size(195, 22) };

@@ -11,14 +11,7 @@ namespace IP_Utility.XForm
     {
         public SimpleMBox()
         {
-            Name = "SimpleMBox";
-            Text = string.Empty;
-            ClientSize = new Size(320, 130);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "SimpleMBox", string.Empty, new Size(320, 130));
             CLabel.MBox = new Label { Location = new Point(10, 10), Size = new Size(300, 70), TextAlign = ContentAlignment.MiddleCenter };
             CPictureBox.MBox = DoEvent.PictureButton(new Point(115, 88), new Size(90, 28), (sender, e) => Close());
             Controls.Add(CLabel.MBox);

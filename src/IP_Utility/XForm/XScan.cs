@@ -30,14 +30,7 @@ namespace IP_Utility.XForm
 
         public XScan()
         {
-            Name = "XScan";
-            Text = CText.NEW_XSCAN;
-            ClientSize = new Size(620, 200);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
-            StartPosition = FormStartPosition.Manual;
+            DoDraw.Dialog(this, "XScan", CText.NEW_XSCAN, new Size(620, 200));
             CForm.XScan = this;
 
             var labelRange = new Label { Location = new Point(10, 8), Size = new Size(300, 18), Text = CText.NEW_RANGE, Font = new Font(Font, FontStyle.Bold) };
