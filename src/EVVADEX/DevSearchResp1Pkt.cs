@@ -8,12 +8,7 @@ namespace EVVADEX
     [StructLayout(LayoutKind.Sequential, Pack = 1)]
     public struct DevSearchResp1Pkt
     {
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-        public byte[] Head;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-        public byte[] MsgType;
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
-        public byte[] Length;
+        public PktHeader Header;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 24)]
         public byte[] HostName;
         [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]

@@ -156,6 +156,23 @@ namespace IP_Utility.Design
             form.StartPosition = FormStartPosition.Manual;
         }
 
+        // a folder, or a file, chosen into a path box
+        public static void Browse(Form owner, TextBox box, bool file, string filter = "")
+        {
+            if (file)
+            {
+                using (var dialog = new OpenFileDialog { Filter = filter, FileName = box.Text })
+                {
+                    if (dialog.ShowDialog(owner) == DialogResult.OK) box.Text = dialog.FileName;
+                }
+                return;
+            }
+            using (var dialog = new FolderBrowserDialog { SelectedPath = box.Text })
+            {
+                if (dialog.ShowDialog(owner) == DialogResult.OK) box.Text = dialog.SelectedPath;
+            }
+        }
+
         public static void RePageLoction()
         {
             var subTop = CPanel.View.Top;

@@ -32,10 +32,7 @@ namespace IP_Utility.XForm
 
         internal void SelectClick(object sender, EventArgs e)
         {
-            using (var dialog = new FolderBrowserDialog { SelectedPath = PathBox.Text })
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK) PathBox.Text = dialog.SelectedPath;
-            }
+            DoDraw.Browse(this, PathBox, false);
         }
 
         internal void ConfirmClick(object sender, EventArgs e)

@@ -71,18 +71,7 @@ namespace IP_Utility.XForm
 
         internal void SelectClick(object sender, EventArgs e)
         {
-            if (RadioManual.Checked)
-            {
-                using (var dialog = new OpenFileDialog { FileName = PathBox.Text })
-                {
-                    if (dialog.ShowDialog(this) == DialogResult.OK) PathBox.Text = dialog.FileName;
-                }
-                return;
-            }
-            using (var dialog = new FolderBrowserDialog { SelectedPath = PathBox.Text })
-            {
-                if (dialog.ShowDialog(this) == DialogResult.OK) PathBox.Text = dialog.SelectedPath;
-            }
+            DoDraw.Browse(this, PathBox, RadioManual.Checked);
         }
 
         internal void ConfirmClick(object sender, EventArgs e)
