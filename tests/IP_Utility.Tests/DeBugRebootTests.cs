@@ -86,18 +86,35 @@ namespace IP_Utility.Tests
             var up = devices[0];
             var gone = devices[1];
             Lab.Stop(gone);
-            var form = Lab.Ui(() =>
+            var form = SaveReboot();
+
+            Assert.True(Lab.WaitFor(() => Lab.Cell(gone.Mac, VCol.Status) == CText.IDS_ST_FAIL_REBOOT, 60));
+            Assert.True(Lab.WaitFor(() => Lab.Cell(up.Mac, VCol.Status) == CText.IDS_ST_OK_REBOOT, 240));
+            Assert.Contains(up.Log(), l => l.Contains("restart: SAVE_REBOOT"));
+            Assert.True(Lab.WaitFor(() => form.IsDisposed || !form.Visible), "the form stayed open");
+        }
+
+        [Fact]
+        public void SaveRebootWaitsForTheDeviceAfterTheSettingsWindowClosed()
+        {
+            var d = ListAndSelect(new Device(Family.LORVALIA, "10.77.0.156", 80, "0F"))[0];
+            CForm.Main.BeginInvoke((Action)(() => CButon.OpenSetting.PerformClick()));
+            Assert.True(Lab.WaitFor(() => CForm.Setting != null && CForm.Setting.Visible), "the settings window did not open");
+            Lab.Ui(() => CForm.Setting.Close());
+            SaveReboot();
+
+            Assert.True(Lab.WaitFor(() => Lab.Cell(d.Mac, VCol.Status) == CText.IDS_ST_OK_REBOOT, 240));
+        }
+
+        private static FormSaveReboot SaveReboot()
+        {
+            return Lab.Ui(() =>
             {
                 var f = new FormSaveReboot();
                 f.Show();
                 f.ConfirmClick(CPictureBox.SaveRebootConfirm, EventArgs.Empty);
                 return f;
             });
-
-            Assert.True(Lab.WaitFor(() => Lab.Cell(gone.Mac, VCol.Status) == CText.IDS_ST_FAIL_REBOOT, 60));
-            Assert.True(Lab.WaitFor(() => Lab.Cell(up.Mac, VCol.Status) == CText.IDS_ST_OK_REBOOT, 240));
-            Assert.Contains(up.Log(), l => l.Contains("restart: SAVE_REBOOT"));
-            Assert.True(Lab.WaitFor(() => form.IsDisposed || !form.Visible), "the form stayed open");
         }
     }
 }

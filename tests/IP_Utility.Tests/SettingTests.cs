@@ -164,6 +164,12 @@ namespace IP_Utility.Tests
             Open(Lab.Devices(recorder, camera));
             var date = recorder.Get("DATE_CONFIG");
             var encoder = recorder.Get("VIDEO_ENCODER");
+            var status = Lab.Cell(camera.Mac, VCol.Status);
+            // Apply with no page enabled only says so
+            CForm.Main.BeginInvoke((Action)(() => Click(CPictureBox.SettingConfirm)));
+            Assert.True(Lab.WaitFor(() => CLabel.MBox != null && CLabel.MBox.Visible && CLabel.MBox.Text == CText.IDS_PP_NOGLOBAL), "no message");
+            Lab.Ui(() => CLabel.MBox.FindForm().Close());
+            Assert.Equal(status, Lab.Cell(camera.Mac, VCol.Status));
             Lab.Ui(() =>
             {
                 foreach (var page in new[] { "1", "2", "3", "4" }) Click("pictureBox_page" + page + "_checkbox");

@@ -255,7 +255,7 @@ namespace IP_Utility.Design
             e.Handled = true;
         }
 
-        private static uint IpNumber(IPAddress ip)
+        internal static uint IpNumber(IPAddress ip)
         {
             return ip.GetAddressBytes().Aggregate(0u, (n, b) => n << 8 | b);
         }

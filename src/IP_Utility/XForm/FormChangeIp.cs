@@ -50,6 +50,7 @@ namespace IP_Utility.XForm
 
         internal void ConfirmClick(object sender, EventArgs e)
         {
+            G.StopStop = false;
             if (Dynamic.Checked)
             {
                 Default.WanType = 1;
@@ -73,12 +74,7 @@ namespace IP_Utility.XForm
             if (!local.Any(ip => Net.GetSubnetMask(ip) != null &&
                                  start.IsInSameSubnet(ip, IPAddress.Parse(Net.GetSubnetMask(ip)))))
             {
-                var box = new SimpleMBox();
-                CLabel.MBox.Text = CText.NEW_IS_NOT_SAME_SUBNET;
-                box.Location = new Point(
-                    CForm.Main.Location.X + CForm.Main.Size.Width / 2 - box.Width / 2,
-                    CForm.Main.Location.Y + CForm.Main.Size.Height / 2 - box.Height / 2);
-                box.ShowDialog();
+                SimpleMBox.ShowCentered(CText.NEW_IS_NOT_SAME_SUBNET);
                 return;
             }
             Default.WanType = 2;

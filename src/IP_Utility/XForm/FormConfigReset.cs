@@ -22,6 +22,7 @@ namespace IP_Utility.XForm
 
         internal void ConfirmClick(object sender, EventArgs e)
         {
+            G.StopStop = false;
             CPictureBox.ConfigResetConfirm.Enabled = false;
             CPictureBox.ConfigResetCancel.Enabled = false;
             Config.Reset();

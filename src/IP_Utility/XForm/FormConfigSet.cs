@@ -70,6 +70,7 @@ namespace IP_Utility.XForm
             LoadSave.PathFileSave(_folder, _file, PathKey);
             CPictureBox.ConfigSetSelect.Enabled = false;
             CPictureBox.ConfigSetConfirm.Enabled = false;
+            G.StopStop = false;
             Config.Restore(path, manual);
         }
     }

@@ -24,6 +24,7 @@ namespace IP_Utility.XForm
 
         internal void ConfirmClick(object sender, EventArgs e)
         {
+            G.StopStop = false;
             CPictureBox.SaveRebootConfirm.Enabled = false;
             CPictureBox.SaveRebootCancel.Enabled = false;
             Task.Factory.StartNew(() =>

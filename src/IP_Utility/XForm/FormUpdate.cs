@@ -113,6 +113,7 @@ namespace IP_Utility.XForm
         {
             _hit.Text = CText.IDS_PP_WAITING_FW;
             _hit.Visible = true;
+            G.StopStop = false;
             CPictureBox.UpdateSelect.Enabled = false;
             CPictureBox.UpdateConfirm.Enabled = false;
             ItemBox.Enabled = false;

@@ -15,7 +15,11 @@ namespace IP_Utility.XForm
         // device still at 3 took them all; the others keep the status the pages gave them.
         internal void SettingConfirm_Click(object sender, EventArgs e)
         {
-            if (!CStatus.SettingPage1Do && !CStatus.SettingPage2Do && !CStatus.SettingPage3Do && !CStatus.SettingPage4Do) return;
+            if (!CStatus.SettingPage1Do && !CStatus.SettingPage2Do && !CStatus.SettingPage3Do && !CStatus.SettingPage4Do)
+            {
+                SimpleMBox.ShowCentered(CText.IDS_PP_NOGLOBAL);
+                return;
+            }
             var ips = Data.Select("DEVICE_WAN_IP", true).Where(ip => ip != null).ToList();
             if (ips.Count == 0) return;
 

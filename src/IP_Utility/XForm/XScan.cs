@@ -138,7 +138,7 @@ namespace IP_Utility.XForm
             if (start == null) return;
             var end = ReadIp(CTextBox.EIp1, CTextBox.EIp2, CTextBox.EIp3, CTextBox.EIp4);
             if (end == null) return;
-            if (IpNumber(end) < IpNumber(start))
+            if (DoEvent.IpNumber(end) < DoEvent.IpNumber(start))
             {
                 CTextBox.EIp1.Focus();
                 return;
@@ -154,7 +154,7 @@ namespace IP_Utility.XForm
                 IpStart = start.ToString(),
                 IpEnd = end.ToString(),
                 Port = port,
-                Qty = (int)(IpNumber(end) - IpNumber(start) + 1)
+                Qty = (int)(DoEvent.IpNumber(end) - DoEvent.IpNumber(start) + 1)
             };
             var known = CDataGridView.XScan.Rows.Cast<DataGridViewRow>().Any(r =>
                 zone.IpStart.Equals(r.Cells["IP_START"].Value) && zone.IpEnd.Equals(r.Cells["IP_END"].Value) &&
@@ -198,8 +198,8 @@ namespace IP_Utility.XForm
                 foreach (var zone in zones)
                 {
                     if (_stop) break;
-                    var first = IpNumber(IPAddress.Parse(zone.IpStart));
-                    var last = IpNumber(IPAddress.Parse(zone.IpEnd));
+                    var first = DoEvent.IpNumber(IPAddress.Parse(zone.IpStart));
+                    var last = DoEvent.IpNumber(IPAddress.Parse(zone.IpEnd));
                     var port = zone.Port;
                     Parallel.For((long)first, (long)last + 1, Default.ParallelMax, (n, state) =>
                     {
@@ -255,11 +255,6 @@ namespace IP_Utility.XForm
                 return null;
             }
             return IPAddress.Parse(string.Join(".", boxes.Select(box => box.Text)));
-        }
-
-        private static uint IpNumber(IPAddress ip)
-        {
-            return ip.GetAddressBytes().Aggregate(0u, (n, b) => n << 8 | b);
         }
 
         private static IPAddress IpAddress(uint n)
