@@ -210,7 +210,7 @@ namespace Camera
         }
 
         /// <summary>
-        /// Restarts: silent (no HTTP, no UDP) for RebootSeconds, then back with what
+        /// Restarts: silent (its address gone: no ping, no HTTP, no UDP) for RebootSeconds, then back with what
         /// <paramref name="whileDown"/> changed and its network settings applied.
         /// </summary>
         public void Reboot(string reason, Action whileDown = null)
@@ -224,6 +224,7 @@ namespace Camera
                 _http = null;
                 life = _life;
             }
+            Lab.Address(this, false);
             Note("restart: " + reason);
             Task.Factory.StartNew(() =>
             {
@@ -257,6 +258,7 @@ namespace Camera
             lock (_lock)
             {
                 if (Online) return;
+                Lab.Address(this, true);
                 var http = new HttpServer(this);
                 http.Start(Ip, HttpPort);
                 _http = http;
@@ -267,13 +269,16 @@ namespace Camera
 
         internal void Stop()
         {
+            bool online;
             lock (_lock)
             {
                 _life++;
+                online = Online;
                 Online = false;
                 if (_http != null) _http.Stop();
                 _http = null;
             }
+            if (online) Lab.Address(this, false);
         }
 
         /// <summary>An IP change from the UDP packet (wanType 1 = DHCP, 2 = static).</summary>

@@ -20,7 +20,7 @@ namespace IP_Utility.Function
             {
                 if (G.StopStop) break;
                 returncode = Data.QGet(mac, "CMD_RETURN", true);
-                if (returncode.Equals(13) && quantity > 1) break; // 1st read: maybe still the 13 of Ping (11 is set on the UI thread)
+                if (returncode.Equals(13)) break;
                 if (returncode.Equals(12) || returncode.Equals(31))
                 {
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT", hitmessage, 0);
