@@ -205,14 +205,21 @@ namespace IP_Utility.Function
         {
             var d = (Report) data;
             EndView();
-            foreach (DataGridViewRow row in CDataGridView.View.Rows.Cast<DataGridViewRow>()
-                .Where(r => d.FilterText != null && (string) r.Cells[d.FilterField].Value == d.FilterText))
+            try
             {
-                var v = row.Cells[d.SelectField].Value;
-                if (v != null)
+                foreach (DataGridViewRow row in CDataGridView.View.Rows.Cast<DataGridViewRow>()
+                    .Where(r => d.FilterText != null && (string) r.Cells[d.FilterField].Value == d.FilterText))
                 {
-                    return v.ToString();
+                    var v = row.Cells[d.SelectField].Value;
+                    if (v != null)
+                    {
+                        return v.ToString();
+                    }
                 }
+            }
+            catch (InvalidOperationException)
+            {
+                return Get(data); // read off the UI thread while it added or sorted rows: read them again
             }
             Console.WriteLine(@" Get View Data Not Found");
             return null;
