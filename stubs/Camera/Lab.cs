@@ -81,7 +81,7 @@ namespace Camera
                 {
                     var error = ip.StandardError.ReadToEnd().Trim();
                     ip.WaitForExit();
-                    // "File exists": a device before it held the address; the others are said
+                    // "File exists": a device before it held the address; any other failure is printed
                     if (ip.ExitCode != 0 && !error.Contains("File exists"))
                         Console.WriteLine("{0}: ip addr {1}: {2}", device.Ip, add ? "add" : "del", error);
                 }
