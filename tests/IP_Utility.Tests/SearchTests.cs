@@ -43,9 +43,17 @@ namespace IP_Utility.Tests
         [Fact]
         public void AdvancedSearchFillsNamesAndInfo()
         {
-            Lab.Ui(() => CComboBox.SearchType.SelectedIndex = 1);
-            Assert.True(Lab.WaitFor(() => _devices.Take(2).All(d => Lab.Cell(d.Mac, VCol.Name) == d.Get("VIDEO_CAMERA_NAME") + "\n")));
-            Assert.Contains("PORT_HTTP=8080", Lab.Ui(() => Lab.Row(_devices[1].Mac).Cells[VCol.APic].ToolTipText));
+            Control.CheckForIllegalCrossThreadCalls = true; // the grid is filled on its own thread only
+            try
+            {
+                Lab.Ui(() => CComboBox.SearchType.SelectedIndex = 1);
+                Assert.True(Lab.WaitFor(() => _devices.Take(2).All(d => Lab.Cell(d.Mac, VCol.Name) == d.Get("VIDEO_CAMERA_NAME") + "\n")));
+                Assert.Contains("PORT_HTTP=8080", Lab.Ui(() => Lab.Row(_devices[1].Mac).Cells[VCol.APic].ToolTipText));
+            }
+            finally
+            {
+                Control.CheckForIllegalCrossThreadCalls = false;
+            }
             Assert.True(Lab.Ui(() => CDataGridView.View.Columns[VCol.Name].Visible));
         }
 

@@ -219,16 +219,19 @@ namespace IP_Utility.Function
                         {
                             return;
                         }
-                        switch(report.Code)
+                        CDataGridView.View.BeginInvoke(new MethodInvoker(() =>
                         {
-                            case 1:
-                                row.Cells["DEVICE_NAME"].Value = report.Text;
-                                row.Cells["DEVICE_ADVANCE_INFO_PIC"].ToolTipText = report.ToolText;
-                                break;
-                            default:
-                                row.Cells["DEVICE_STATUS_REPORT"].Value = report.Text;
-                                break;
-                        }
+                            switch(report.Code)
+                            {
+                                case 1:
+                                    row.Cells["DEVICE_NAME"].Value = report.Text;
+                                    row.Cells["DEVICE_ADVANCE_INFO_PIC"].ToolTipText = report.ToolText;
+                                    break;
+                                default:
+                                    row.Cells["DEVICE_STATUS_REPORT"].Value = report.Text;
+                                    break;
+                            }
+                        }));
                     }
                     catch
                     {
