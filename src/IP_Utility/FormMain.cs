@@ -68,6 +68,13 @@ namespace IP_Utility
             DoDraw.Customization();
             IeView.Load();
             UdpListen.Listen(G.LockIp);
+            App.MSearch();
+        }
+
+        // the export hotkey is held only while this window is active, so other programs keep their Ctrl+S
+        protected override void OnActivated(EventArgs e)
+        {
+            base.OnActivated(e);
             try
             {
                 _hotkey = NativeMethods.RegisterHotKey(Handle, HotkeyId, (int)ExportModifier, (int)ExportKey);
@@ -77,7 +84,12 @@ namespace IP_Utility
                 // no user32 (Mono): the window's own key handler exports instead
                 Console.WriteLine(@"RegisterHotKey: {0}", ex.Message);
             }
-            App.MSearch();
+        }
+
+        protected override void OnDeactivate(EventArgs e)
+        {
+            if (_hotkey) _hotkey = !NativeMethods.UnregisterHotKey(Handle, HotkeyId);
+            base.OnDeactivate(e);
         }
 
         protected override void WndProc(ref Message m)

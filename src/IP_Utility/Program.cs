@@ -25,7 +25,10 @@ namespace IP_Utility
             {
                 Application.Run(new FormMain());
             }
-            catch { }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex);
+            }
 
         }
     }

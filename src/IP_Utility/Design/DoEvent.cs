@@ -217,7 +217,10 @@ namespace IP_Utility.Design
         public static void DViewCellLeave(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || CDataGridView.View.Columns[e.ColumnIndex].Name != VCol.Ip) return;
-            CDataGridView.View.Rows[e.RowIndex].Cells[e.ColumnIndex].Style.Font = null;
+            var style = CDataGridView.View.Rows[e.RowIndex].Cells[e.ColumnIndex].Style;
+            var font = style.Font;
+            style.Font = null;
+            if (font != null) font.Dispose();
         }
 
         public static void DViewMouseMove(object sender, MouseEventArgs e)
@@ -331,9 +334,12 @@ namespace IP_Utility.Design
         {
             var g = p.E.Graphics;
             var rect = new Rectangle(0, 0, p.C.Width - 1, p.C.Height - 1);
-            if (p.Click) g.FillRectangle(new SolidBrush(CColor.GyBule), rect);
-            else if (p.MouseIn) g.FillRectangle(new SolidBrush(CColor.GyLightBule), rect);
-            g.DrawRectangle(new Pen(CColor.GyBule), rect);
+            using (var brush = new SolidBrush(p.Click ? CColor.GyBule : CColor.GyLightBule))
+            using (var pen = new Pen(CColor.GyBule))
+            {
+                if (p.Click || p.MouseIn) g.FillRectangle(brush, rect);
+                g.DrawRectangle(pen, rect);
+            }
             TextRenderer.DrawText(g, p.Text, p.C.Font, rect, p.Click ? p.Color2 : p.Color,
                 TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
         }

@@ -36,6 +36,7 @@ namespace IP_Utility.Function
                         CForm.Main.Location.X + CForm.Main.Size.Width / 2 - windows.Width / 2,
                         CForm.Main.Location.Y + CForm.Main.Size.Height / 2 - windows.Height / 2);
                     windows.ShowDialog();
+                    windows.Dispose();
                     return;
                 }
             }
@@ -52,6 +53,7 @@ namespace IP_Utility.Function
                             CForm.Main.Location.X + CForm.Main.Size.Width / 2 - windows.Width / 2,
                             CForm.Main.Location.Y + CForm.Main.Size.Height / 2 - windows.Height / 2);
                         windows.ShowDialog();
+                        windows.Dispose();
                         return;
                     }
                 }

@@ -115,7 +115,7 @@ namespace IP_Utility.Function
                 AdvInfo.FillAdvInfo(d.Ip, d.Port, d.Platform, row);
                 lock (G.Lip)
                 {
-                    G.Lip.Add(d.Ip);
+                    G.Lip.Add(new_ip.ToString());
                 }
             }
             CDataGridView.View.Sort(CDataGridView.View.Columns["DEVICE_PRODUCTION_ID"],
@@ -205,21 +205,25 @@ namespace IP_Utility.Function
         {
             var d = (Report) data;
             EndView();
-            try
+            for (var read = true; read; )
             {
-                foreach (DataGridViewRow row in CDataGridView.View.Rows.Cast<DataGridViewRow>()
-                    .Where(r => d.FilterText != null && (string) r.Cells[d.FilterField].Value == d.FilterText))
+                try
                 {
-                    var v = row.Cells[d.SelectField].Value;
-                    if (v != null)
+                    foreach (DataGridViewRow row in CDataGridView.View.Rows.Cast<DataGridViewRow>()
+                        .Where(r => d.FilterText != null && (string) r.Cells[d.FilterField].Value == d.FilterText))
                     {
-                        return v.ToString();
+                        var v = row.Cells[d.SelectField].Value;
+                        if (v != null)
+                        {
+                            return v.ToString();
+                        }
                     }
+                    read = false;
                 }
-            }
-            catch (InvalidOperationException)
-            {
-                return Get(data); // read off the UI thread while it added or sorted rows: read them again
+                catch (InvalidOperationException)
+                {
+                    // read off the UI thread while it added or sorted rows: read them again
+                }
             }
             Console.WriteLine(@" Get View Data Not Found");
             return null;

@@ -13,6 +13,11 @@ namespace IP_Utility.Function
 
         public static void Open(bool enr, string address, string port, string account, string pwd)
         {
+            if (G.Web.InvokeRequired)
+            {
+                G.Web.BeginInvoke(new MethodInvoker(() => Open(enr, address, port, account, pwd)));
+                return;
+            }
             if (G.Web.Document == null) return;
             CDataGridView.View.Cursor = Cursors.WaitCursor;
             var objArray = new object[] { address, port, account, enr ? XData.EncodeTo64(string.Format("{0}:{1}", account, pwd)) : pwd };

@@ -21,12 +21,14 @@ namespace IP_Utility.XForm
         // the message centred on the main window, as App.OpenForm places its messages
         internal static void ShowCentered(string text)
         {
-            var box = new SimpleMBox();
-            CLabel.MBox.Text = text;
-            box.Location = new Point(
-                CForm.Main.Location.X + CForm.Main.Size.Width / 2 - box.Width / 2,
-                CForm.Main.Location.Y + CForm.Main.Size.Height / 2 - box.Height / 2);
-            box.ShowDialog();
+            using (var box = new SimpleMBox())
+            {
+                CLabel.MBox.Text = text;
+                box.Location = new Point(
+                    CForm.Main.Location.X + CForm.Main.Size.Width / 2 - box.Width / 2,
+                    CForm.Main.Location.Y + CForm.Main.Size.Height / 2 - box.Height / 2);
+                box.ShowDialog();
+            }
         }
     }
 }
