@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Xml.Linq;
 using IP_Utility.Design;
 using IP_Utility.Function;
@@ -25,6 +26,9 @@ namespace IP_Utility.Tests
             Lab.Ui(() => Data.QUpdate(d.Mac, VCol.Status, CText.IDS_ST_TCP_FAIL, Code.IDS_ST_TCP_FAIL));
             try
             {
+                // a start without the settings file: the choice is kept all the same
+                File.Delete(Lab.SettingFile);
+                LoadSave.OpenXml();
                 Lab.Ui(() => CComboBox.Language.SelectedItem = Language.FrFr);
                 Assert.Equal("Actualiser", Lab.Ui(() => CButon.Reset.Text));
                 Assert.Equal("État", Lab.Ui(() => CDataGridView.View.Columns[VCol.Status].HeaderText));

@@ -815,6 +815,17 @@ namespace IP_Utility.Function
                 xdoc.Add(new XElement("SETTING"));             
             }
             G.SettingXml = xdoc.Element("SETTING");            
+            if (!File.Exists(file_name))
+            {
+                try
+                {
+                    xdoc.Save(file_name); // first run: SaveXml writes only to a file that exists
+                }
+                catch
+                {
+                    // a folder that can't be written keeps the settings for this run only
+                }
+            }
         }
         public static void SaveXml()
         {
