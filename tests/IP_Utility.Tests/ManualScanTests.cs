@@ -97,6 +97,13 @@ namespace IP_Utility.Tests
             Assert.Equal(CText.IDS_ST_MANUALADD_FAIL, Lab.Cell("10.77.0.69", VCol.Status));
             Assert.True(WaitWindowClosed(), "the wait window stayed open");
             Assert.Null(Saved("MANUAL_IP", "DEVICE", "Ip", "10.77.0.69"));
+
+            // a port beyond 65535 fails the same way
+            TypeAddress("10.77.0.67", 70000);
+            Lab.Ui(() => MDevice.Add(null, EventArgs.Empty));
+            Assert.True(Lab.WaitFor(() => Lab.Row("10.77.0.67") != null), "the failure was not listed");
+            Assert.Equal("32", Lab.Cell("10.77.0.67", VCol.Code));
+            Assert.True(WaitWindowClosed(), "the wait window stayed open");
         }
 
         [Fact]

@@ -321,6 +321,7 @@ namespace IP_Utility.Function
         public static bool ConnectCheck(IPAddress ip, int port)
         {
             bool returnValue;
+            if (port < IPEndPoint.MinPort || port > IPEndPoint.MaxPort) return false;
             using (TcpClient tc = new TcpClient())
             {
                 IAsyncResult asyncresult = tc.BeginConnect(ip, port, null, null);
