@@ -314,8 +314,14 @@ namespace IP_Utility.Function
                 Code = 31
             };
             G.OnLoadManualDevice = true;
-            if (ConnectCheck(IPAddress.Parse(address), port)) GetDevice(row);
-            G.OnLoadManualDevice = false;
+            try
+            {
+                if (ConnectCheck(IPAddress.Parse(address), port)) GetDevice(row);
+            }
+            finally
+            {
+                G.OnLoadManualDevice = false;
+            }
         }
 
         public static bool ConnectCheck(IPAddress ip, int port)
