@@ -842,7 +842,7 @@ namespace IP_Utility.Function
                     return;
                 }               
               
-                lock (file_name)
+                lock (G.SettingXml)
                 {
                     G.SettingXml.Save(file_name);
                 }
