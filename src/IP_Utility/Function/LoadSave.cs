@@ -910,9 +910,9 @@ namespace IP_Utility.Function
 
 
             }
-            catch
+            catch (Exception ex)
             {
-
+                SimpleMBox.ShowCentered(ex.Message);
             }
          
         }
