@@ -90,7 +90,7 @@ namespace IP_Utility.Function
             if (!ip.Ok) return;
             //--
             Data.QDelete(ip.Ip.ToString());
-            G.Lip.Remove(ip.Ip.ToString());
+            lock (G.Lip) G.Lip.Remove(ip.Ip.ToString());
             LoadSave.ManualDeviceDelete(ip);
         }
 
