@@ -82,14 +82,17 @@ namespace IP_Utility.Tests
         {
             var devices = ListAndSelect(
                 new Device(Family.ZalvaRel, "10.77.0.154", 80, "04"),
-                new Device(Family.ZalvaRel, "10.77.0.155", 80, "04"));
+                new Device(Family.ZalvaRel, "10.77.0.155", 80, "04"),
+                new Device(Family.ZalvaRel, "192.168.0.100", 80, "04"));
             var up = devices[0];
             var gone = devices[1];
+            var other = devices[2]; // outside the program's subnet: no route to it while it restarts
             Lab.Stop(gone);
             var form = SaveReboot();
 
             Assert.True(Lab.WaitFor(() => Lab.Cell(gone.Mac, VCol.Status) == CText.IDS_ST_FAIL_REBOOT, 60));
             Assert.True(Lab.WaitFor(() => Lab.Cell(up.Mac, VCol.Status) == CText.IDS_ST_OK_REBOOT, 240));
+            Assert.True(Lab.WaitFor(() => new[] { CText.IDS_ST_OK_REBOOT, CText.IDS_ST_FAIL_REBOOT }.Contains(Lab.Cell(other.Mac, VCol.Status)), 120));
             Assert.Contains(up.Log(), l => l.Contains("restart: SAVE_REBOOT"));
             Assert.True(Lab.WaitFor(() => form.IsDisposed || !form.Visible), "the form stayed open");
         }

@@ -35,7 +35,7 @@ namespace IP_Utility.Function
             Console.WriteLine(@"=========AutoScan Finish =>[ {0} ]==========", mac);
             G.OnLoadManualDevice = false;
             System.Threading.Thread.Sleep(500);
-            if (returncode.Equals(12)) return;
+            if (returncode.Equals(12) || returncode.Equals(31)) return;
             Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, 13);
         }
         public static void Loop(int sec, string mac)
@@ -76,13 +76,14 @@ namespace IP_Utility.Function
             var options = new PingOptions(32, true);
             using (var pingSender = new Ping())
             {
-                pingSender.SendAsync(IPAddress.Parse(info.Ip), 500, buffer, options, info);
                 pingSender.PingCompleted += PingCompleted;
+                pingSender.SendAsync(IPAddress.Parse(info.Ip), 500, buffer, options, info);
             }
         }
         static void PingCompleted(object sender, PingCompletedEventArgs e)
         {
             var info = (PingNeed)e.UserState;
+            if (e.Reply == null) return; // cancelled or failed (e.g. no route to the address): nothing to judge, as the statuses below that break
             switch (e.Reply.Status)
             {
                 case IPStatus.Success:
