@@ -31,6 +31,10 @@ namespace IP_Utility.Function
 
                 XData.Fill(XData.UdpDataRevice(temp));
             }
+            catch (SocketException)
+            {
+                ReceiveAgain(0);
+            }
             catch (Exception)
             {
             }
@@ -49,6 +53,10 @@ namespace IP_Utility.Function
 
                 XData.Fill(XData.UdpDataRevice(temp));
             }
+            catch (SocketException)
+            {
+                ReceiveAgain(1);
+            }
             catch (Exception)
             {
             }
@@ -66,6 +74,23 @@ namespace IP_Utility.Function
                 IP_Utility.Parameter.UdpData.Socket[2].BeginReceiveFrom(IP_Utility.Parameter.UdpData.Buffer[2], 0, IP_Utility.Parameter.UdpData.Buffer[2].Length, SocketFlags.None, ref IP_Utility.Parameter.UdpData.ClientEp[2], DoReceive(2), IP_Utility.Parameter.UdpData.Socket[2]);
 
                 XData.Fill(XData.UdpDataReviceEnr(temp));
+            }
+            catch (SocketException)
+            {
+                ReceiveAgain(2);
+            }
+            catch (Exception)
+            {
+            }
+        }
+
+        // a failed receive (e.g. a reset reported on the socket) must not end listening on that port;
+        // a socket closed by a new UdpListen.Listen stays closed
+        private static void ReceiveAgain(int i)
+        {
+            try
+            {
+                IP_Utility.Parameter.UdpData.Socket[i].BeginReceiveFrom(IP_Utility.Parameter.UdpData.Buffer[i], 0, IP_Utility.Parameter.UdpData.Buffer[i].Length, SocketFlags.None, ref IP_Utility.Parameter.UdpData.ClientEp[i], DoReceive(i), IP_Utility.Parameter.UdpData.Socket[i]);
             }
             catch (Exception)
             {
