@@ -30,11 +30,11 @@ namespace IP_Utility.Function
             CloseSocket();
 
             List<IPAddress> netips = Net.LocationIp();
-            try
+            for (int i = 0; i < IP_Utility.Parameter.UdpData.Socket.Length; i++)
             {
-                for (int i = 0; i < IP_Utility.Parameter.UdpData.Socket.Length; i++)
+                foreach (var ListenIp in netips.Where(listenIp => lockIp==null || lockIp.Equals(listenIp)))
                 {
-                    foreach (var ListenIp in netips.Where(listenIp => lockIp==null || lockIp.Equals(listenIp)))
+                    try
                     {
                         IP_Utility.Parameter.UdpData.Socket[i] = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
                         IP_Utility.Parameter.UdpData.Socket[i].SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.ReuseAddress, true);
@@ -43,10 +43,11 @@ namespace IP_Utility.Function
                         IP_Utility.Parameter.UdpData.Buffer[i] = new Byte[512];
                         IP_Utility.Parameter.UdpData.Socket[i].BeginReceiveFrom(IP_Utility.Parameter.UdpData.Buffer[i], 0, IP_Utility.Parameter.UdpData.Buffer[i].Length, SocketFlags.None, ref IP_Utility.Parameter.UdpData.ClientEp[i], UdpRevice.DoReceive(i), IP_Utility.Parameter.UdpData.Socket[i]);
                     }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine(@"Listen {0}:{1} failed: {2}", ListenIp, IP_Utility.Parameter.UdpData.Port[i], ex.Message);
+                    }
                 }
-            }
-            catch
-            {
             }
         }
     } // END UdpListen
