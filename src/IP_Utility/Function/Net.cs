@@ -18,7 +18,7 @@ namespace IP_Utility.Function
         public static IEnumerable<IPAddress> LocationMasks()
         {
             var host = Dns.GetHostEntry(Dns.GetHostName());
-            return host.AddressList.Where(hostip => hostip.AddressFamily == AddressFamily.InterNetwork).Select(hostip => IPAddress.Parse(GetSubnetMask(hostip))).ToList();
+            return host.AddressList.Where(hostip => hostip.AddressFamily == AddressFamily.InterNetwork).Select(hostip => GetSubnetMask(hostip)).Where(mask => mask != null).Select(mask => IPAddress.Parse(mask)).ToList();
         }
 
         public static string GetSubnetMask(IPAddress address)
