@@ -83,7 +83,7 @@ namespace IP_Utility.Tests
             var devices = ListAndSelect(
                 new Device(Family.ZalvaRel, "10.77.0.154", 80, "04"),
                 new Device(Family.ZalvaRel, "10.77.0.155", 80, "04"),
-                new Device(Family.ZalvaRel, "192.168.0.100", 80, "04"));
+                new Device(Family.ZalvaRel, "10.77.1.155", 80, "04"));
             var up = devices[0];
             var gone = devices[1];
             var other = devices[2]; // outside the program's subnet: no route to it while it restarts
