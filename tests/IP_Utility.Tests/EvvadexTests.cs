@@ -50,7 +50,8 @@ namespace IP_Utility.Tests
             var r = new URL_RESULT
             {
                 RESULT = "MAC Address = 00:1a:2b:3c:4d:5e\nFirmware Version = A1D-500-V6.09.01\nPlatform = E\n" +
-                         "Channels = 1\nUnit Type = CAM-A1\nMAX_VIDEO_STREAMS = 3\nISP_GENERATION = C\n"
+                         "Channels = 1\nUnit Type = CAM-A1\nMAX_VIDEO_STREAMS = 3\nISP_GENERATION = C\n" +
+                         "Production ID = P100\nNB Production ID = NB200\n"
             };
             var info = r.SYSTEM_INFO();
             Assert.Equal("00:1A:2B:3C:4D:5E", info.MAC_ADDRESS);
@@ -60,6 +61,8 @@ namespace IP_Utility.Tests
             Assert.Equal("CAM-A1", info.UNIT_TYPE);
             Assert.Equal("3", info.MAX_VIDEO_STREAMS);
             Assert.Equal("C", info.ISP_GENERATION);
+            Assert.Equal("P100", info.PRODUCTION_ID);
+            Assert.Equal("NB200", info.NB_PRODUCTION_ID);
         }
 
         [Theory]
@@ -93,6 +96,7 @@ namespace IP_Utility.Tests
 
         [Theory]
         [InlineData("<form><input type=\"FILE\" name=\"UPG_KEY\" value=\"\"></form>", "UPG_KEY")]
+        [InlineData("<input type=\"hidden\" name=\"CMD\" value=\"\"><input type=\"FILE\" name=\"UPG_KEY\" value=\"\">", "UPG_KEY")]
         [InlineData("ERROR: unknown command", "")]
         public void GetUpgKeyReadsTheFileInputName(string form, string expected)
         {
@@ -107,6 +111,22 @@ namespace IP_Utility.Tests
         public void PlatformUrlByLetterChannelsOrFirmware(string letter, string fw, string channel, PLATFORM expected)
         {
             Assert.Equal(expected, letter.PLATFORM_URL(fw, channel));
+        }
+
+        [Theory]
+        [InlineData("ISP-UA1_-9203-V1.03", PLATFORM.A1)]
+        [InlineData("ISP-UC_-9203-V1.03", PLATFORM.C)]
+        public void PlatformByIspReadsTheImageName(string isp, PLATFORM expected)
+        {
+            Assert.Equal(expected, isp.PLATFORM_BY_ISP());
+        }
+
+        [Theory]
+        [InlineData("1,5,15,30;1,5,10", 2, "10")]
+        [InlineData("1,5,15,30", 2, "")] // one stream only
+        public void SelectFpsReadsTheStreamsList(string cap, int stream, string expected)
+        {
+            Assert.Equal(expected, cap.SELECT_FPS(stream, VIDEO_FPS_UI_ITEM.MAX));
         }
 
         [Theory]

@@ -43,7 +43,7 @@ namespace EVVADEX.FUNC
             {
                 if (info.IndexOf("Firmware Version =", StringComparison.Ordinal) != -1) result.FIRMWARE_VERSION = info.Split('=').ElementAt(1).Trim();
                 if (info.IndexOf("MAC Address =", StringComparison.Ordinal) != -1) result.MAC_ADDRESS = info.Split('=').ElementAt(1).Trim().ToUpper();
-                if (info.IndexOf("Production ID =", StringComparison.Ordinal) != -1) result.PRODUCTION_ID = info.Split('=').ElementAt(1).Trim();
+                if (info.IndexOf("Production ID =", StringComparison.Ordinal) != -1 && info.IndexOf("NB Production ID =", StringComparison.Ordinal) == -1) result.PRODUCTION_ID = info.Split('=').ElementAt(1).Trim();
                 if (info.IndexOf("NB Production ID =", StringComparison.Ordinal) != -1) result.NB_PRODUCTION_ID = info.Split('=').ElementAt(1).Trim();
                 if (info.IndexOf("Model Number =", StringComparison.Ordinal) != -1) result.MODEL_NUMBER = info.Split('=').ElementAt(1).Trim();
                 if (info.IndexOf("Factory Default Type =", StringComparison.Ordinal) != -1) result.FACTORY_DEFAULT_TYPE = info.Split('=').ElementAt(1).Trim();
@@ -234,8 +234,8 @@ namespace EVVADEX.FUNC
         public static PLATFORM PLATFORM_BY_ISP(this string isp)
         {
             if (isp.IndexOf("A1_", StringComparison.Ordinal) != -1) return PLATFORM.A1;
-            if (isp.IndexOf("C", StringComparison.Ordinal) != -1) return PLATFORM.A1;
             if (isp.IndexOf("C_", StringComparison.Ordinal) != -1) return PLATFORM.C;
+            if (isp.IndexOf("C", StringComparison.Ordinal) != -1) return PLATFORM.A1;
             if (isp.IndexOf("AS", StringComparison.Ordinal) != -1) return PLATFORM.AS;
             if (isp.IndexOf("AB2_", StringComparison.Ordinal) != -1) return PLATFORM.AB_S288;
             if (isp.IndexOf("AB2L_", StringComparison.Ordinal) != -1) return PLATFORM.AB_S266;
@@ -751,7 +751,7 @@ namespace EVVADEX.FUNC
         public static string SELECT_FPS(this string fps_cap, int streamnum, VIDEO_FPS_UI_ITEM key)
         {
             var sz = fps_cap.Split(';');
-            if (sz.Length < 1 && streamnum > 1) return string.Empty;
+            if (sz.Length < streamnum) return string.Empty;
             var f = sz[streamnum - 1];
             var fps = f.Split(',');
             if (fps.Length < 1) return string.Empty;
@@ -784,7 +784,7 @@ namespace EVVADEX.FUNC
                 if (a <= maxfps) continue;
                 return a.ToString();
             }
-            var result = sz[sz.Length - 1];
+            var result = fps[fps.Length - 1];
             return result;
         }
 
@@ -799,7 +799,7 @@ namespace EVVADEX.FUNC
         {
             if (i1 > i2) return false;
             if (s1.Length < i2 || s2.Length < i2) return false;
-            var result = s1.Substring(i1, i2) == s2.Substring(i1, i2);
+            var result = s1.Substring(i1, i2 - i1) == s2.Substring(i1, i2 - i1);
             return result;
         }
 
@@ -808,8 +808,8 @@ namespace EVVADEX.FUNC
             var rs = r.RESULT;
             var i1 = rs.IndexOf("input type=\"FILE\" name=", StringComparison.Ordinal);
             if (i1 == -1) return string.Empty;
-            var i2 = rs.IndexOf("value=\"\"", StringComparison.Ordinal);
-            if (i2 == -1) i2 = rs.IndexOf("value", StringComparison.Ordinal);
+            var i2 = rs.IndexOf("value=\"\"", i1, StringComparison.Ordinal);
+            if (i2 == -1) i2 = rs.IndexOf("value", i1, StringComparison.Ordinal);
             if (i2 == -1) return string.Empty;
             var result = rs.Length > i1 + 24 ? rs.Substring(i1 + 24, i2 - i1 - 26) : string.Empty;
             return result;
