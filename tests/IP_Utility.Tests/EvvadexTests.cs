@@ -1,8 +1,14 @@
+using System;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using EVVADEX;
 using EVVADEX.FUNC;
+using EVVADEX.OBJECT;
 using Xunit;
 
 namespace IP_Utility.Tests
@@ -42,6 +48,49 @@ namespace IP_Utility.Tests
                 .Any(a => a.Address.Equals(lab)), "run inside stubs/lab");
             var r = Connect("10.77.0.250").SEND_URL(URL_CMD.VIDEO_FPS_CAP);
             Assert.Equal(STATUS.CONNECT_FAIL, r.CK_URL(STATUS.GET_VIDEO_FPS_CAP_NG));
+        }
+
+        [Fact]
+        public void SendUrlAsyncReadsUntilTheAwaitedTextThenLetsTheDeviceGo()
+        {
+            var released = false;
+            var h = Async((s, request) =>
+            {
+                Assert.Contains("&GET_CTRL_MSG=SERIAL,1 ", request);
+                s.Send(Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n\r\nSERIAL,1\n"));
+                Thread.Sleep(500);
+                s.Send(Encoding.ASCII.GetBytes("HELLO\n"));
+                s.ReceiveTimeout = 5000;
+                released = s.Receive(new byte[16]) == 0; // the device keeps sending until the program closes
+            }, 15000, out _);
+            Assert.True(SpinWait.SpinUntil(() => h.COM_STATUS.ContainsKey("10.77.0.1") && released, 8000));
+        }
+
+        [Fact]
+        public void SendUrlAsyncTellsOfADeviceThatDoesNotAnswer()
+        {
+            Async((s, request) => Thread.Sleep(3000), 500, out var r);
+            Assert.True(SpinWait.SpinUntil(() => r.STATUS == URL_STATUS.URL_TIMEOUT, 5000));
+        }
+
+        // GET_CTRL_MSG awaiting HELLO from a device on the lab address that answers as told
+        private static G Async(Action<Socket, string> answer, int timeout, out URL_RESULT r)
+        {
+            var device = new TcpListener(IPAddress.Parse("10.77.0.1"), 0);
+            device.Start();
+            Task.Run(() =>
+            {
+                var request = new byte[1024];
+                while (true)
+                    using (var s = device.AcceptSocket())
+                    {
+                        var n = s.Receive(request);
+                        if (n > 0) answer(s, Encoding.ASCII.GetString(request, 0, n)); // else the connection check
+                    }
+            });
+            var c = new CONNECT(new G { URL_TIMEOUT_MTIME = timeout }, "10.77.0.1", ((IPEndPoint)device.LocalEndpoint).Port, 1, "admin", "123456");
+            r = c.SEND_URL(URL_CMD.GET_CTRL_MSG, new SET_ASYNC_URL { CMD = "SERIAL,1", FILTER = "HELLO" });
+            return c.H;
         }
 
         [Fact]

@@ -34,13 +34,15 @@ namespace EVVADEX.FUNC
                 webRequest.Headers.Add("Authorization",
                     "Basic " + Convert.ToBase64String(Encoding.Default.GetBytes(string.Format("{0}:{1}", xConnect.User, xConnect.Pwd))));
 
-                var response = webRequest.GetResponse();
-                var streamReader = new StreamReader(response.GetResponseStream());
-                var data = streamReader.ReadToEnd();
-                response.Close(); // frees the connection for the next request to this device
-                xres.STATUS = data.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
-                    data.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
-                xres.RESULT = data.Replace("'", "");
+                // closed also when the read fails: frees the connection for the next request to this device
+                using (var response = webRequest.GetResponse())
+                using (var streamReader = new StreamReader(response.GetResponseStream()))
+                {
+                    var data = streamReader.ReadToEnd();
+                    xres.STATUS = data.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
+                        data.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
+                    xres.RESULT = data.Replace("'", "");
+                }
             }
             catch (WebException ex)
             {
@@ -90,7 +92,19 @@ namespace EVVADEX.FUNC
         private static void URLAysnc(IAsyncResult iar)
         {
             var request = (URL_ASYNC) iar.AsyncState;
-            var response = (HttpWebResponse) request.HttpWebRequest.EndGetResponse(iar);
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse) request.HttpWebRequest.EndGetResponse(iar);
+            }
+            catch (WebException ex)
+            {
+                // failed, or aborted by TimeoutCallback: the caller's result and callback tell it
+                request.URL.STATUS = ex.Status == WebExceptionStatus.Timeout || ex.Status == WebExceptionStatus.RequestCanceled
+                    ? URL_STATUS.URL_TIMEOUT : URL_STATUS.CONNECT_FAIL;
+                if (request.H.URL != null) request.H.URL.Invoke(request.H.URL_CALLBACK_USER_PARAM, request.URL);
+                return;
+            }
             var responseStream = response.GetResponseStream();
             request.STREAM = responseStream;
             if (responseStream != null)
@@ -117,7 +131,19 @@ namespace EVVADEX.FUNC
             var param = (URL_ASYNC) asyncResult.AsyncState;
             var h = param.H;
             var stream = param.STREAM;
-            var read = stream.EndRead(asyncResult);
+            int read;
+            try
+            {
+                read = stream.EndRead(asyncResult);
+            }
+            catch (Exception ex) when (ex is IOException || ex is WebException)
+            {
+                // the connection failed while the answer came: told as a request that failed
+                stream.Close();
+                param.URL.STATUS = URL_STATUS.CONNECT_FAIL;
+                if (h.URL != null) h.URL.Invoke(h.URL_CALLBACK_USER_PARAM, param.URL);
+                return;
+            }
             if (read > 0)
             {
                 var charBuffer = new char[param.BufferSize];
@@ -128,10 +154,13 @@ namespace EVVADEX.FUNC
                 h.CONSOLE(string.Format("[AYSNC]\r\n{0}", tmp));
                 if (tmp.IndexOf(param.FILTER, StringComparison.Ordinal) == -1)
                 {
+                    stream.BeginRead(param.BufferRead, 0, param.BufferSize, READ_ASYNC_DATA, param);
                     return;
                 }
 
                 #region __Url Callback__
+
+                stream.Close(); // the awaited text came: nothing more is read, the connection is let go
 
                 var keyip = param.XConnect.Ip.ToString();
                 h.COM_STATUS.CD_STORE(keyip, param.URL);
@@ -308,13 +337,13 @@ namespace EVVADEX.FUNC
                     URL_CMD = string.Format("{0}encoder{1}DIO_STATUS", TARGET, URL);
                     break;
                 case global::URL_CMD.DIO_PORT_CONFIG:
-                    if (value != null)
+                    if (value is DIO_PORT_CONFIG)
                     {
                         var str3 = (DIO_PORT_CONFIG) value;
                         URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL3, str3.DIO, (int) str3.VALUE);
                     }
                     else
-                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG", TARGET, URL3);
+                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG{2}", TARGET, URL3, VALUE); // e.g. "DO,1" as FLOW_DIO gives it
                     break;
                 case global::URL_CMD.SERIAL_HEX:
                     URL_CMD = string.Format("{0}encoder{1}SERIAL_HEX{2}", TARGET, URL, VALUE);
@@ -432,7 +461,7 @@ namespace EVVADEX.FUNC
                         return xres;
                     }
                     var str8 = (SET_ASYNC_URL) value;
-                    URL_CMD = string.Format("{0}encoder{1}GET_CTRL_MSG{2}", TARGET, URL, str8.CMD);
+                    URL_CMD = string.Format("{0}encoder{1}GET_CTRL_MSG={2}", TARGET, URL, str8.CMD);
                     return xConnect.SEND_URL_ASYNC(URL_CMD, str8.FILTER);
                     #endregion
                 case global::URL_CMD.CHECK_NEW_FIRMWARE:
