@@ -587,6 +587,8 @@ namespace EVVADEX.FLOW
 
         var result11 = FUNC_URL.CK_URL(url_result_system_info, STATUS.CHECK_SOURCE_NOT_FOUND);
         if (result11 != STATUS.OK) return result11;
+        var result12 = FUNC_URL.CK_URL(url_result_system_log, STATUS.CHECK_SOURCE_NOT_FOUND);
+        if (result12 != STATUS.OK && (REQ.UPGRADE_CMD == UPGRADE_CMD.ISP_IMAGE || REQ.UPGRADE_CMD == UPGRADE_CMD.BOOTLOADER)) return result12;
         xSYSTME_INFO = FUNC_DATA.SYSTEM_INFO(url_result_system_info);
         xSYSTEM_LOG = FUNC_DATA.SYSTEM_LOG(url_result_system_log);
 

@@ -38,7 +38,7 @@ namespace EVVADEX.FLOW
             {
                 case DIO_MANUAL_CMD.DI:
                     h.DIO_CALLBACK.Invoke(h.DIO_MANUAL_CALLBACK_USER_PARAM, UI_ACTION.PUSH_INPUT_SW);
-                    FUNC_WAIT.LOOP_WAIT(DIO_WAIT_MSG_PUSH);
+                    FUNC_WAIT.LOOP_WAIT(ref DIO_WAIT_MSG_PUSH);
                     FUNC_OUTPUT.CONSOLE(h, "EXIT_UI_MSG_WAIT_LOOP");
 
                     r = FUNC_URL.SEND_URL(xConn, URL_CMD.DIO_STATUS);
@@ -52,7 +52,7 @@ namespace EVVADEX.FLOW
 
                     DIO_WAIT_MSG_PUSH = false;
                     h.DIO_CALLBACK.Invoke(h.DIO_MANUAL_CALLBACK_USER_PARAM, UI_ACTION.RELEASE_INPUT_SW);
-                    FUNC_WAIT.LOOP_WAIT(DIO_WAIT_MSG_PUSH);
+                    FUNC_WAIT.LOOP_WAIT(ref DIO_WAIT_MSG_PUSH);
                     FUNC_OUTPUT.CONSOLE(h, "EXIT_UI_MSG_WAIT_LOOP");
 
                     r = FUNC_URL.SEND_URL(xConn, URL_CMD.DIO_STATUS);
@@ -62,7 +62,7 @@ namespace EVVADEX.FLOW
                     DIO_STATUS status_c = FUNC_DATA.DIO_STATUS(r);
                     FUNC_OUTPUT.CONSOLE(h, string.Format("DI   {0}", status_c.DI));
                     FUNC_OUTPUT.CONSOLE(h, string.Format("DO {0}", status_c.DO));
-                    return ((status_b.DI == status_c.DI)) ? STATUS.DI_1_DEFAULT_OK : STATUS.DI_MANUAL_CK_NG;
+                    return ((status_b.DI != status_c.DI)) ? STATUS.DI_1_DEFAULT_OK : STATUS.DI_MANUAL_CK_NG;
 
                 case DIO_MANUAL_CMD.DI4DO2:
                     r = FUNC_URL.SEND_URL(xConn, URL_CMD.DIO_OUTPUT, "0x03");
@@ -71,7 +71,7 @@ namespace EVVADEX.FLOW
 
                     FUNC_WAIT.DELAY(1000).Wait();
                     h.DIO_CALLBACK.Invoke(h.DIO_MANUAL_CALLBACK_USER_PARAM, UI_ACTION.BY_UI_DESIGN_INPUT);
-                    FUNC_WAIT.LOOP_WAIT(DIO_WAIT_MSG_PUSH);
+                    FUNC_WAIT.LOOP_WAIT(ref DIO_WAIT_MSG_PUSH);
 
 
                     r = FUNC_URL.SEND_URL(xConn, URL_CMD.DIO_STATUS);

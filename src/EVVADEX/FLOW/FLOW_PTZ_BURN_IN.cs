@@ -898,6 +898,7 @@ namespace EVVADEX.FLOW
             FUNC_URL.SEND_URL(xConnect, URL_CMD.PTZ_PRESET_SET, "2,0");
             FUNC_URL.SEND_URL(xConnect, URL_CMD.PTZ_PRESET_SET, "3,0");
             FUNC_URL.SEND_URL(xConnect, URL_CMD.PTZ_PRESET_SET, "4,0");
+            FUNC_URL.SEND_URL(xConnect, URL_CMD.PTZ_PRESET_SET, "5,0");
         }
         private static void RESTORE_SMOOTH(this CONNECT xConnect)
         {

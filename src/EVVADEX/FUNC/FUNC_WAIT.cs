@@ -15,7 +15,14 @@ namespace EVVADEX.FUNC
         public static Task DELAY(this int milliseconds)
         {
             var tcs = new TaskCompletionSource<object>();
-            new System.Threading.Timer(_ => tcs.SetResult(null)).Change(milliseconds, -1);
+            System.Threading.Timer timer = null;
+            // the callback holds the timer, so it is not collected before it fires, and disposes it then
+            timer = new System.Threading.Timer(_ =>
+            {
+                timer.Dispose();
+                tcs.SetResult(null);
+            });
+            timer.Change(milliseconds, -1);
             return tcs.Task;
         }
         #endregion
@@ -102,7 +109,7 @@ namespace EVVADEX.FUNC
             }
         }
 
-        public static void LOOP_WAIT(this bool stop)
+        public static void LOOP_WAIT(this ref bool stop)
         {
             while (true)
             {
