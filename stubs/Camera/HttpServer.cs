@@ -100,7 +100,7 @@ namespace Camera
                         body.Length);
                     var headBytes = Encoding.ASCII.GetBytes(head);
                     stream.Write(headBytes, 0, headBytes.Length);
-                    stream.Write(body, 0, body.Length);
+                    Send(stream, body);
                     stream.Flush();
                 }
             }
@@ -109,6 +109,25 @@ namespace Camera
                 Console.WriteLine("{0} http: {1}", _device.Ip, ex.Message);
             }
             if (after != null) after();
+        }
+
+        /// <summary>
+        /// An answer longer than 1 KB (a configuration file, a long log) goes out as a device's web
+        /// server passes on what its CGI writes: in pieces of whole lines, 1 KB at most, a moment apart.
+        /// </summary>
+        private static void Send(NetworkStream stream, byte[] body)
+        {
+            var start = 0;
+            while (body.Length - start > 1024)
+            {
+                var end = Array.LastIndexOf(body, (byte) '\n', start + 1023, 1024);
+                if (end == -1) break;
+                stream.Write(body, start, end + 1 - start);
+                stream.Flush();
+                Thread.Sleep(50);
+                start = end + 1;
+            }
+            stream.Write(body, start, body.Length - start);
         }
 
         private static Request Read(NetworkStream stream)

@@ -69,6 +69,7 @@ namespace IP_Utility.Tests
                 new Device(Family.LORVALIA, "10.77.0.72", 8072, "05"));
             devices[0].Set("VIDEO_CAMERA_NAME", "Backup-First");
             devices[1].Set("VIDEO_CAMERA_NAME", "Backup-Second");
+            devices[0].Set("VIDEO_GOP_LENGTH", "5", 3); // at the end of its long answer
             Lab.Search(devices);
             Lab.Select(devices);
             var dir = Backup(NewFolder());
@@ -79,6 +80,7 @@ namespace IP_Utility.Tests
             var first = File.ReadAllText(Path.Combine(dir, expected.First(f => f.Contains(devices[0].Mac.Replace(":", "")))));
             Assert.Contains("VIDEO_CAMERA_NAME=Backup-First", first);
             Assert.DoesNotContain("Backup-Second", first);
+            Assert.Contains("VIDEO_GOP_LENGTH=5", first);
             var second = File.ReadAllText(Path.Combine(dir, expected.First(f => f.Contains(devices[1].Mac.Replace(":", "")))));
             Assert.Contains("VIDEO_CAMERA_NAME=Backup-Second", second);
             Assert.All(devices, d => Assert.Equal(CText.IDS_ST_OK, Lab.Cell(d.Mac, VCol.Status)));

@@ -579,19 +579,19 @@ namespace IP_Utility.Function
 
         public static void SaveFile(TextReader reader, string saveName)
         {
-            if (reader.Equals(TextReader.Null))
+            if (reader.Equals(TextReader.Null) || reader.Equals(StreamReader.Null))
             {
                 return;
             }
             using (var streamWriter = new StreamWriter(saveName))
             {
-                while (reader.Peek() >= 0)
+                while (true)
                 {
                     var line =
                         reader.ReadLine();
                     if (line == null)
                     {
-                        continue;
+                        break;
                     }
                     streamWriter.WriteLine(line);
                 }

@@ -234,7 +234,7 @@ namespace IP_Utility.Function
                 using (StreamWriter sw = new StreamWriter(SaveName(ip, path)))
                 {
                     bool checkString = false;
-                    while (sr.Peek() >= 0)
+                    while (!sr.EndOfStream)
                     {
                         string str = sr.ReadLine();
                         if (str != null)
