@@ -44,8 +44,8 @@ namespace Camera
             Serial = prefix + Mac.Replace(":", "").Substring(6);
             Model = model ?? (p.Recorder ? prefix + "-" + p.Name : prefix + "-C" + p.Code);
             Firmware = firmware ?? p.FirmwareKey + "-V1.00.00";
-            if (Firmware.Length < 10 || Firmware.Length > 32)
-                throw new ArgumentException("firmware version of 10 to 32 characters expected: " + Firmware);
+            if (Firmware.Length < 1 || Firmware.Length > 32)
+                throw new ArgumentException("firmware version of 1 to 32 characters expected: " + Firmware);
             CenterFirmware = Bump(Firmware);
             Isp = p.IspTag == null ? null : "ISP-U-" + p.IspTag + "V1.00.00";
             Bootloader = "V1.00";

@@ -153,6 +153,40 @@ namespace IP_Utility.Tests
         }
 
         [Fact]
+        public void DownloadCenterReportsADeviceGoneBeforeItsDownload()
+        {
+            var d = Lab.Devices(new Device(Family.LORVALIA, "10.77.0.89", 80, "05"))[0];
+            Lab.Search(d);
+            Lab.Select(d);
+            var form = Open();
+            Lab.Ui(() =>
+            {
+                form.ItemBox.SelectedItem = CText.NEW_DOWNLOAD_CENTER;
+                form.ConfirmClick(null, EventArgs.Empty);
+            });
+            Assert.True(Lab.WaitFor(() => Lab.Cell(d.Mac, VCol.Status) == CText.NEW_DOWNLOAD_CENTER_GET_NEW_FW), "no new firmware found");
+            Lab.Stop(d);
+            Assert.True(Lab.WaitFor(() => form.IsDisposed || !form.Visible, 60), "the upgrade form stayed open");
+            Assert.Equal(CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, Lab.Cell(d.Mac, VCol.Status));
+        }
+
+        [Fact]
+        public void ShortFirmwareVersionBesideADeviceThatTakesAnIspImageIsNotSupported()
+        {
+            var devices = Lab.Devices(
+                new Device(Family.ZalvaRel, "10.77.0.80", 80, "04"),
+                new Device(Family.ENR, "10.77.0.79", 80, "31", firmware: "V2.0.1"));
+            Lab.Search(devices);
+            Lab.Select(devices);
+            CForm.Update = null;
+            CForm.Main.BeginInvoke((MethodInvoker)(() => CButon.OpenUpdate.PerformClick()));
+            Assert.True(Lab.WaitFor(() => CForm.Update != null && CForm.Update.Visible), "the upgrade form did not open");
+            Run((FormUpdate)CForm.Update, false, NewFolder("A1D-509-V1.90.00.upg"), FormUpdate.ItemFirmware, 30);
+            Assert.Equal(CText.IDS_ST_FINDFILE_FW, Lab.Cell(devices[0].Mac, VCol.Status));
+            Assert.Equal(CText.NEW_NOT_SUPPORT, Lab.Cell(devices[1].Mac, VCol.Status));
+        }
+
+        [Fact]
         public void UpgradeButtonOffersTheIspImageOnlyForADeviceThatTakesOne()
         {
             var devices = Lab.Devices(

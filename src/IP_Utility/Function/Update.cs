@@ -70,8 +70,8 @@ namespace IP_Utility.Function
                 if (CUrl.BadAccout(context, ip.ToString())) return Parameter.CText.IDS_ST_AUTH_FAIL;
                 var indexKeyOfName = context.IndexOf("input type=\"FILE\" name=", StringComparison.Ordinal);
                 if (indexKeyOfName == -1) return string.Empty;
-                var indexKeyOffValue = context.IndexOf("value=\"\"", StringComparison.Ordinal);
-                if (indexKeyOffValue == -1) indexKeyOffValue = context.IndexOf("value", StringComparison.Ordinal);
+                var indexKeyOffValue = context.IndexOf("value=\"\"", indexKeyOfName, StringComparison.Ordinal);
+                if (indexKeyOffValue == -1) indexKeyOffValue = context.IndexOf("value", indexKeyOfName, StringComparison.Ordinal);
                 if (indexKeyOffValue == -1) return Parameter.CText.NEW_NOT_SUPPORT; //A0->26
                 if (context.Length <= indexKeyOfName + 24)
                     return Parameter.CText.NEW_NOT_SUPPORT; //A0->26

@@ -46,7 +46,7 @@ namespace IP_Utility.Function
                     int _port = (int)(Data.QGet(mac, "DEVICE_PORT", true));
                     string _deviceversion = (string)(Data.QGet(mac, "DEVICE_FIRMWARE_VERSION", false));
                     CONNECT _c = new CONNECT(Default.H, _deviceip, _port, 1, Default.CUser, Default.CPwd);
-                    
+                    if (_deviceversion.Length < 10) continue;
                     string _filepath = XData.GetLastFile(o.File, _deviceversion.Substring(0, 10), ".upg");
                     Console.WriteLine("GET LAST FILE = {0}", _filepath);
                     string filename = EVVADEX.FUNC.FUNC_DATA.GetNameFormPath(_filepath);
@@ -350,6 +350,7 @@ namespace IP_Utility.Function
                             Stream stream = response.GetResponseStream();
                             StreamReader reader1 = new StreamReader(stream);
                             string html = reader1.ReadToEnd();
+                            response.Close();
                             Console.WriteLine(html);
 
                             if (html.IndexOf("ERROR", StringComparison.Ordinal) != -1)
@@ -372,6 +373,7 @@ namespace IP_Utility.Function
                         }
                         catch (Exception ex)
                         {
+                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, 41);
                         }
                     }
                 });
@@ -388,7 +390,7 @@ namespace IP_Utility.Function
             if (!System.IO.File.Exists(newfw)) return false;
 
             bool ok = false;
-            string platform = oldfw.Substring(0, 10);
+            string platform = oldfw.Substring(0, Math.Min(10, oldfw.Length));
             Console.WriteLine("Fw Rule = {0}", platform);
 
             ok = newfw.IndexOf("A1D", StringComparison.Ordinal) == -1 || newfw.IndexOf(platform, StringComparison.Ordinal) != -1;
