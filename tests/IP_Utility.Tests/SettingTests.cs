@@ -56,6 +56,10 @@ namespace IP_Utility.Tests
                 Assert.Equal("1,1,4,2,02:00,7,2,10,15,03:00", d.Get("DAYLIGHT_SAVING_CONFIG"));
                 Assert.Equal(CText.IDS_ST_OK_GLOBAL, Lab.Cell(d.Mac, VCol.Status));
             }
+            // a zone whose name has a hyphen after its offset, as Windows names some
+            Lab.Ui(() => CComboBox.TimeZone.SelectedIndex = CComboBox.TimeZone.Items.Add("(UTC+07:00) Barnaul, Gorno-Altaysk"));
+            Apply();
+            Assert.All(devices, d => Assert.Equal("2,10.77.0.5,21600,+07", d.Get("DATE_CONFIG")));
         }
 
         [Fact]
@@ -63,7 +67,12 @@ namespace IP_Utility.Tests
         {
             var pir = new Device(Family.ZalvaRel, "10.77.0.93", 80, "02");
             var dome = new Device(Family.LORVALIA, "10.77.0.94", 80, "0F");
-            Open(Lab.Devices(pir, dome));
+            var gone = new Device(Family.ZalvaRel, "10.77.0.90", 80, "02"); // listed before pir, off the network when the window opens
+            Lab.Search(Lab.Devices(gone, pir, dome));
+            Lab.Select(gone, pir, dome);
+            Lab.Stop(gone);
+            CForm.Main.BeginInvoke((Action)(() => CButon.OpenSetting.PerformClick()));
+            Assert.True(Lab.WaitFor(() => CForm.Setting != null && CForm.Setting.Visible), "the settings window did not open");
             Lab.Ui(() =>
             {
                 Click("pictureBox_page2_checkbox");

@@ -134,7 +134,7 @@ namespace IP_Utility.Function
             var idx1 = disp.IndexOf("+", StringComparison.Ordinal);
             if (idx1 != -1) tz = disp.Substring(idx1, Math.Min(6, disp.Length - idx1)).Replace(":00", "");
             var idx2 = disp.IndexOf("-", StringComparison.Ordinal);
-            if (idx2 != -1) tz = disp.Substring(idx2, Math.Min(6, disp.Length - idx2)).Replace(":00", "");
+            if (idx2 != -1 && (idx1 == -1 || idx2 < idx1)) tz = disp.Substring(idx2, Math.Min(6, disp.Length - idx2)).Replace(":00", "");
             //--
             string datecmd;
             if (CStatus.TimeServer)

@@ -30,8 +30,8 @@ namespace IP_Utility.Function
                 if (cmds != null && cmds.Count == 0)
                 {
                     Console.WriteLine(@"NO ADD DO SINGLE");
-                    var cgi = Parameter.CComboBox.XUrlCgi.Text.ToLower();
-                    var cmd = Parameter.CTextBox.XUrlCmd.Text.ToString();
+                    var cgi = (string)Parameter.CForm.Main.Invoke((Func<string>)(() => Parameter.CComboBox.XUrlCgi.Text.ToLower()));
+                    var cmd = (string)Parameter.CForm.Main.Invoke((Func<string>)(() => Parameter.CTextBox.XUrlCmd.Text.ToString()));
                     if (cmd == string.Empty) return;
                     using (var reader = CUrl.Urlcmd(ip, port, cgi, cmd))
                         if(CUrl.CheckError(ip, reader))

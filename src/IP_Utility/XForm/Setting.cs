@@ -93,6 +93,7 @@ namespace IP_Utility.XForm
             // Relative center
             e.Graphics.DrawRectangle(greenPen, e.ClipRectangle.Left, e.ClipRectangle.Top,
                 e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
+            greenPen.Dispose();
             // Control default function, DO NOT DELETE !
             OnPaint(e);
         }
@@ -202,7 +203,7 @@ namespace IP_Utility.XForm
                     {
                         if (streamReader == StreamReader.Null)
                         {
-                            return;
+                            continue;
                         }
 
                         while (streamReader.Peek() >= 0)
