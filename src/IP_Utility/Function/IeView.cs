@@ -21,10 +21,7 @@ namespace IP_Utility.Function
             if (G.Web.Document == null) return;
             CDataGridView.View.Cursor = Cursors.WaitCursor;
             var objArray = new object[] { address, port, account, enr ? XData.EncodeTo64(string.Format("{0}:{1}", account, pwd)) : pwd };
-            if (G.Web.InvokeRequired)
-                G.Web.BeginInvoke(new MethodInvoker(() => G.Web.Document.InvokeScript(enr ? "ENR_click_link" : "click_link", objArray)));
-            else
-                G.Web.Document.InvokeScript(enr ? "ENR_click_link" : "click_link", objArray);
+            G.Web.Document.InvokeScript(enr ? "ENR_click_link" : "click_link", objArray);
             Console.WriteLine("Open IE => {0}:{1}", address, port);
             CDataGridView.View.Cursor = Cursors.Default;
         }
