@@ -104,6 +104,14 @@ namespace IP_Utility.Tests
             Assert.True(Lab.WaitFor(() => Lab.Row("10.77.0.67") != null), "the failure was not listed");
             Assert.Equal("32", Lab.Cell("10.77.0.67", VCol.Code));
             Assert.True(WaitWindowClosed(), "the wait window stayed open");
+
+            // a host that never answers a connect (what is sent to it goes to a MAC that nobody has): the check gives up, the program goes on
+            using (var ip = System.Diagnostics.Process.Start("ip", "neigh replace 10.77.0.58 lladdr 02:00:00:00:00:58 dev lab0 nud permanent")) ip.WaitForExit();
+            TypeAddress("10.77.0.58", 80);
+            Lab.Ui(() => MDevice.Add(null, EventArgs.Empty));
+            Assert.True(Lab.WaitFor(() => Lab.Row("10.77.0.58") != null), "the failure was not listed");
+            Thread.Sleep(1000); // the connect still pending ends once its socket is closed
+            Assert.Equal("32", Lab.Cell("10.77.0.58", VCol.Code));
         }
 
         [Fact]

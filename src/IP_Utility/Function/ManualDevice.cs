@@ -345,7 +345,8 @@ namespace IP_Utility.Function
                 }
                 finally
                 {
-                    waithandle.Close();
+                    // a connect still pending sets this handle when it ends: closed now, that set throws and ends the program
+                    if (asyncresult.IsCompleted) waithandle.Close();
                 }
             }
             return returnValue;
