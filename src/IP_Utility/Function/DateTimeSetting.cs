@@ -10,21 +10,21 @@ namespace IP_Utility.Function
 {
     class DateTimeSavingFormat
     {
-        public bool A { get; set; }
-        public int B1 { get; set; }
-        public int C1 { get; set; }
-        public int D1 { get; set; }
-        public string E1 { get; set; }
-        public int F1 { get; set; }
-        public int B2 { get; set; }
-        public int C2 { get; set; }
-        public int D2 { get; set; }
-        public string E2 { get; set; }
-        public int F2 { get; set; }
-        public bool Ta { get; set; }
-        public string Tb { get; set; }
-        public string Tc { get; set; }
-        public string Td { get; set; }
+        public bool TimeSaving { get; set; }
+        public int StartType { get; set; }
+        public int StartMonth { get; set; }
+        public int StartWeek { get; set; }
+        public string StartTime { get; set; }
+        public int StartDay { get; set; }
+        public int EndType { get; set; }
+        public int EndMonth { get; set; }
+        public int EndWeek { get; set; }
+        public string EndTime { get; set; }
+        public int EndDay { get; set; }
+        public bool TimeServer { get; set; }
+        public string ServerIpOrDate { get; set; }
+        public string CycleOrTime { get; set; }
+        public string TimeZone { get; set; }
     }
 
     class DateTimeSetting
@@ -140,17 +140,17 @@ namespace IP_Utility.Function
             if (CStatus.TimeServer)
             {
                 string sip = $"{CTextBox.DIp1.Text}.{CTextBox.DIp2.Text}.{CTextBox.DIp3.Text}.{CTextBox.DIp4.Text}";
-                int utc;
+                int syncSec;
                 switch (CComboBox.SntpUpdate.SelectedIndex)
                 {
-                    default: utc = 300; break;
-                    case 1: utc = 3600; break;
-                    case 2: utc = 21600; break;
-                    case 3: utc = 43200; break;
-                    case 4: utc = 86400; break;
+                    default: syncSec = 300; break;
+                    case 1: syncSec = 3600; break;
+                    case 2: syncSec = 21600; break;
+                    case 3: syncSec = 43200; break;
+                    case 4: syncSec = 86400; break;
                 }
                 //--
-                datecmd = $"2,{sip},{utc},{tz}";
+                datecmd = $"2,{sip},{syncSec},{tz}";
             }
             else
             {

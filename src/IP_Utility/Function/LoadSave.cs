@@ -32,83 +32,83 @@ namespace IP_Utility.Function
             string date3 = date1.Attribute("TimeSaving").Value; 
             
             var date =date2.Split(',');
-            data.Ta = date[0].Equals("2");
-            data.Tb = date[1].Replace("0000", "");
-            data.Tc = date[2];
-            data.Td = date[3];
+            data.TimeServer = date[0].Equals("2");
+            data.ServerIpOrDate = date[1].Replace("0000", "");
+            data.CycleOrTime = date[2];
+            data.TimeZone = date[3];
             
 
 
             string[] time = date3.Split(',');
 
-            int bri1_1= 1;
-            int sat1_1= 1;
-            int bri2_1= 1;
-            int bri1_2= 0;
-            int cont1_1= 0;
+            int endType= 1;
+            int endMonth= 1;
+            int endWeek= 1;
+            int startDay= 0;
+            int endDay= 0;
 
             
 
-            int blcX;
-            int.TryParse(time[1], out blcX);
-            int hueX;
-            int.TryParse(time[2], out hueX);
-            int brightnessX;
-            int.TryParse(time[3], out brightnessX);
-            string ae2=null;
-            string af1=time[4];
+            int startType;
+            int.TryParse(time[1], out startType);
+            int startMonth;
+            int.TryParse(time[2], out startMonth);
+            int startWeek;
+            int.TryParse(time[3], out startWeek);
+            string endTime=null;
+            string startTime=time[4];
          
             if(time.Length==11)
             {
-                int.TryParse(time[5], out bri1_2);
-                int.TryParse(time[6], out bri1_1);
-                int.TryParse(time[7], out sat1_1);
-                int.TryParse(time[8], out bri2_1);
-                ae2 = time[9];
-                int.TryParse(time[10], out cont1_1);
+                int.TryParse(time[5], out startDay);
+                int.TryParse(time[6], out endType);
+                int.TryParse(time[7], out endMonth);
+                int.TryParse(time[8], out endWeek);
+                endTime = time[9];
+                int.TryParse(time[10], out endDay);
             }
 
             if(time.Length==10)
             {
-                if(int.TryParse(time[9], out cont1_1))
+                if(int.TryParse(time[9], out endDay))
                 {
-                    int.TryParse(time[5], out bri1_1);
-                    int.TryParse(time[6], out sat1_1);
-                    int.TryParse(time[7], out bri2_1);
-                    ae2 = time[8];
+                    int.TryParse(time[5], out endType);
+                    int.TryParse(time[6], out endMonth);
+                    int.TryParse(time[7], out endWeek);
+                    endTime = time[8];
                 }
                 else
                 {
-                    int.TryParse(time[5], out bri1_2);
-                    int.TryParse(time[6], out bri1_1);
-                    int.TryParse(time[7], out sat1_1);
-                    int.TryParse(time[8], out bri2_1);
-                    ae2 = time[9];
+                    int.TryParse(time[5], out startDay);
+                    int.TryParse(time[6], out endType);
+                    int.TryParse(time[7], out endMonth);
+                    int.TryParse(time[8], out endWeek);
+                    endTime = time[9];
                 }              
 
             }
 
             if(time.Length==9)
             {
-                int.TryParse(time[5], out bri1_1);
-                int.TryParse(time[6], out sat1_1);
-                int.TryParse(time[7], out bri2_1);
-                ae2 = time[8];
+                int.TryParse(time[5], out endType);
+                int.TryParse(time[6], out endMonth);
+                int.TryParse(time[7], out endWeek);
+                endTime = time[8];
             }
 
             CStatus.TimeSaving = time[0].Equals("1");
           
-            data.A = CStatus.TimeSaving; 
-            data.B1 = blcX - 1;
-            data.B2 = bri1_1 - 1;
-            data.C1 = hueX - 1;
-            data.C2 = sat1_1 - 1;
-            data.D1 = brightnessX - 1;
-            data.D2 = bri2_1 - 1;
-            data.E1 = af1;
-            data.E2 = ae2;
-            data.F1 = bri1_2.Equals(7) ? 0 : bri1_2;
-            data.F2 = cont1_1.Equals(7) ? 0 : cont1_1;
+            data.TimeSaving = CStatus.TimeSaving; 
+            data.StartType = startType - 1;
+            data.EndType = endType - 1;
+            data.StartMonth = startMonth - 1;
+            data.EndMonth = endMonth - 1;
+            data.StartWeek = startWeek - 1;
+            data.EndWeek = endWeek - 1;
+            data.StartTime = startTime;
+            data.EndTime = endTime;
+            data.StartDay = startDay.Equals(7) ? 0 : startDay;
+            data.EndDay = endDay.Equals(7) ? 0 : endDay;
 
 
             return data;

@@ -86,24 +86,24 @@ namespace IP_Utility.XForm
             var saving = LoadSave.LoadSetting1();
             if (saving != null)
             {
-                comboBox_saving_s_type.SelectedIndex = saving.B1;
-                comboBox_saving_s_mon.SelectedIndex = saving.C1;
-                comboBox_saving_s_week.SelectedIndex = saving.D1;
-                comboBox_saving_s_time.Text = saving.E1;
-                comboBox_saving_s_day.SelectedIndex = saving.F1;
+                comboBox_saving_s_type.SelectedIndex = saving.StartType;
+                comboBox_saving_s_mon.SelectedIndex = saving.StartMonth;
+                comboBox_saving_s_week.SelectedIndex = saving.StartWeek;
+                comboBox_saving_s_time.Text = saving.StartTime;
+                comboBox_saving_s_day.SelectedIndex = saving.StartDay;
 
-                comboBox_saving_e_type.SelectedIndex = saving.B2;
-                comboBox_saving_e_mon.SelectedIndex = saving.C2;
-                comboBox_saving_e_week.SelectedIndex = saving.D2;
-                comboBox_saving_e_time.Text = saving.E2;
-                comboBox_saving_e_day.SelectedIndex = saving.F2;
+                comboBox_saving_e_type.SelectedIndex = saving.EndType;
+                comboBox_saving_e_mon.SelectedIndex = saving.EndMonth;
+                comboBox_saving_e_week.SelectedIndex = saving.EndWeek;
+                comboBox_saving_e_time.Text = saving.EndTime;
+                comboBox_saving_e_day.SelectedIndex = saving.EndDay;
 
-                pictureBox_page1_timesaving.Image = (saving.A ? Resources.Check : Resources.UnCheck);
-                tableLayoutPanel_timesaving.Visible = saving.A;
+                pictureBox_page1_timesaving.Image = (saving.TimeSaving ? Resources.Check : Resources.UnCheck);
+                tableLayoutPanel_timesaving.Visible = saving.TimeSaving;
 
-                if (saving.Ta)
+                if (saving.TimeServer)
                 {
-                    var array = saving.Tb.Split('.');
+                    var array = saving.ServerIpOrDate.Split('.');
                     if (array.Length > 0)
                     {
                         textBox_ip1.Text = array[0];
@@ -120,7 +120,7 @@ namespace IP_Utility.XForm
                     {
                         textBox_ip4.Text = array[3];
                     }
-                    comboBox_cycle.SelectedIndex = Math.Max(0, Array.IndexOf(new[] { "300", "3600", "21600", "43200", "86400" }, saving.Tc));
+                    comboBox_cycle.SelectedIndex = Math.Max(0, Array.IndexOf(new[] { "300", "3600", "21600", "43200", "86400" }, saving.CycleOrTime));
 
                     panel_timeserver.Visible = true;
                     comboBox_cycle.Visible = true;
@@ -135,14 +135,14 @@ namespace IP_Utility.XForm
                 {
                     int month, day, year, hour, minute, second;
 
-                    int.TryParse(saving.Tb.Substring(0, 2), out month);
-                    int.TryParse(saving.Tb.Substring(2, 2), out day);
-                    int.TryParse(saving.Tb.Substring(4, 4), out year);
+                    int.TryParse(saving.ServerIpOrDate.Substring(0, 2), out month);
+                    int.TryParse(saving.ServerIpOrDate.Substring(2, 2), out day);
+                    int.TryParse(saving.ServerIpOrDate.Substring(4, 4), out year);
                     dateTimePicker1.Value = new DateTime(year, month, day);
 
-                    int.TryParse(saving.Tc.Substring(0, 2), out hour);
-                    int.TryParse(saving.Tc.Substring(3, 2), out minute);
-                    int.TryParse(saving.Tc.Substring(6, 2), out second);
+                    int.TryParse(saving.CycleOrTime.Substring(0, 2), out hour);
+                    int.TryParse(saving.CycleOrTime.Substring(3, 2), out minute);
+                    int.TryParse(saving.CycleOrTime.Substring(6, 2), out second);
                     dateTimePicker2.Value = new DateTime(year, month, day, hour, minute, second);
 
                     panel_timeserver.Visible = false;
@@ -157,17 +157,17 @@ namespace IP_Utility.XForm
                     CStatus.TimeServer = false;
                 }
 
-                radioButtonTimeAuto.Checked = saving.Ta;
-                radioButtonTimeManual.Checked = !saving.Ta;
+                radioButtonTimeAuto.Checked = saving.TimeServer;
+                radioButtonTimeManual.Checked = !saving.TimeServer;
 
                 string localZone = TimeZoneInfo.Local.ToString();
-                if (localZone.IndexOf(saving.Td, StringComparison.Ordinal) != -1)
+                if (localZone.IndexOf(saving.TimeZone, StringComparison.Ordinal) != -1)
                 {
                     comboBox_zone.SelectedItem = localZone;
                 }
                 else
                 {
-                    foreach (var zone in comboBox_zone.Items.Cast<object>().Where(item => item.ToString().IndexOf(saving.Td, StringComparison.Ordinal) != -1))
+                    foreach (var zone in comboBox_zone.Items.Cast<object>().Where(item => item.ToString().IndexOf(saving.TimeZone, StringComparison.Ordinal) != -1))
                     {
                         comboBox_zone.SelectedItem = zone;
                     }
