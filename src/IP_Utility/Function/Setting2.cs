@@ -10,9 +10,9 @@ namespace IP_Utility.Function
 {
     static class Setting2
     {
-        public static void Run(MontionFormat o, MontionFormat x)
+        public static void Run(MontionFormat motion, MontionFormat redLine)
         {
-            if (o == null) return;
+            if (motion == null) return;
             //--
             Parallel.ForEach(Data.Select("DEVICE_WAN_IP", true), Default.ParallelMax, sip =>
             {
@@ -25,14 +25,14 @@ namespace IP_Utility.Function
                 //--
                 //--
                 // red line
-                var szen = new System.Collections.Generic.List<int>();
-                var stime = new System.Collections.Generic.List<int>();
-                var sx = new System.Collections.Generic.List<int>();
-                var sy = new System.Collections.Generic.List<int>();
+                var oldSx = new System.Collections.Generic.List<int>();
+                var oldEy = new System.Collections.Generic.List<int>();
+                var oldSy = new System.Collections.Generic.List<int>();
+                var oldEx = new System.Collections.Generic.List<int>();
                 if (platform.Equals("02") || platform.Equals("03"))
-                    SendRedLine(ip, port, x.Enable1, x.Sen1, x.Sec1);
+                    SendRedLine(ip, port, redLine.Enable1, redLine.Sen1, redLine.Sec1);
                 //--
-                if (o.Old1 || o.Old2 || o.Old3)
+                if (motion.Old1 || motion.Old2 || motion.Old3)
                 {
                     using (StreamReader sr = CUrl.MOTION_CONFIG(ip, port))
                     {
@@ -42,38 +42,38 @@ namespace IP_Utility.Function
                             string strSplit = sr.ReadLine();
                             if (strSplit != null)
                             {
-                                string strRead = strSplit.Trim('\x0020', '\r', '\n');
+                                string strRead = strSplit.Trim(' ', '\r', '\n');
                                 Console.WriteLine(strRead);
                                 if (strRead.IndexOf("ERROR", StringComparison.Ordinal) != -1)
                                 {
                                     for (int i = 0; i < 3; i++)
                                     {
-                                        szen.Add(0);
-                                        sx.Add(0);
-                                        sy.Add(0);
-                                        stime.Add(0);
+                                        oldSx.Add(0);
+                                        oldSy.Add(0);
+                                        oldEx.Add(0);
+                                        oldEy.Add(0);
                                     }
                                     break;
                                 }
                                 //--
-                                string[] thespl = strRead.Split(',');
-                                int cx, cy, mtime, tmsen;
-                                int.TryParse(thespl[2], out cx);
-                                int.TryParse(thespl[3], out cy);
-                                int.TryParse(thespl[4], out mtime);
-                                int.TryParse(thespl[5], out tmsen);
-                                szen.Add(cx);
-                                sx.Add(cy);
-                                sy.Add(mtime);
-                                stime.Add(tmsen);
+                                string[] parts = strRead.Split(',');
+                                int startX, startY, endX, endY;
+                                int.TryParse(parts[2], out startX);
+                                int.TryParse(parts[3], out startY);
+                                int.TryParse(parts[4], out endX);
+                                int.TryParse(parts[5], out endY);
+                                oldSx.Add(startX);
+                                oldSy.Add(startY);
+                                oldEx.Add(endX);
+                                oldEy.Add(endY);
                             }
                         }
                     }
                 }
                 //--
-                int dx = 1; // video resolution set
-                int dy = 1; // video resolution set
-                if (o.AllV1 || o.AllV2 || o.AllV3)
+                int width = 1; // video resolution set
+                int height = 1; // video resolution set
+                if (motion.AllV1 || motion.AllV2 || motion.AllV3)
                 {
                     using (StreamReader sr = CUrl.V2_VIDEO_RESOLUTION(ip, port))
                     {
@@ -84,60 +84,60 @@ namespace IP_Utility.Function
                                 string strSplit = sr.ReadLine();
                                 if (strSplit != null)
                                 {
-                                    string strRead = strSplit.Trim('\x0020', '\r', '\n');
+                                    string strRead = strSplit.Trim(' ', '\r', '\n');
                                     Console.WriteLine(strRead);
                                     //--
-                                    string[] thespl =
+                                    string[] parts =
                                         strRead.Replace("V2_VIDEO_RESOLUTION=", "").Replace("'", "").Split('x');
-                                    int.TryParse(thespl[0], out dx);
-                                    int.TryParse(thespl[1], out dy);
+                                    int.TryParse(parts[0], out width);
+                                    int.TryParse(parts[1], out height);
                                 }
                             }
                         }
                     }
                 }
                 //--
-                int px = o.Sx1;
-                int py = o.Sy1;
-                int ex = o.Ex1;
-                int ey = o.Ey1;
-                if (o.AllV1)
+                int px = motion.Sx1;
+                int py = motion.Sy1;
+                int ex = motion.Ex1;
+                int ey = motion.Ey1;
+                if (motion.AllV1)
                 {
-                    px = 0; py = 0; ex = dx - 1; ey = dy - 1;
+                    px = 0; py = 0; ex = width - 1; ey = height - 1;
                 }
-                if (o.Old1)
+                if (motion.Old1)
                 {
-                    px = szen.ElementAt(0); py = sx.ElementAt(0); ex = sy.ElementAt(0); ey = stime.ElementAt(0);
+                    px = oldSx.ElementAt(0); py = oldSy.ElementAt(0); ex = oldEx.ElementAt(0); ey = oldEy.ElementAt(0);
                 }
-                SendUrl(ip, port, 1, o.Enable1, px, py, ex, ey, o.Sen1, o.Sec1, o.Size1);
+                SendUrl(ip, port, 1, motion.Enable1, px, py, ex, ey, motion.Sen1, motion.Sec1, motion.Size1);
                 //--
-                px = o.Sx2;
-                py = o.Sy2;
-                ex = o.Ex2;
-                ey = o.Ey2;
-                if (o.AllV2)
+                px = motion.Sx2;
+                py = motion.Sy2;
+                ex = motion.Ex2;
+                ey = motion.Ey2;
+                if (motion.AllV2)
                 {
-                    px = 0; py = 0; ex = dx - 1; ey = dy - 1;
+                    px = 0; py = 0; ex = width - 1; ey = height - 1;
                 }
-                if (o.Old2)
+                if (motion.Old2)
                 {
-                    px = szen.ElementAt(1); py = sx.ElementAt(1); ex = sy.ElementAt(1); ey = stime.ElementAt(1);
+                    px = oldSx.ElementAt(1); py = oldSy.ElementAt(1); ex = oldEx.ElementAt(1); ey = oldEy.ElementAt(1);
                 }
-                SendUrl(ip, port, 2, o.Enable2, px, py, ex, ey, o.Sen2, o.Sec2, o.Size2);
+                SendUrl(ip, port, 2, motion.Enable2, px, py, ex, ey, motion.Sen2, motion.Sec2, motion.Size2);
                 //--
-                px = o.Sx3;
-                py = o.Sy3;
-                ex = o.Ex3;
-                ey = o.Ey3;
-                if (o.AllV3)
+                px = motion.Sx3;
+                py = motion.Sy3;
+                ex = motion.Ex3;
+                ey = motion.Ey3;
+                if (motion.AllV3)
                 {
-                    px = 0; py = 0; ex = dx - 1; ey = dy - 1;
+                    px = 0; py = 0; ex = width - 1; ey = height - 1;
                 }
-                if (o.Old3)
+                if (motion.Old3)
                 {
-                    px = szen.ElementAt(2); py = sx.ElementAt(2); ex = sy.ElementAt(2); ey = stime.ElementAt(2);
+                    px = oldSx.ElementAt(2); py = oldSy.ElementAt(2); ex = oldEx.ElementAt(2); ey = oldEy.ElementAt(2);
                 }
-                SendUrl(ip, port, 3, o.Enable3, px, py, ex, ey, o.Sen3, o.Sec3, o.Size3);
+                SendUrl(ip, port, 3, motion.Enable3, px, py, ex, ey, motion.Sen3, motion.Sec3, motion.Size3);
             });
         }
 
