@@ -15,7 +15,7 @@ namespace IP_Utility.Function
             var info = (AdvInfoFormat)data;
             var report = new Report();
 
-            var isAccount = false;
+            var isBadAccount = false;
             var isDeviceNotFound = false;
             using(var sr = CUrl.VIDEO_CAMERA_NAME(ip, port, 1))
             {
@@ -33,20 +33,20 @@ namespace IP_Utility.Function
                             continue;
                         }
 
-                        isAccount = CUrl.BadAccout(str, ip.ToString());
+                        isBadAccount = CUrl.BadAccout(str, ip.ToString());
                         var txt = str.Trim(' ', '\r', '\n');
-                        var data1 = txt.Replace("VIDEO_CAMERA_NAME=", "").Replace("'", "");
-                        if(data1.IndexOf("ERROR", StringComparison.Ordinal) != -1)
+                        var name = txt.Replace("VIDEO_CAMERA_NAME=", "").Replace("'", "");
+                        if(name.IndexOf("ERROR", StringComparison.Ordinal) != -1)
                         {
-                            data1 = "";
+                            name = "";
                         }
-                        report.Text = string.Format("{0}\n", data1);
+                        report.Text = string.Format("{0}\n", name);
                         break;
                     }
                 }
             }
 
-            if(isAccount || isDeviceNotFound)
+            if(isBadAccount || isDeviceNotFound)
             {
                 return report;
             }

@@ -233,7 +233,7 @@ namespace IP_Utility.Function
                 }
                 using (StreamWriter sw = new StreamWriter(SaveName(ip, path)))
                 {
-                    bool checkString = false;
+                    bool badAccount = false;
                     while (!sr.EndOfStream)
                     {
                         string str = sr.ReadLine();
@@ -241,13 +241,13 @@ namespace IP_Utility.Function
                         {
                             if (CUrl.BadAccout(str, ip.ToString()))
                             {
-                                checkString = true;
+                                badAccount = true;
                                 break;
                             }
                             sw.WriteLine(str);
                         }
                     }
-                    if (!checkString)
+                    if (!badAccount)
                     {
                         Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",
                             CText.IDS_ST_OK, (int)CText.IDS_ST_OK_COLR);
