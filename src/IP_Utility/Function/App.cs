@@ -27,7 +27,7 @@ namespace IP_Utility.Function
             if(CForm.ChangeIp == null || !windows.Name.Equals(CForm.ChangeIp.Name))
             {
                 var data = Data.Select("CMD_RETURN", true);
-                var contain = data.Any(code => code.Equals(37.ToString()));
+                var contain = data.Any(code => code.Equals(Code.IDS_ST_IPCONFLICT.ToString()));
                 if(contain)
                 {
                     windows = new SimpleMBox();

@@ -517,7 +517,7 @@ namespace IP_Utility.Function
                     FilterText = ip,
                     SelectField = "DEVICE_STATUS_REPORT",
                     Text = Parameter.CText.IDS_ST_AUTH_FAIL,
-                    Code = 6
+                    Code = Parameter.Code.IDS_ST_AUTH_FAIL
                 };
             Function.Data.Update(report);
             return true;
@@ -538,7 +538,7 @@ namespace IP_Utility.Function
                     FilterText = ip,
                     SelectField = "DEVICE_STATUS_REPORT",
                     Text = Parameter.CText.IDS_ST_TCP_FAIL,
-                    Code = 5
+                    Code = Parameter.Code.IDS_ST_TCP_FAIL
                 };
             Function.Data.Update(report);
             Function.Data.QCheckSelect(ip, false);
@@ -571,7 +571,7 @@ namespace IP_Utility.Function
                 }
                 Function.Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",
                                       Parameter.CText.IDS_ST_URLSET_FAIL,
-                                      44);
+                                      Parameter.Code.IDS_ST_URLSET_FAIL);
                 break;
             }
             return true;

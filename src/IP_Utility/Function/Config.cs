@@ -192,15 +192,15 @@ namespace IP_Utility.Function
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                         CText.IDS_ST_OK, (int)CText.IDS_ST_OK_COLR);
                     break;
-                case 23:
+                case Code.IDS_ST_UPLOAD_FAIL:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                        CText.IDS_ST_UPLOAD_FAIL, (int)CText.IDS_ST_UPLOAD_FAIL_COLR);
                     break;
-                case 13:
+                case Code.IDS_ST_UPLOAD_TM:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                        CText.IDS_ST_UPLOAD_TM, (int)CText.IDS_ST_UPLOAD_TM_COLR);
                     break;
-                case 6:
+                case Code.IDS_ST_AUTH_FAIL:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                        CText.IDS_ST_AUTH_FAIL, (int)CText.IDS_ST_AUTH_FAIL_COLR);
                     break;

@@ -105,7 +105,7 @@ namespace IP_Utility.Function
             {
                 row.DefaultCellStyle.ForeColor = Color.Gray;
                 row.Cells["DEVICE_STATUS_REPORT"].Value = CText.IDS_ST_IPCONFLICT;
-                row.Cells["CMD_RETURN"].Value = 37;
+                row.Cells["CMD_RETURN"].Value = Code.IDS_ST_IPCONFLICT;
             }
             else
             {

@@ -187,7 +187,7 @@ namespace IP_Utility.Function
                 //--
                 if (G.NoAdvInfo.Contains(platform))
                 {
-                    Data.QUpdate(sip, "DEVICE_STATUS_REPORT", CText.NEW_NOT_SUPPORT, 26);
+                    Data.QUpdate(sip, "DEVICE_STATUS_REPORT", CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                     return;
                 }
                 using (StreamReader sr = CUrl.DAYLIGHT_SAVING_CONFIG(ip, port, o.Savingcmd))

@@ -939,7 +939,7 @@ namespace IP_Utility.Function
                         G.Mip.Add(a1);
                         int a2;
                         int.TryParse(temp_data.Attribute("Port").Value, out a2);
-                        var device = new RowViewFormat { Ip = a1, Port = a2, Status = CText.IDS_ST_MANUALADD_OK,Code=31 };
+                        var device = new RowViewFormat { Ip = a1, Port = a2, Status = CText.IDS_ST_MANUALADD_OK,Code=Code.IDS_ST_MANUALADD_OK };
 
                         if (MDevice.ConnectCheck(IPAddress.Parse(a1), a2))
                         {
@@ -949,13 +949,13 @@ namespace IP_Utility.Function
                         else
                         {
                             device.Status = CText.IDS_ST_TCP_FAIL;
-                            device.Code = 5;
+                            device.Code = Code.IDS_ST_TCP_FAIL;
      
                             lock (G.Lip)
                             {
                                 if (G.Lip.Contains(device.Ip))
                                 {
-                                    Data.QUpdate(device.Ip, "DEVICE_STATUS_REPORT", CText.IDS_ST_TCP_FAIL, 5);
+                                    Data.QUpdate(device.Ip, "DEVICE_STATUS_REPORT", CText.IDS_ST_TCP_FAIL, Code.IDS_ST_TCP_FAIL);
                                 }
                                 else
                                 {

@@ -45,7 +45,7 @@ namespace IP_Utility.Function
                 if (ConnectCheck(ip.Ip, ip.Port))
                 {
                     row.Status = CText.IDS_ST_MANUALADD_OK;
-                    row.Code = 31;
+                    row.Code = Code.IDS_ST_MANUALADD_OK;
                     try
                     {
                         GetDevice(row);
@@ -58,11 +58,11 @@ namespace IP_Utility.Function
                 else
                 {
                     row.Status = CText.IDS_ST_MANUALADD_FAIL;
-                    row.Code = 32;
+                    row.Code = Code.IDS_ST_MANUALADD_FAIL;
                     lock (G.Lip)
                     {
                         if (G.Lip.Contains(row.Ip)) Data.QUpdate(row.Ip, "DEVICE_STATUS_REPORT",
-                            CText.IDS_ST_MANUALADD_FAIL, 32);
+                            CText.IDS_ST_MANUALADD_FAIL, Code.IDS_ST_MANUALADD_FAIL);
                         else Data.RowAdd(row);
                     }
                 }
@@ -159,7 +159,7 @@ namespace IP_Utility.Function
                 if (sr.Equals(StreamReader.Null))
                 {
                     o.Status = CText.IDS_ST_TCP_FAIL;
-                    o.Code = 5;
+                    o.Code = Code.IDS_ST_TCP_FAIL;
                     failed = true;
                 }
                 else
@@ -175,7 +175,7 @@ namespace IP_Utility.Function
                             if (CUrl.BadAccout(strSplit, o.Ip))
                             {
                                 o.Status = CText.IDS_ST_AUTH_FAIL;
-                                o.Code = 6;
+                                o.Code = Code.IDS_ST_AUTH_FAIL;
                                 failed = true;
                                 break;
                             }
@@ -212,7 +212,7 @@ namespace IP_Utility.Function
                         if (o.Platform.Equals("00") || o.Mac == string.Empty)
                         {
                             o.Status = CText.IDS_ST_MANUALADD_FAIL;
-                            o.Code = 32;
+                            o.Code = Code.IDS_ST_MANUALADD_FAIL;
                         }
                     }
                 }
@@ -224,7 +224,7 @@ namespace IP_Utility.Function
                     if (sr.Equals(StreamReader.Null))
                     {
                         o.Status = CText.IDS_ST_TCP_FAIL;
-                        o.Code = 5;
+                        o.Code = Code.IDS_ST_TCP_FAIL;
                     }
                     else
                     {
@@ -237,7 +237,7 @@ namespace IP_Utility.Function
                                 if (CUrl.BadAccout(strSplit, o.Ip))
                                 {
                                     o.Status = CText.IDS_ST_AUTH_FAIL;
-                                    o.Code = 6;
+                                    o.Code = Code.IDS_ST_AUTH_FAIL;
                                     break;
                                 }
                                 //--
@@ -311,7 +311,7 @@ namespace IP_Utility.Function
                 Ip = address,
                 Port = port,
                 Status = CText.IDS_ST_MANUALADD_OK,
-                Code = 31
+                Code = Code.IDS_ST_MANUALADD_OK
             };
             G.OnLoadManualDevice = true;
             try

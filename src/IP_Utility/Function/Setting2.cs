@@ -147,7 +147,7 @@ namespace IP_Utility.Function
             //--
             if (G.NoAdvInfo.Contains(platform))
             {
-                Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", CText.NEW_NOT_SUPPORT, 26);
+                Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                 return;
             }
             //--

@@ -27,7 +27,7 @@ namespace IP_Utility.Function
                 //--------------------------------------------------------------
                 if (Parameter.G.NoAdvInfo.Contains(plat))
                 {
-                    Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, 26); //A0->26
+                    Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
                     return;
                 }
                 var streamLimit = 0;
@@ -135,7 +135,7 @@ namespace IP_Utility.Function
                 var plat = (string)Data.QGet(sip, "DEVICE_PLATFORM", false);
                 if (Parameter.G.NoAdvInfo.Contains(plat))
                 {
-                    Data.QUpdate(sip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, 26); //A0->26
+                    Data.QUpdate(sip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
                     return;
                 }
                 //---------------------------------------------------------------
@@ -181,7 +181,7 @@ namespace IP_Utility.Function
             var plat = (string)Data.QGet(ip.ToString(), "DEVICE_PLATFORM", false);
             if (Parameter.G.NoAdvInfo.Contains(plat))
             {
-                Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, 26); //A0->26
+                Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
                 return;
             }
             using (var reader = CUrl.VIDEO_ENCODER(ip, port, x.Encoder, x.StreamNum))

@@ -15,7 +15,7 @@ namespace IP_Utility.Function
         {
             byte[] senddata = data;
             List<IPAddress> netips = Net.LocationIp();
-            int nRet = 8; // Good
+            int nRet = (int)CReport.Back;
             try
             {
                 for (int i = 0; i < IP_Utility.Parameter.UdpData.Socket.Length; i++)

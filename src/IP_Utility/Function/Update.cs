@@ -13,10 +13,10 @@ namespace IP_Utility.Function
         public static int Go(Upgrade o)
         {
             var keyStr = GetKeyWorld(o.Ip, o.Port, o.Cmd);
-            if (keyStr.Equals(Parameter.CText.IDS_ST_AUTH_FAIL)) return 6;
-            if (keyStr.Equals(Parameter.CText.NEW_NOT_SUPPORT)) return 26; //A0->26
+            if (keyStr.Equals(Parameter.CText.IDS_ST_AUTH_FAIL)) return Parameter.Code.IDS_ST_AUTH_FAIL;
+            if (keyStr.Equals(Parameter.CText.NEW_NOT_SUPPORT)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             var keyLen = keyStr.Length;
-            if (keyLen.Equals(0)) return 26; //A0->26
+            if (keyLen.Equals(0)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             Console.WriteLine(@"Your Update Key = {0}", keyStr);
             var cmdStr = string.Format("http://{0}:{1}/cgi-bin/update?{2}_SAVE", o.Ip, o.Port, o.Cmd.Equals("CONFIG_SET") ? "CONFIG" : o.Cmd);
             var stream = XData.FileToStream(o.File);
@@ -27,10 +27,10 @@ namespace IP_Utility.Function
         public static int GoEnr(Upgrade o)
         {
             var keyStr = GetKeyWorld(o.Ip, o.Port, o.Cmd);
-            if (keyStr.Equals(Parameter.CText.IDS_ST_AUTH_FAIL)) return 6;
-            if (keyStr.Equals(Parameter.CText.NEW_NOT_SUPPORT)) return 26; //A0->26
+            if (keyStr.Equals(Parameter.CText.IDS_ST_AUTH_FAIL)) return Parameter.Code.IDS_ST_AUTH_FAIL;
+            if (keyStr.Equals(Parameter.CText.NEW_NOT_SUPPORT)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             var keyLen = keyStr.Length;
-            if (keyLen.Equals(0)) return 26; //A0->26
+            if (keyLen.Equals(0)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             Console.WriteLine(@"ENR Your Update Key = {0}", keyStr);
             var cmdStr = string.Format("http://{0}:{1}/cgi-bin/update?{2}_SAVE", o.Ip, o.Port, o.Cmd);
             var stream = XData.FileToStream(o.File);
@@ -98,14 +98,14 @@ namespace IP_Utility.Function
                         var sr = new StreamReader(s);
                         var cont = sr.ReadToEnd();
                         Console.WriteLine(cont);
-                        res = cont.IndexOf("OK", StringComparison.Ordinal) != -1 ? 22 : 23;
+                        res = cont.IndexOf("OK", StringComparison.Ordinal) != -1 ? 22 : Parameter.Code.IDS_ST_UPLOAD_FAIL;
                     }
                 }
             }
             catch (WebException ex)
             {
                 Console.WriteLine(ex);
-                res = ex.Status == WebExceptionStatus.Timeout ? 13 : 23;
+                res = ex.Status == WebExceptionStatus.Timeout ? Parameter.Code.IDS_ST_UPLOAD_TM : Parameter.Code.IDS_ST_UPLOAD_FAIL;
             }
             return res;
         }

@@ -105,7 +105,7 @@ namespace IP_Utility.Function
                                 ver = (string) (Data.QGet(sip.ToString(), "DEVICE_FIRMWARE_VERSION", false));
                                 if (ver.Length <=10)
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26); return;
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT); return;
                                 }
                                 else
                                 {
@@ -123,7 +123,7 @@ namespace IP_Utility.Function
                                 
                                 if (ver.Equals(CText.NEW_NOT_SUPPORT))
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26);
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                                     
 
                                     return;
@@ -131,7 +131,7 @@ namespace IP_Utility.Function
 
                                 if (ver.Length <= 10)
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26);
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                                     return;
                                 }
                                 else
@@ -147,7 +147,7 @@ namespace IP_Utility.Function
                                 ver = (string) (Data.QGet(sip.ToString(), "DEVICE_FIRMWARE_VERSION", false));
                                 if (ver.Length <= 10)
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26); return;
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT); return;
                                 }
                                 else
                                 {
@@ -162,7 +162,7 @@ namespace IP_Utility.Function
                         Console.WriteLine("GET LAST FILE = {0}", file);
                         if (file.Equals(CText.IDS_ST_FINDFILE_FW))
                         {
-                            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_FINDFILE_FW, 25); return;
+                            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_FINDFILE_FW, Code.IDS_ST_FINDFILE_FW); return;
                         }
                     }
                     else
@@ -177,7 +177,7 @@ namespace IP_Utility.Function
                                 }
                                 else
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_PP_VERSION, 36);
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_PP_VERSION, Code.IDS_PP_VERSION);
                                     return;
                                 }
                                 break;
@@ -191,7 +191,7 @@ namespace IP_Utility.Function
                                 }
                                 else
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_PP_VERSION, 36);
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_PP_VERSION, Code.IDS_PP_VERSION);
                                     return;
                                 }
                                 break;
@@ -204,14 +204,14 @@ namespace IP_Utility.Function
                                 }
                                 else
                                 {
-                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_PP_VERSION, 36);
+                                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_PP_VERSION, Code.IDS_PP_VERSION);
                                     return;
                                 }
                                 break;
                         }
                     }
                     Console.WriteLine("Upgrade {0} use fw {1} path = {2}", mac,  ver, file);
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, 4);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
                     var g = new Upgrade();
                     {
                         g.Ip = sip;
@@ -254,13 +254,13 @@ namespace IP_Utility.Function
                 }
                 else
                 {
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_PP_VERSION, 36);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_PP_VERSION, Code.IDS_PP_VERSION);
                     return;
                 }
 
                 Console.WriteLine("Go Upgrade  {0}:{1}", sip, _port);
                 Console.WriteLine("Upgrade {0} use fw = {1}", mac, filepath);;
-                Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, 4);
+                Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
                 var g = new Upgrade();
                 {
                     g.Ip = sip;
@@ -290,13 +290,13 @@ namespace IP_Utility.Function
 
                     if (G.NoAdvInfo.Contains(_plartform))
                     {
-                        Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26);
+                        Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                         return;
                     }
 
                     if (_plartform != "05" && _plartform != "06" && _plartform != "07" && _plartform != "0E")
                     {
-                        Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26);
+                        Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                         return;
                     }
 
@@ -305,7 +305,7 @@ namespace IP_Utility.Function
                         if (CUrl.CheckError(ip, reader))
                         {
                             
-                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_ERROR, 39);
+                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_ERROR, Code.NEW_DOWNLOAD_CENTER_ERROR);
                             return;
                         }
 
@@ -326,11 +326,11 @@ namespace IP_Utility.Function
 
                         if (newFwCount == "0")
                         {
-                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.IDS_ST_FINDFILE_FW, 25);
+                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.IDS_ST_FINDFILE_FW, Code.IDS_ST_FINDFILE_FW);
                             return;
                         }
 
-                        Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_GET_NEW_FW, 40);
+                        Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_GET_NEW_FW, Code.NEW_DOWNLOAD_CENTER_GET_NEW_FW);
                         Thread.Sleep(1000);
 
                         try
@@ -339,7 +339,7 @@ namespace IP_Utility.Function
                                 string.Format("http://{0}:{1}/cgi-bin/update?USER={2}&PWD={3}&FIRMWARE_NETWORK", ip,
                                     _port, Default.CUser, Default.CPwd);
 
-                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, 4);
+                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
 
                             HttpWebRequest req = (HttpWebRequest) WebRequest.Create(new Uri(url));
                             req.Method = "GET";
@@ -355,7 +355,7 @@ namespace IP_Utility.Function
 
                             if (html.IndexOf("ERROR", StringComparison.Ordinal) != -1)
                             {
-                                Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, 41);
+                                Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, Code.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL);
                                 return;
                             }
                             Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_REBOOTING, 22);
@@ -369,11 +369,11 @@ namespace IP_Utility.Function
 
                             Wait.Loop(stime, mac);
                             Wait.AutoScan(mac, "OK");
-                            Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_OK, 20);
+                            Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_OK, Code.IDS_ST_OK);
                         }
                         catch (Exception ex)
                         {
-                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, 41);
+                            Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL, Code.NEW_DOWNLOAD_CENTER_DOWNLOAD_FAIL);
                         }
                     }
                 });
@@ -404,7 +404,7 @@ namespace IP_Utility.Function
         {
             
             string mac = (string) (Data.QGet(o.Ip.ToString(), "DEVICE_MAC_ADDRESS", false));
-            Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, 4);
+            Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
 
             string platform = (string) (Data.QGet(o.Ip.ToString(), "DEVICE_PLATFORM", false));
             //check times
@@ -414,9 +414,9 @@ namespace IP_Utility.Function
                 int cmdret = (int) (Data.QGet(mac, "CMD_RETURN", true));
                 if (cmdret.Equals(30))
                 {
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPG_FAIL, 30); return;
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPG_FAIL, Code.IDS_ST_UPG_FAIL); return;
                 }
-                Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPGRADING, 4);
+                Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
             }
 
             bool noadvinfo = G.NoAdvInfo.Contains(platform);
@@ -451,24 +451,24 @@ namespace IP_Utility.Function
                     Console.WriteLine("MODE = {0}", o.Mode);
                     VerCheck(mac, o.File, o.Mode);
                     break;
-                case 23:
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPLOAD_FAIL, 23);
+                case Code.IDS_ST_UPLOAD_FAIL:
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPLOAD_FAIL, Code.IDS_ST_UPLOAD_FAIL);
                     break;
 
-                case 13:
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPLOAD_TM, 13);
+                case Code.IDS_ST_UPLOAD_TM:
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPLOAD_TM, Code.IDS_ST_UPLOAD_TM);
                     break;
 
-                case 6:
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_AUTH_FAIL, 6);
+                case Code.IDS_ST_AUTH_FAIL:
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_AUTH_FAIL, Code.IDS_ST_AUTH_FAIL);
                     break;
 
-                case 26:
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, 26);
+                case Code.NEW_NOT_SUPPORT:
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                     break;
 
                 default:
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_TCP_FAIL, 5);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_TCP_FAIL, Code.IDS_ST_TCP_FAIL);
                     break;
             }
         }
@@ -518,11 +518,11 @@ namespace IP_Utility.Function
                 Console.WriteLine("FILE = {0}", FUNC_DATA.GetNameFormPath(filepath));
                 if (FUNC_DATA.GetNameFormPath(filepath).IndexOf(isvver, StringComparison.Ordinal) != -1)
                 {
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_OK, 20);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_OK, Code.IDS_ST_OK);
                 }
                 else
                 {
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPG_FAIL, 30);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPG_FAIL, Code.IDS_ST_UPG_FAIL);
                 }
             }
             else

@@ -20,8 +20,8 @@ namespace IP_Utility.Function
             {
                 if (G.StopStop) break;
                 returncode = Data.QGet(mac, "CMD_RETURN", true);
-                if (returncode.Equals(13)) break;
-                if (returncode.Equals(12) || returncode.Equals(31))
+                if (returncode.Equals(Code.IDS_ST_UPLOAD_TM)) break;
+                if (returncode.Equals(12) || returncode.Equals(Code.IDS_ST_MANUALADD_OK))
                 {
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT", hitmessage, 0);
                     break;
@@ -35,15 +35,15 @@ namespace IP_Utility.Function
             Console.WriteLine(@"=========AutoScan Finish =>[ {0} ]==========", mac);
             G.OnLoadManualDevice = false;
             System.Threading.Thread.Sleep(500);
-            if (returncode.Equals(12) || returncode.Equals(31)) return;
-            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, 13);
+            if (returncode.Equals(12) || returncode.Equals(Code.IDS_ST_MANUALADD_OK)) return;
+            Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, Code.IDS_ST_UPLOAD_TM);
         }
         public static void Loop(int sec, string mac)
         {
             for (var i = sec; i > 0; i--)
             {
                 if (G.StopStop) return;
-                if (Data.QGet(mac, "CMD_RETURN", true).Equals(13))
+                if (Data.QGet(mac, "CMD_RETURN", true).Equals(Code.IDS_ST_UPLOAD_TM))
                     return;
                 Console.WriteLine(@"========= Wait {0} sec  =>[ {1} ]==========", i, mac);
                 System.Threading.Thread.Sleep(1000);
@@ -52,7 +52,7 @@ namespace IP_Utility.Function
         public static void Ping(string mac, string ip, bool on = false, bool noshow = false)
         {
             var quantity = 0;
-            var cmd = on ? 15 : 16;
+            var cmd = on ? Code.IDS_ST_PROCESS : Code.IDS_ST_REBOOTING;
             while (quantity++ < 60)
             {
                 var info = new PingNeed
@@ -88,24 +88,24 @@ namespace IP_Utility.Function
             {
                 case IPStatus.Success:
                     if (info.Count >= 59)
-                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, 13);
+                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, Code.IDS_ST_UPLOAD_TM);
                     else
                     {
                         var st = (string)Data.QGet(info.Mac, "DEVICE_STATUS_REPORT", false);
                         if (!info.NoShow)
                             st = CText.IDS_ST_PROCESS;
-                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", st, 15);
+                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", st, Code.IDS_ST_PROCESS);
                     }
                     break;
                 case IPStatus.TimedOut:
                     if (info.Count >= 59)
-                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, 13);
+                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPLOAD_TM, Code.IDS_ST_UPLOAD_TM);
                     else
                     {
                         var st = (string)Data.QGet(info.Mac, "DEVICE_STATUS_REPORT", false);
                         if (!info.NoShow)
                             st = CText.IDS_ST_REBOOTING;
-                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", st, 16);
+                        Data.QUpdate(info.Mac, "DEVICE_STATUS_REPORT", st, Code.IDS_ST_REBOOTING);
                     }
                     break;
                 case IPStatus.Unknown:

@@ -215,7 +215,7 @@ namespace IP_Utility.XForm
                             Ip = ip.ToString(),
                             Port = port,
                             Status = CText.IDS_ST_MANUALADD_OK,
-                            Code = 31
+                            Code = Code.IDS_ST_MANUALADD_OK
                         };
                         lock (FillLock)
                         {
