@@ -34,12 +34,12 @@ namespace IP_Utility.Function
                         {
                             Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                 CText.NEW_NOT_SUPPORT,
-                                (int)CText.NEW_NOT_SUPPORT_COLR);
+                                CText.NEW_NOT_SUPPORT_COLR);
                             return;
                         }
                         Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                             CText.IDS_ST_PROCESS,
-                            (int)CText.IDS_ST_PROCESS_COLR);
+                            CText.IDS_ST_PROCESS_COLR);
                         Console.WriteLine("ConfigGet {0}:{1}", ip, port);
                         Get(ip, port, path);
                     }
@@ -80,12 +80,12 @@ namespace IP_Utility.Function
                             {
                                 Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                     CText.NEW_NOT_SUPPORT,
-                                    (int)CText.NEW_NOT_SUPPORT_COLR);
+                                    CText.NEW_NOT_SUPPORT_COLR);
                                 return;
                             }
                             Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                     CText.IDS_ST_PROCESS,
-                                    (int)CText.IDS_ST_PROCESS_COLR);
+                                    CText.IDS_ST_PROCESS_COLR);
                             Console.WriteLine("ConfigSet {0}:{1} Type ={2}",
                                 ip, port, manual);
                             string file = manual ? path :
@@ -136,12 +136,12 @@ namespace IP_Utility.Function
                         {
                             Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                 CText.NEW_NOT_SUPPORT,
-                                (int)CText.NEW_NOT_SUPPORT_COLR);
+                                CText.NEW_NOT_SUPPORT_COLR);
                             return;
                         }
                         Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                 CText.IDS_ST_PROCESS,
-                                (int)CText.IDS_ST_PROCESS_COLR);
+                                CText.IDS_ST_PROCESS_COLR);
                         using (StreamReader sr = CUrl.CONFIG_RESET(ip, port, 1))
                         {
                             if (!CUrl.CheckError(ip, sr))
@@ -151,13 +151,13 @@ namespace IP_Utility.Function
                                 Wait.AutoScan(mac, "OK");
                                 Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                     CText.IDS_ST_OK_RESET,
-                                (int)CText.IDS_ST_OK_RESET_COLR);
+                                CText.IDS_ST_OK_RESET_COLR);
                             }
                             else
                             {
                                 Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
                                     CText.IDS_ST_FAIL_RESET,
-                                    (int)CText.IDS_ST_FAIL_RESET_COLR);
+                                    CText.IDS_ST_FAIL_RESET_COLR);
                             }
                         }
                     }
@@ -190,27 +190,27 @@ namespace IP_Utility.Function
                     Wait.Loop(60, mac);
                     Wait.AutoScan(mac, "OK");
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                        CText.IDS_ST_OK, (int)CText.IDS_ST_OK_COLR);
+                        CText.IDS_ST_OK, CText.IDS_ST_OK_COLR);
                     break;
                 case Code.IDS_ST_UPLOAD_FAIL:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                       CText.IDS_ST_UPLOAD_FAIL, (int)CText.IDS_ST_UPLOAD_FAIL_COLR);
+                       CText.IDS_ST_UPLOAD_FAIL, CText.IDS_ST_UPLOAD_FAIL_COLR);
                     break;
                 case Code.IDS_ST_UPLOAD_TM:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                       CText.IDS_ST_UPLOAD_TM, (int)CText.IDS_ST_UPLOAD_TM_COLR);
+                       CText.IDS_ST_UPLOAD_TM, CText.IDS_ST_UPLOAD_TM_COLR);
                     break;
                 case Code.IDS_ST_AUTH_FAIL:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                       CText.IDS_ST_AUTH_FAIL, (int)CText.IDS_ST_AUTH_FAIL_COLR);
+                       CText.IDS_ST_AUTH_FAIL, CText.IDS_ST_AUTH_FAIL_COLR);
                     break;
-                case (int)CText.NEW_NOT_SUPPORT_COLR:
+                case CText.NEW_NOT_SUPPORT_COLR:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                       CText.NEW_NOT_SUPPORT, (int)CText.NEW_NOT_SUPPORT_COLR);
+                       CText.NEW_NOT_SUPPORT, CText.NEW_NOT_SUPPORT_COLR);
                     break;
                 default:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT",
-                       CText.IDS_ST_TCP_FAIL, (int)CText.IDS_ST_TCP_FAIL_COLR);
+                       CText.IDS_ST_TCP_FAIL, CText.IDS_ST_TCP_FAIL_COLR);
                     break;
             }
         }
@@ -228,7 +228,7 @@ namespace IP_Utility.Function
                 if (sr.Equals(StreamReader.Null))
                 {
                     Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",
-                    CText.IDS_ST_FAIL, (int)CText.IDS_ST_FAIL_COLR);
+                    CText.IDS_ST_FAIL, CText.IDS_ST_FAIL_COLR);
                     return;
                 }
                 using (StreamWriter sw = new StreamWriter(SaveName(ip, path)))
@@ -250,7 +250,7 @@ namespace IP_Utility.Function
                     if (!badAccount)
                     {
                         Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",
-                            CText.IDS_ST_OK, (int)CText.IDS_ST_OK_COLR);
+                            CText.IDS_ST_OK, CText.IDS_ST_OK_COLR);
                     }
                 }
             }

@@ -171,7 +171,7 @@ namespace IP_Utility.Function
                         string strSplit = sr.ReadLine();
                         if (strSplit != null)
                         {
-                            string strRead = strSplit.Trim('\x0020', '\r', '\n');
+                            string strRead = strSplit.Trim(' ', '\r', '\n');
                             if (CUrl.BadAccout(strSplit, o.Ip))
                             {
                                 o.Status = CText.IDS_ST_AUTH_FAIL;
@@ -233,7 +233,7 @@ namespace IP_Utility.Function
                             string strSplit = sr.ReadLine();
                             if (strSplit != null)
                             {
-                                string strRead = strSplit.Trim('\x0020', '\r', '\n');
+                                string strRead = strSplit.Trim(' ', '\r', '\n');
                                 if (CUrl.BadAccout(strSplit, o.Ip))
                                 {
                                     o.Status = CText.IDS_ST_AUTH_FAIL;

@@ -135,7 +135,7 @@ namespace IP_Utility.Function
                 var plat = (string)Data.QGet(sip, "DEVICE_PLATFORM", false);
                 if (Parameter.G.NoAdvInfo.Contains(plat))
                 {
-                    Data.QUpdate(sip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
+                    Data.QUpdate(sip, "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
                     return;
                 }
                 //---------------------------------------------------------------

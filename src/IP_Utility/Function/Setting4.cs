@@ -18,10 +18,10 @@ namespace IP_Utility.Function
             Parallel.ForEach(Data.Select("DEVICE_WAN_IP"), Parameter.Default.ParallelMax, sip =>
             {
                 if (!Data.QGet(sip, "CMD_RETURN").Equals(3)) return;
-                var plat = (string)Data.QGet(sip.ToString(), "DEVICE_PLATFORM", false);
+                var plat = (string)Data.QGet(sip, "DEVICE_PLATFORM", false);
                 if (Parameter.G.NoAdvInfo.Contains(plat))
                 {
-                    Data.QUpdate(sip.ToString(), "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
+                    Data.QUpdate(sip, "DEVICE_STATUS_REPORT", Parameter.CText.NEW_NOT_SUPPORT, Parameter.Code.NEW_NOT_SUPPORT); //A0->26
                     return;
                 }
                 //---------------------------------------------------------------
@@ -31,7 +31,7 @@ namespace IP_Utility.Function
                 {
                     Console.WriteLine(@"NO ADD DO SINGLE");
                     var cgi = (string)Parameter.CForm.Main.Invoke((Func<string>)(() => Parameter.CComboBox.XUrlCgi.Text.ToLower()));
-                    var cmd = (string)Parameter.CForm.Main.Invoke((Func<string>)(() => Parameter.CTextBox.XUrlCmd.Text.ToString()));
+                    var cmd = (string)Parameter.CForm.Main.Invoke((Func<string>)(() => Parameter.CTextBox.XUrlCmd.Text));
                     if (cmd == string.Empty) return;
                     using (var reader = CUrl.Urlcmd(ip, port, cgi, cmd))
                         if(CUrl.CheckError(ip, reader))
@@ -42,8 +42,8 @@ namespace IP_Utility.Function
                     if (cmds == null) return;
                     foreach (var cmd in cmds)
                     {
-                        var cgi = cmd[0].ToString().ToLower();
-                        var str = cmd[1].ToString();
+                        var cgi = cmd[0].ToLower();
+                        var str = cmd[1];
                         using (var reader = CUrl.Urlcmd(ip, port, cgi, str))
                             if (CUrl.CheckError(ip, reader))
                                 Console.WriteLine(reader.ReadToEnd());
