@@ -22,7 +22,7 @@ namespace IP_Utility.Function
                     var allMac = Data.Select("DEVICE_MAC_ADDRESS", true);
                     for(var i = 0; i < 255; i++)
                     {
-                        var ip = string.Format("{0}", Default.WanIp);
+                        var ip = Default.WanIp;
                         allIp.Add(ip);
                         if(allIp.Count.Equals(allMac.Count))
                         {

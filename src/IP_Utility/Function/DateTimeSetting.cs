@@ -90,8 +90,6 @@ namespace IP_Utility.Function
 
         public static DateTimeSetting Load()
         {
-            DateTimeSetting returnValue;
-
             string savingcmd = null;
             int enableType1 = CComboBox.TimeSavingSType.SelectedIndex + 1;
             int enableType2 = CComboBox.TimeSavingEType.SelectedIndex + 1;
@@ -162,13 +160,11 @@ namespace IP_Utility.Function
             //--
             Console.WriteLine("Date Read Setting Done");
 
-            returnValue = new DateTimeSetting
+            return new DateTimeSetting
             {
                 Savingcmd = savingcmd,
                 Datecmd = datecmd
             };
-
-            return returnValue;
         }
 
         public static void Run(DateTimeSetting o)

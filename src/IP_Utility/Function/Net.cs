@@ -12,7 +12,7 @@ namespace IP_Utility.Function
         public static List<IPAddress> LocationIp()
         {
             var host = Dns.GetHostEntry(Dns.GetHostName());
-            return host.AddressList.Where(hostip => hostip.AddressFamily == AddressFamily.InterNetwork).Select(hostip => hostip).ToList();
+            return host.AddressList.Where(hostip => hostip.AddressFamily == AddressFamily.InterNetwork).ToList();
         }
 
         public static IEnumerable<IPAddress> LocationMasks()

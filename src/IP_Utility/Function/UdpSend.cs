@@ -13,7 +13,6 @@ namespace IP_Utility.Function
     {
         public static int Send(IPAddress lockIp, byte[] data)
         {
-            byte[] senddata = data;
             List<IPAddress> netips = Net.LocationIp();
             int nRet = (int)CReport.Back;
             try
@@ -29,7 +28,7 @@ namespace IP_Utility.Function
                             sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, true);
                             sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
                             sock.Bind(new IPEndPoint(sendIp, IP_Utility.Parameter.UdpData.Port[i]));
-                            sock.SendTo(senddata, new IPEndPoint(IPAddress.Broadcast, IP_Utility.Parameter.UdpData.Port[i]));
+                            sock.SendTo(data, new IPEndPoint(IPAddress.Broadcast, IP_Utility.Parameter.UdpData.Port[i]));
                         }
                     }
                 }

@@ -16,10 +16,6 @@ namespace IP_Utility.Function
 {
     internal class Upgrade
     {
-        public Upgrade()
-        {
-        }
-
         public string File { get; set; }
 
         public bool Auto { private get; set; }
@@ -78,9 +74,8 @@ namespace IP_Utility.Function
 
             Task.Factory.StartNew(delegate
             {
-                String[] sips = new String[0];
                 ICollection<String> s = (Data.Select("DEVICE_MAC_ADDRESS", true));
-                sips = s.ToArray();
+                String[] sips = s.ToArray();
 
 
                 
@@ -234,9 +229,8 @@ namespace IP_Utility.Function
 
         public static void GoBootFw(Upgrade o)
         {
-            String[] sips = new String[0];
             ICollection<String> s = (Data.Select("DEVICE_MAC_ADDRESS", true));
-            sips = s.ToArray();
+            String[] sips = s.ToArray();
            
 
             Parallel.ForEach(sips, Default.ParallelMax, delegate(string mac)
@@ -259,7 +253,7 @@ namespace IP_Utility.Function
                 }
 
                 Console.WriteLine("Go Upgrade  {0}:{1}", sip, _port);
-                Console.WriteLine("Upgrade {0} use fw = {1}", mac, filepath);;
+                Console.WriteLine("Upgrade {0} use fw = {1}", mac, filepath);
                 Data.QUpdate(mac, "DEVICE_STATUS_REPORT",CText.IDS_ST_UPGRADING, Code.IDS_ST_UPGRADING);
                 var g = new Upgrade();
                 {
@@ -278,7 +272,7 @@ namespace IP_Utility.Function
         {
             Task.Factory.StartNew(delegate
             {
-                ICollection<String> s = (Data.Select("DEVICE_WAN_IP", true)); ;
+                ICollection<String> s = (Data.Select("DEVICE_WAN_IP", true));
                 String[] sips = s.ToArray();
 
                 Parallel.ForEach(sips, Default.ParallelMax, delegate(string sip)

@@ -74,20 +74,19 @@ namespace IP_Utility.Function
                 var p = param.Value as FileParameter;
                 if (p != null)
                 {
-                    var fileParameter = p;
                     // Add just the first part of this param, since we will write the file data directly to the Stream
                     string header =
                         String.Format(
                             "--{0}\r\nContent-Disposition: form-data; name=\"{1}\"; filename=\"{2}\"\r\nContent-Type: {3}\r\n\r\n",
                             boundary,
                             param.Key,
-                            fileParameter.FileName ?? param.Key,
-                            fileParameter.ContentType ?? "application/octet-stream");
+                            p.FileName ?? param.Key,
+                            p.ContentType ?? "application/octet-stream");
 
                     formDataStream.Write(Encoding.GetBytes(header), 0, Encoding.GetByteCount(header));
 
                     // Write the file data directly to the Stream, rather than serializing it to a string.
-                    formDataStream.Write(fileParameter.File, 0, fileParameter.File.Length);
+                    formDataStream.Write(p.File, 0, p.File.Length);
                 }
                 else
                 {

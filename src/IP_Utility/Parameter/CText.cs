@@ -272,14 +272,13 @@ namespace IP_Utility.Parameter
                     break;
             }
             LoadSave.SaveLanguage(ci);
-            var xDocument = xml;
-            var first = xDocument.Elements("STRING_TABLE").FirstOrDefault();
+            var first = xml.Elements("STRING_TABLE").FirstOrDefault();
             if (first == null) return;
 
             var mis = typeof(CText).GetMembers();
             foreach (var member in mis)
             {
-                var node = string.Format("{0}", member.Name).Replace(".", "");
+                var node = member.Name.Replace(".", "");
                 if (!first.Elements(node).Any()) continue;
                 var string_el = first.Element(node);
                 if (string_el == null) continue;
