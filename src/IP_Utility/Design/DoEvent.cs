@@ -197,7 +197,7 @@ namespace IP_Utility.Design
             var column = grid.Columns[e.ColumnIndex].Name;
             if (column == VCol.SPic) SetSelect(row, !(bool)(row.Cells[VCol.Select].Value ?? false));
             else if (column == "URL_REMOVE") Setting4.UrlDelete(e.RowIndex);
-            else if (column == "ZONE_REMOVE") LoadSave.XcanZoneDelete(e.RowIndex);
+            else if (column == "ZONE_REMOVE") LoadSave.XScanZoneDelete(e.RowIndex);
             else if (column == VCol.Ip && grid == CDataGridView.View)
             {
                 var platform = (string)row.Cells[VCol.Platform].Value ?? string.Empty;

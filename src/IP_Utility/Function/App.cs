@@ -17,7 +17,7 @@ namespace IP_Utility.Function
             Task.Factory.StartNew(() =>
                 {
                     Data.DCount(0);
-                    LoadSave.ManaulDeviceLoad();
+                    LoadSave.ManualDeviceLoad();
                     UdpSend.Send(G.LockIp, Encoding.ASCII.GetBytes("80503736"));
                 });
         }

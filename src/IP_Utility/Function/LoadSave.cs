@@ -916,7 +916,7 @@ namespace IP_Utility.Function
             }
          
         }
-        public static void ManaulDeviceLoad()
+        public static void ManualDeviceLoad()
         {
             XElement xdoc = G.SettingXml;
             var date1 = xdoc.Elements("MANUAL_IP").FirstOrDefault();
@@ -1230,7 +1230,7 @@ namespace IP_Utility.Function
             SaveXml();
         }
 
-        public static void XcanZoneDelete(int rowId)
+        public static void XScanZoneDelete(int rowId)
         {
             XElement xdoc = G.SettingXml;
             if(xdoc==null)

@@ -86,7 +86,7 @@ namespace IP_Utility.Function
                     VideoQuality = stream1.VideoQuality
                 };
                 Console.WriteLine("Get Stream {0}", streamLimit);
-                SenUrl(ip, port, v1);
+                SendUrl(ip, port, v1);
 
                 if (streamLimit > 1 && stream2.StreamNum != 0)
                 {
@@ -103,7 +103,7 @@ namespace IP_Utility.Function
                         VideoQuality = stream2.VideoQuality
                     };
                     Console.WriteLine("Run Stream 2");
-                    SenUrl(ip, port, v2);
+                    SendUrl(ip, port, v2);
                 }
                 if (streamLimit <= 2 || stream3.StreamNum == 0) return;
                 var v3 = new VideoFormat
@@ -119,7 +119,7 @@ namespace IP_Utility.Function
                     VideoQuality = stream3.VideoQuality
                 };
                 Console.WriteLine("Run Stream 3");
-                SenUrl(ip, port, v3);
+                SendUrl(ip, port, v3);
             });
         }
 
@@ -175,7 +175,7 @@ namespace IP_Utility.Function
         }
 
         //--------------------------------
-        private static void SenUrl(IPAddress ip, int port, VideoFormat x)
+        private static void SendUrl(IPAddress ip, int port, VideoFormat x)
         {
             if (x == null) return;
             var plat = (string)Data.QGet(ip.ToString(), "DEVICE_PLATFORM", false);

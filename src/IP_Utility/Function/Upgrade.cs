@@ -165,7 +165,7 @@ namespace IP_Utility.Function
                         switch (o.Mode)
                         {
                             default:
-                                if (ChcekFwName(_deviceversion, o.File))
+                                if (CheckFwName(_deviceversion, o.File))
                                 {
                                     file = o.File;
                                     cmd = "FIRMWARE";
@@ -179,7 +179,7 @@ namespace IP_Utility.Function
 
                             case 1:
                                 _deviceversion = GetIspVer(sip, _port);
-                                if (ChcekFwName(_deviceversion, o.File))
+                                if (CheckFwName(_deviceversion, o.File))
                                 {
                                     file = o.File;
                                     cmd = "ISP_IMAGE";
@@ -192,7 +192,7 @@ namespace IP_Utility.Function
                                 break;
 
                             case 2:
-                                if (ChcekFwName(_deviceversion, o.File))
+                                if (CheckFwName(_deviceversion, o.File))
                                 {
                                     file = o.File;
                                     cmd = "FIRMWARE_ALL";
@@ -242,7 +242,7 @@ namespace IP_Utility.Function
 
                 o.Ip = sip;
                 string filepath;
-                if (ChcekFwName(_deviceversion,o.File))
+                if (CheckFwName(_deviceversion,o.File))
                 {
                     filepath = o.File;
                 }
@@ -379,7 +379,7 @@ namespace IP_Utility.Function
             });
         }
 
-        private static bool ChcekFwName(string oldfw, string newfw)
+        private static bool CheckFwName(string oldfw, string newfw)
         {
             if (!System.IO.File.Exists(newfw)) return false;
 
