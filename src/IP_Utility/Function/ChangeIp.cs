@@ -11,7 +11,7 @@ namespace IP_Utility.Function
 {
     internal static class ChangeIp
     {
-        public static void Run1()
+        public static void RunDhcp()
         {
             G.OnChangeIp = true;
             Task.Factory.StartNew(() =>
@@ -69,7 +69,7 @@ namespace IP_Utility.Function
                 });
         }
 
-        public static void Run2()
+        public static void RunStatic()
         {
             G.OnChangeIp = true;
             Task.Factory.StartNew(() =>

@@ -55,7 +55,7 @@ namespace IP_Utility.XForm
             {
                 Default.WanType = 1;
                 CPictureBox.ChangeIpConfirm.Enabled = false;
-                ChangeIp.Run1();
+                ChangeIp.RunDhcp();
                 return;
             }
             if (FollowDhcp.Checked)
@@ -82,7 +82,7 @@ namespace IP_Utility.XForm
             Default.Mask = mask.ToString();
             Default.Getway = gateway.ToString();
             CPictureBox.ChangeIpConfirm.Enabled = false;
-            ChangeIp.Run2();
+            ChangeIp.RunStatic();
         }
 
         // a dotted IPv4 address, or null (the box gets the focus)
