@@ -52,12 +52,12 @@ namespace IP_Utility
             CButon.OpenTroubleShooting = buttonTroubleShooting;
             CPictureBox.Add = pictureBoxAdd;
             CPictureBox.Remove = pictureBoxRemove;
-            G.M1 = menuSelect;
-            G.M2 = menuUnselect;
-            G.M3 = menuRemove;
-            G.M1.Click += DoEvent.MenuClick;
-            G.M2.Click += DoEvent.MenuClick;
-            G.M3.Click += DoEvent.MenuClick;
+            G.MenuSelect = menuSelect;
+            G.MenuUnselect = menuUnselect;
+            G.MenuRemove = menuRemove;
+            G.MenuSelect.Click += DoEvent.MenuClick;
+            G.MenuUnselect.Click += DoEvent.MenuClick;
+            G.MenuRemove.Click += DoEvent.MenuClick;
             textBoxUser.Text = Default.CUser;
             textBoxPwd.Text = Default.CPwd;
         }

@@ -81,11 +81,11 @@ namespace IP_Utility.Tests
             {
                 CDataGridView.View.ClearSelection();
                 Lab.Row(_devices[0].Mac).Selected = true;
-                G.M2.PerformClick();
+                G.MenuUnselect.PerformClick();
             });
             Assert.Equal(new[] { _devices[0].Mac }, Lab.Ui(() => Function.Data.Select(VCol.Mac, false)));
 
-            Lab.Ui(() => G.M3.PerformClick());
+            Lab.Ui(() => G.MenuRemove.PerformClick());
             Assert.Null(Lab.Row(_devices[0].Mac));
             Assert.Equal(CText.IDS_UI_TOTAL + " 2", Lab.Ui(() => CLabel.DeviceTotal.Text));
         }

@@ -72,9 +72,9 @@ namespace IP_Utility.Design
             CComboBox.Language.SelectedIndexChanged += DoEvent.LanguageChange;
             CComboBox.Language.Leave += DoEvent.EnableSearchTypeChange;
             CComboBox.Language.SelectedIndex = LoadSave.LoadLanguage();
-            G.M1.Text = CText.NEW_SELECT;
-            G.M2.Text = CText.NEW_UNSELECT;
-            G.M3.Text = CText.IDC_BT_REMOVE;
+            G.MenuSelect.Text = CText.NEW_SELECT;
+            G.MenuUnselect.Text = CText.NEW_UNSELECT;
+            G.MenuRemove.Text = CText.IDC_BT_REMOVE;
             foreach (var ip in Net.LocationIp())
             {
                 var select = string.Format("{0} / {1}", ip, Net.GetSubnetMask(ip));

@@ -159,14 +159,14 @@ namespace IP_Utility.Design
             foreach (var row in rows)
             {
                 var ip = (string)row.Cells[VCol.Ip].Value;
-                if (sender == G.M3)
+                if (sender == G.MenuRemove)
                 {
                     Data.QDelete(ip);
                     lock (G.Lip) G.Lip.Remove(ip);
                 }
-                else Data.QCheckSelect(ip, sender == G.M1);
+                else Data.QCheckSelect(ip, sender == G.MenuSelect);
             }
-            if (sender == G.M3) Data.DCount(CDataGridView.View.Rows.Count);
+            if (sender == G.MenuRemove) Data.DCount(CDataGridView.View.Rows.Count);
         }
 
         // header check box of the device, scan-zone and url grids: select / unselect every row

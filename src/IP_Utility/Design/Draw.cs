@@ -75,9 +75,9 @@ namespace IP_Utility.Design
             CComboBox.Language.SelectedIndexChanged += Event.LanguageChange;
             CComboBox.Language.Leave += Event.EnableSearchTypeChange;
             CComboBox.Language.SelectedIndex = LoadSave.LoadLanguage();            
-            G.M1.Text = CText.Check;
-            G.M2.Text = CText.UnCheck;
-            G.M3.Text = CText.RemoveDevice;
+            G.MenuSelect.Text = CText.Check;
+            G.MenuUnselect.Text = CText.UnCheck;
+            G.MenuRemove.Text = CText.RemoveDevice;
 
             //Init ComboBox
             foreach (var i in Net.LocationIp())

@@ -326,9 +326,9 @@ namespace IP_Utility.Parameter
             {
                 CComboBox.SearchType.Items[0] = IDS_UI_BASIC;
                 CComboBox.SearchType.Items[1] = IDS_UI_ADVANCE;
-                G.M1.Text = NEW_SELECT;
-                G.M2.Text = NEW_UNSELECT;
-                G.M3.Text = IDC_BT_REMOVE;
+                G.MenuSelect.Text = NEW_SELECT;
+                G.MenuUnselect.Text = NEW_UNSELECT;
+                G.MenuRemove.Text = IDC_BT_REMOVE;
             }
             CPictureBox.Add.Refresh();
             CPictureBox.Remove.Refresh();

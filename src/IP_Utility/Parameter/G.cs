@@ -23,9 +23,9 @@ namespace IP_Utility.Parameter
         public static string[] WISPPlatform = { "04", "05", "06", "07", "0E" };
         public static string[] CANNTISPPlatform = { "01", "02", "03", "08", "09", "0A", "0B", "0C", "0D", "0F", "10", "30", "31", "32", "33", "34", "35", "36" };
         public static string CanIspUpgItem = string.Empty;
-        public static ToolStripMenuItem M1;
-        public static ToolStripMenuItem M2;
-        public static ToolStripMenuItem M3;
+        public static ToolStripMenuItem MenuSelect;
+        public static ToolStripMenuItem MenuUnselect;
+        public static ToolStripMenuItem MenuRemove;
         public static bool OnLoadManualDevice = false;
         public static bool OnXScan = false;
         public static bool OnChangeIp = false;
