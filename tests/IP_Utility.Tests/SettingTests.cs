@@ -124,8 +124,8 @@ namespace IP_Utility.Tests
                 Find<ComboBox>("comboBox_page3_fps2").Text = "1";
                 Find<ComboBox>("comboBox_page3_quality2").Text = "40";
                 Find<RadioButton>("radioButton_page3_audio_e").Checked = true;
-                Find<ComboBox>("radioButton_page3_audio_sen").SelectedIndex = 1; // low
-                Find<ComboBox>("radioButton_page3_audio_vol").SelectedIndex = 40;
+                Find<ComboBox>("comboBox_page3_audio_sen").SelectedIndex = 1; // low
+                Find<ComboBox>("comboBox_page3_audio_vol").SelectedIndex = 40;
             });
             Apply();
             foreach (var d in devices)
@@ -213,7 +213,7 @@ namespace IP_Utility.Tests
                 Find<RadioButton>("radioButton_page3_stream3").Checked = true;
                 Find<ComboBox>("comboBox_page3_encoder3").Text = "MPEG4";
                 Find<RadioButton>("radioButton_page3_audio_e").Checked = true;
-                Find<ComboBox>("radioButton_page3_audio_vol").SelectedIndex = 60;
+                Find<ComboBox>("comboBox_page3_audio_vol").SelectedIndex = 60;
                 AddUrl("ENCODER", "VIDEO_CAMERA_NAME=Hall");
             });
             Apply();
@@ -234,7 +234,7 @@ namespace IP_Utility.Tests
                 Assert.True(Find<RadioButton>("radioButton_page3_stream3").Checked);
                 Assert.Equal("MPEG4", Find<ComboBox>("comboBox_page3_encoder3").Text);
                 Assert.True(Find<RadioButton>("radioButton_page3_audio_e").Checked);
-                Assert.Equal(60, Find<ComboBox>("radioButton_page3_audio_vol").SelectedIndex);
+                Assert.Equal(60, Find<ComboBox>("comboBox_page3_audio_vol").SelectedIndex);
                 Assert.Contains(CDataGridView.XUrl.Rows.Cast<DataGridViewRow>(), r => Equals(r.Cells["URL_CMD"].Value, "VIDEO_CAMERA_NAME=Hall"));
             });
         }

@@ -101,8 +101,8 @@ namespace IP_Utility.XForm
             pictureBoxMotionC1.Click += pictureBoxMotionC1_Click;
             pictureBoxMotionC2.Click += pictureBoxMotionC2_Click;
             pictureBoxMotionC3.Click += pictureBoxMotionC3_Click;
-            pictureBoxPage2redline.Click += pictureBoxPage2readline_Click;
-            labelPage2redline.Click += labelPage2readline_Click;
+            pictureBoxPage2redline.Click += pictureBoxPage2redline_Click;
+            labelPage2redline.Click += labelPage2redline_Click;
             pictureBox10.Click += pictureBox10_Click;
             pictureBox10.MouseEnter += pictureBox10_MouseEnter;
             pictureBox10.MouseLeave += pictureBox10_MouseLeave;
@@ -428,12 +428,12 @@ namespace IP_Utility.XForm
             var panelAudio = NewPanel("panel_page3_audio", 180, 361, 520, 24);
             panelAudio.Controls.AddRange(new Control[] { radioButton_page3_audio_s, radioButton_page3_audio_e });
             label_page3_field12 = NewLabel("label_page3_field12", 16, 391);
-            radioButton_page3_audio_sen = NewCombo("radioButton_page3_audio_sen", 180, 388, 170);
+            comboBox_page3_audio_sen = NewCombo("comboBox_page3_audio_sen", 180, 388, 170);
             label_page3_field13 = NewLabel("label_page3_field13", 16, 417);
-            radioButton_page3_audio_vol = NewCombo("radioButton_page3_audio_vol", 180, 414, 170);
-            radioButton_page3_audio_sen.Enabled = false;
-            radioButton_page3_audio_vol.Enabled = false;
-            tabPage3.Controls.AddRange(new Control[] { label_page3_field11, panelAudio, label_page3_field12, radioButton_page3_audio_sen, label_page3_field13, radioButton_page3_audio_vol });
+            comboBox_page3_audio_vol = NewCombo("comboBox_page3_audio_vol", 180, 414, 170);
+            comboBox_page3_audio_sen.Enabled = false;
+            comboBox_page3_audio_vol.Enabled = false;
+            tabPage3.Controls.AddRange(new Control[] { label_page3_field11, panelAudio, label_page3_field12, comboBox_page3_audio_sen, label_page3_field13, comboBox_page3_audio_vol });
         }
 
         private void InitializePage4()
@@ -587,7 +587,7 @@ namespace IP_Utility.XForm
         private ComboBox comboBox_page3_quality1, comboBox_page3_quality2, comboBox_page3_quality3;
         private ComboBox comboBox_page3_gop1, comboBox_page3_gop2, comboBox_page3_gop3;
         private RadioButton radioButton_page3_audio_s, radioButton_page3_audio_e;
-        private ComboBox radioButton_page3_audio_sen, radioButton_page3_audio_vol;
+        private ComboBox comboBox_page3_audio_sen, comboBox_page3_audio_vol;
 
         // Page 4: custom URL
         private Label label_page4_title, label_page4_line, label_page4_checkmsg, label_page4_field1, label_page4_field2;

@@ -510,8 +510,8 @@ namespace IP_Utility.XForm
 
         private void radioButton_page3_audio_e_CheckedChanged(object sender, EventArgs e)
         {
-            radioButton_page3_audio_sen.Enabled = radioButton_page3_audio_e.Checked;
-            radioButton_page3_audio_vol.Enabled = radioButton_page3_audio_e.Checked;
+            comboBox_page3_audio_sen.Enabled = radioButton_page3_audio_e.Checked;
+            comboBox_page3_audio_vol.Enabled = radioButton_page3_audio_e.Checked;
         }
 
         private VideoFormat LoadPage3Stream1()
@@ -576,8 +576,8 @@ namespace IP_Utility.XForm
             return new AudioFormat
             {
                 Enable = radioButton_page3_audio_e.Checked ? 1 : 0,
-                Mode = radioButton_page3_audio_sen.SelectedIndex.Equals(0) ? "HIGH" : "LOW",
-                Volume = radioButton_page3_audio_vol.SelectedIndex
+                Mode = comboBox_page3_audio_sen.SelectedIndex.Equals(0) ? "HIGH" : "LOW",
+                Volume = comboBox_page3_audio_vol.SelectedIndex
             };
         }
 

@@ -369,9 +369,9 @@ namespace IP_Utility.XForm
 
             for (int i = 0; i <= 100; i++)
             {
-                radioButton_page3_audio_vol.Items.Add(i);
+                comboBox_page3_audio_vol.Items.Add(i);
             }
-            radioButton_page3_audio_vol.SelectedIndex = 84;
+            comboBox_page3_audio_vol.SelectedIndex = 84;
 
             for (int i = 1; i <= 5; i++)
             {
@@ -385,9 +385,9 @@ namespace IP_Utility.XForm
 
             radioButton_page3_audio_s.Text = CText.IDC_RA_AUDIO_DISABLE;
             radioButton_page3_audio_e.Text = CText.IDC_RA_AUDIO_ENABLE;
-            radioButton_page3_audio_sen.Items.Add(CText.IDS_AUDIO_HIGH);
-            radioButton_page3_audio_sen.Items.Add(CText.IDS_AUDIO_LOW);
-            radioButton_page3_audio_sen.SelectedIndex = 0;
+            comboBox_page3_audio_sen.Items.Add(CText.IDS_AUDIO_HIGH);
+            comboBox_page3_audio_sen.Items.Add(CText.IDS_AUDIO_LOW);
+            comboBox_page3_audio_sen.SelectedIndex = 0;
 
             var video1 = LoadSave.LoadSetting3(1);
             var video2 = LoadSave.LoadSetting3(2);
@@ -457,8 +457,8 @@ namespace IP_Utility.XForm
             if (audio != null)
             {
                 radioButton_page3_audio_e.Checked = audio.Enable.Equals(1);
-                radioButton_page3_audio_sen.SelectedIndex = (audio.Mode == "HIGH" ? 0 : 1);
-                radioButton_page3_audio_vol.SelectedItem = audio.Volume;
+                comboBox_page3_audio_sen.SelectedIndex = (audio.Mode == "HIGH" ? 0 : 1);
+                comboBox_page3_audio_vol.SelectedItem = audio.Volume;
             }
 
             label_page4_title.Text = CText.IDS_UI_URL_TITLE;

@@ -28,18 +28,18 @@ namespace IP_Utility.XForm
             tabPage4.Paint += TabBoardColor;
 
             // Hyperlink to Event
-            label_page1_checkmsg.MouseEnter += label1_MouseEnter;
-            label_page1_checkmsg.MouseLeave += label1_MouseLeave;
-            label_page2_checkmsg.MouseEnter += label1_MouseEnter;
-            label_page2_checkmsg.MouseLeave += label1_MouseLeave;
-            label_page3_checkmsg.MouseEnter += label1_MouseEnter;
-            label_page3_checkmsg.MouseLeave += label1_MouseLeave;
-            label_page4_checkmsg.MouseEnter += label1_MouseEnter;
-            label_page4_checkmsg.MouseLeave += label1_MouseLeave;
-            label_page1_timesaving.MouseEnter += label1_MouseEnter;
-            label_page1_timesaving.MouseLeave += label1_MouseLeave;
-            labelPage2redline.MouseEnter += label1_MouseEnter;
-            labelPage2redline.MouseLeave += label1_MouseLeave;
+            label_page1_checkmsg.MouseEnter += label_MouseEnter;
+            label_page1_checkmsg.MouseLeave += label_MouseLeave;
+            label_page2_checkmsg.MouseEnter += label_MouseEnter;
+            label_page2_checkmsg.MouseLeave += label_MouseLeave;
+            label_page3_checkmsg.MouseEnter += label_MouseEnter;
+            label_page3_checkmsg.MouseLeave += label_MouseLeave;
+            label_page4_checkmsg.MouseEnter += label_MouseEnter;
+            label_page4_checkmsg.MouseLeave += label_MouseLeave;
+            label_page1_timesaving.MouseEnter += label_MouseEnter;
+            label_page1_timesaving.MouseLeave += label_MouseLeave;
+            labelPage2redline.MouseEnter += label_MouseEnter;
+            labelPage2redline.MouseLeave += label_MouseLeave;
 
             // RadioButton to Event
             radioButtonTimeAuto.MouseEnter += radioButton_MouseEnter;
@@ -89,11 +89,11 @@ namespace IP_Utility.XForm
         private void TabBoardColor(object sender, PaintEventArgs e)
         {
             // Create first pen.
-            Pen greenPen = new Pen(CColor.GyBule, 1.0F);
+            Pen borderPen = new Pen(CColor.GyBule, 1.0F);
             // Relative center
-            e.Graphics.DrawRectangle(greenPen, e.ClipRectangle.Left, e.ClipRectangle.Top,
+            e.Graphics.DrawRectangle(borderPen, e.ClipRectangle.Left, e.ClipRectangle.Top,
                 e.ClipRectangle.Width - 1, e.ClipRectangle.Height - 1);
-            greenPen.Dispose();
+            borderPen.Dispose();
             // Control default function, DO NOT DELETE !
             OnPaint(e);
         }
@@ -191,13 +191,13 @@ namespace IP_Utility.XForm
         {
             foreach (string ip in Data.Select("DEVICE_WAN_IP", true))
             {
-                string version = (string) Data.QGet(ip, "DEVICE_PLATFORM", false);
+                string platform = (string) Data.QGet(ip, "DEVICE_PLATFORM", false);
 
-                if (version == "02" || version == "03")
+                if (platform == "02" || platform == "03")
                 {
                     int port = (int) Data.QGet(ip, "DEVICE_PORT", true);
 
-                    string host = null;
+                    string motionSource = null;
 
                     using (StreamReader streamReader = CUrl.SYSTEM_INFO(System.Net.IPAddress.Parse(ip), port, 1))
                     {
@@ -214,14 +214,14 @@ namespace IP_Utility.XForm
                                 string cmdWord = scLine.Trim(new[] {' ', '\r', '\n'});
                                 if (cmdWord.IndexOf("MD_SRC_CURRENT =", StringComparison.Ordinal) != -1)
                                 {
-                                    host = string.Format("{0}\n", cmdWord.Replace("MD_SRC_CURRENT = ", "").Replace("'", ""));
+                                    motionSource = string.Format("{0}\n", cmdWord.Replace("MD_SRC_CURRENT = ", "").Replace("'", ""));
                                     break;
                                 }
                             }
                         }
                     }
 
-                    if (host == null || host.IndexOf("MD_SENSOR", StringComparison.Ordinal) != -1)
+                    if (motionSource == null || motionSource.IndexOf("MD_SENSOR", StringComparison.Ordinal) != -1)
                     {
                         pictureBoxPage2redline.Enabled = true;
                         labelPage2redline.Enabled = true;
@@ -328,7 +328,7 @@ namespace IP_Utility.XForm
             o.Refresh();
         }
 
-        private static void label1_MouseEnter(object sender, EventArgs e)
+        private static void label_MouseEnter(object sender, EventArgs e)
         {
             Label label = sender as Label;
             if (label == null)
@@ -350,7 +350,7 @@ namespace IP_Utility.XForm
             radioButtom.ForeColor = CColor.GyBule;
         }
 
-        private static void label1_MouseLeave(object sender, EventArgs e)
+        private static void label_MouseLeave(object sender, EventArgs e)
         {
             Label label = sender as Label;
             if (label == null)
@@ -487,12 +487,12 @@ namespace IP_Utility.XForm
             ChangeUiSize(true);
         }
 
-        private void labelPage2readline_Click(object sender, EventArgs e)
+        private void labelPage2redline_Click(object sender, EventArgs e)
         {
             Page2Redline();
         }
 
-        private void pictureBoxPage2readline_Click(object sender, EventArgs e)
+        private void pictureBoxPage2redline_Click(object sender, EventArgs e)
         {
             Page2Redline();
         }
