@@ -30,7 +30,7 @@ namespace IP_Utility.Function
 
         public static void Go(Upgrade o)
         {
-            bool fw_is_fw_before_upgisp = false;
+            bool needIspAfterFw = false;
 
             if (G.CanIspUpgItem != string.Empty)
             {
@@ -48,17 +48,17 @@ namespace IP_Utility.Function
                     string filename = EVVADEX.FUNC.FUNC_DATA.GetNameFormPath(_filepath);
                     Console.WriteLine("AUTO FW GET ={0}", filename);
 
-                    fw_is_fw_before_upgisp = EVVADEX.FUNC.FUNC_SP_CASE.IsNeedUpgIspAfterUpgFw(filename, _c);
+                    needIspAfterFw = EVVADEX.FUNC.FUNC_SP_CASE.IsNeedUpgIspAfterUpgFw(filename, _c);
 
                     
-                    if (fw_is_fw_before_upgisp)
+                    if (needIspAfterFw)
                     {
                         break;
                     }
                   
                 }
 
-                if (fw_is_fw_before_upgisp)
+                if (needIspAfterFw)
                 {
                     SimpleMBox f = new SimpleMBox();
 
@@ -75,11 +75,11 @@ namespace IP_Utility.Function
             Task.Factory.StartNew(delegate
             {
                 ICollection<String> s = (Data.Select("DEVICE_MAC_ADDRESS", true));
-                String[] sips = s.ToArray();
+                String[] macs = s.ToArray();
 
 
                 
-                Parallel.ForEach(sips, Default.ParallelMax, delegate(string mac)
+                Parallel.ForEach(macs, Default.ParallelMax, delegate(string mac)
                 {
                     IPAddress sip = IPAddress.Parse((string)(Data.QGet(mac, "DEVICE_WAN_IP", false)));
                     int _port = (int)(Data.QGet(mac, "DEVICE_PORT", true));
@@ -87,7 +87,7 @@ namespace IP_Utility.Function
 
                     Console.WriteLine("Go Upgrade  {0}:{1} cmd ={2} ", sip, _port, o.Mode);
                     string ver = null;
-                    string filepath;
+                    string ext;
                     string cmd;
                     string file;
                     if (o.Auto)
@@ -107,7 +107,7 @@ namespace IP_Utility.Function
                                     ver = ver.Substring(0, 10);
                                 }
 
-                                filepath = ".upg";
+                                ext = ".upg";
                                 break;
 
                             case 1:
@@ -134,7 +134,7 @@ namespace IP_Utility.Function
                                     ver = ver.Substring(0, 10);
                                 }
 
-                                filepath = ".bin";
+                                ext = ".bin";
                                 break;
 
                             case 2:
@@ -149,11 +149,11 @@ namespace IP_Utility.Function
                                     ver = ver.Substring(0, 10);
                                 }
 
-                                filepath = ".upg";
+                                ext = ".upg";
                                 break;
                         }
 
-                        file = XData.GetLastFile(o.File, ver, filepath);
+                        file = XData.GetLastFile(o.File, ver, ext);
                         Console.WriteLine("GET LAST FILE = {0}", file);
                         if (file.Equals(CText.IDS_ST_FINDFILE_FW))
                         {
@@ -230,10 +230,10 @@ namespace IP_Utility.Function
         public static void GoBootFw(Upgrade o)
         {
             ICollection<String> s = (Data.Select("DEVICE_MAC_ADDRESS", true));
-            String[] sips = s.ToArray();
+            String[] macs = s.ToArray();
            
 
-            Parallel.ForEach(sips, Default.ParallelMax, delegate(string mac)
+            Parallel.ForEach(macs, Default.ParallelMax, delegate(string mac)
             {
                 
                 IPAddress sip = IPAddress.Parse((string)(Data.QGet(mac, "DEVICE_WAN_IP", false)));
@@ -280,15 +280,15 @@ namespace IP_Utility.Function
                     IPAddress ip = IPAddress.Parse(sip);
                     string mac = (string) (Data.QGet(sip, "DEVICE_MAC_ADDRESS", false));
                     int _port = (int) (Data.QGet(sip, "DEVICE_PORT", true));
-                    string _plartform = (string) (Data.QGet(sip, "DEVICE_PLATFORM", false));
+                    string platform = (string) (Data.QGet(sip, "DEVICE_PLATFORM", false));
 
-                    if (G.NoAdvInfo.Contains(_plartform))
+                    if (G.NoAdvInfo.Contains(platform))
                     {
                         Data.QUpdate(ip.ToString(), "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                         return;
                     }
 
-                    if (_plartform != "05" && _plartform != "06" && _plartform != "07" && _plartform != "0E")
+                    if (platform != "05" && platform != "06" && platform != "07" && platform != "0E")
                     {
                         Data.QUpdate(sip, "DEVICE_STATUS_REPORT",CText.NEW_NOT_SUPPORT, Code.NEW_NOT_SUPPORT);
                         return;
@@ -356,8 +356,8 @@ namespace IP_Utility.Function
 
                             Wait.Ping(mac, sip, false, false);
                             int stime =
-                                _plartform == "05" || _plartform == "06" || _plartform == "08" || _plartform == "09" ||
-                                _plartform == "0A" || _plartform == "0B" || _plartform == "0C" || _plartform == "0D"
+                                platform == "05" || platform == "06" || platform == "08" || platform == "09" ||
+                                platform == "0A" || platform == "0B" || platform == "0C" || platform == "0D"
                                     ? 120
                                     : 60;
 
@@ -406,7 +406,7 @@ namespace IP_Utility.Function
             if (_2times)
             {
                 int cmdret = (int) (Data.QGet(mac, "CMD_RETURN", true));
-                if (cmdret.Equals(30))
+                if (cmdret.Equals(Code.IDS_ST_UPG_FAIL))
                 {
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_UPG_FAIL, Code.IDS_ST_UPG_FAIL); return;
                 }
@@ -425,20 +425,20 @@ namespace IP_Utility.Function
                 if (noadvinfo) noadvinfo = false;
             }
 
-            int i = noadvinfo ? Update.GoEnr(o) : Update.Go(o);
-            int s = noadvinfo
+            int result = noadvinfo ? Update.GoEnr(o) : Update.Go(o);
+            int bootSec = noadvinfo
                 ? 120
                 : platform == "05" || platform == "06" || platform == "08" || platform == "09" || platform == "0A" ||
                   platform == "0B" || platform == "0C" || platform == "0D"
                     ? 120
                     : 60;
-            switch (i)
+            switch (result)
             {
                 case 22:
                     Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_REBOOTING, 22);
                     Wait.Ping(mac, o.Ip.ToString(), false, false);
 
-                    Wait.Loop(s, mac);
+                    Wait.Loop(bootSec, mac);
 
                     Wait.AutoScan(mac, "OK");
 
@@ -566,8 +566,8 @@ namespace IP_Utility.Function
                                 return;
                             }
 
-                            string _plartform = (string) (Data.QGet(sip, "DEVICE_PLATFORM", false));
-                            if (G.CANNTISPPlatform.Contains(_plartform))
+                            string platform = (string) (Data.QGet(sip, "DEVICE_PLATFORM", false));
+                            if (G.CANNTISPPlatform.Contains(platform))
                             {
                                 return;
                             }
