@@ -20,8 +20,8 @@ namespace IP_Utility.Function
             }
             if (G.Web.Document == null) return;
             CDataGridView.View.Cursor = Cursors.WaitCursor;
-            var objArray = new object[] { address, port, account, enr ? XData.EncodeTo64(string.Format("{0}:{1}", account, pwd)) : pwd };
-            G.Web.Document.InvokeScript(enr ? "ENR_click_link" : "click_link", objArray);
+            var args = new object[] { address, port, account, enr ? XData.EncodeTo64(string.Format("{0}:{1}", account, pwd)) : pwd };
+            G.Web.Document.InvokeScript(enr ? "ENR_click_link" : "click_link", args);
             Console.WriteLine("Open IE => {0}:{1}", address, port);
             CDataGridView.View.Cursor = Cursors.Default;
         }

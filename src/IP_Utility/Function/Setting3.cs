@@ -193,20 +193,20 @@ namespace IP_Utility.Function
                     if (CUrl.CheckError(ip, reader)) return;
             }
             //--------------
-            var setGet1 = new EVVADEX.CONNECT(FormMain.H, ip.ToString(), port, x.StreamNum,
+            var connect = new EVVADEX.CONNECT(FormMain.H, ip.ToString(), port, x.StreamNum,
                 Parameter.Default.CUser, Parameter.Default.CPwd);
-            var res1 = FUNC_URL.SEND_URL(setGet1, global::URL_CMD.VIDEO_FPS_CAP);
-            var statusF = FUNC_URL.CK_URL(res1, EVVADEX.STATUS.GET_VIDEO_FPS_CAP_NG);
-            if (statusF != EVVADEX.STATUS.OK) return;
+            var fpsCaps = FUNC_URL.SEND_URL(connect, global::URL_CMD.VIDEO_FPS_CAP);
+            var status = FUNC_URL.CK_URL(fpsCaps, EVVADEX.STATUS.GET_VIDEO_FPS_CAP_NG);
+            if (status != EVVADEX.STATUS.OK) return;
 
-            var capStr = FUNC_DATA.GET_VALUE(res1);
+            var capStr = FUNC_DATA.GET_VALUE(fpsCaps);
             if (capStr == string.Empty) return;
             var capStrs = capStr.Split(';');
             //--------
             if (capStrs.Length > x.StreamNum - 1)
             {
-                var capStrsx = capStrs[x.StreamNum - 1];
-                var assignFps = GetFps(x.Fps, capStrsx);
+                var streamCap = capStrs[x.StreamNum - 1];
+                var assignFps = GetFps(x.Fps, streamCap);
                 if (assignFps != 0)
                 {
                     using (var reader = CUrl.VIDEO_FPS_NUM(ip, port, assignFps, x.StreamNum))
@@ -245,7 +245,7 @@ namespace IP_Utility.Function
         private static string GetResolution(IPAddress ip, int port, string key, int ch)
         {
             var res = "N1920x1080";
-            var mode = false;
+            var ntsc = false;
             var capsStr = new string[] { };
             using (var reader3 = CUrl.VIDEO_RESOLUTION_CAP(ip, port, ch))
             {
@@ -261,7 +261,7 @@ namespace IP_Utility.Function
                             Console.WriteLine("{0} =>{1}", ip, lineStr);
                             capsStr = capStr.Split(',');
                             res = capsStr[0];
-                            mode = res.IndexOf("N", StringComparison.Ordinal) != -1;
+                            ntsc = res.IndexOf("N", StringComparison.Ordinal) != -1;
                         }
                     }
                 }
@@ -270,28 +270,28 @@ namespace IP_Utility.Function
             switch (key)
             {
                 case "1080P":
-                    selected = mode ? "N1920x1080" : "P1920x1080";
+                    selected = ntsc ? "N1920x1080" : "P1920x1080";
                     break;
                 case "720P":
-                    selected = mode ? "N1280x720" : "P1280x720";
+                    selected = ntsc ? "N1280x720" : "P1280x720";
                     break;
                 case "D1":
-                    selected = mode ? "N720x480" : "P720x576";
+                    selected = ntsc ? "N720x480" : "P720x576";
                     break;
                 case "VGA":
-                    selected = mode ? "N640x480" : "P640x480";
+                    selected = ntsc ? "N640x480" : "P640x480";
                     break;
                 case "CIF":
-                    selected = mode ? "N352x240" : "P352x288";
+                    selected = ntsc ? "N352x240" : "P352x288";
                     break;
                 case "QVGA":
-                    selected = mode ? "N320x240" : "P320x240";
+                    selected = ntsc ? "N320x240" : "P320x240";
                     break;
                 case "QCIF":
-                    selected = mode ? "N176x112" : "P176x144";
+                    selected = ntsc ? "N176x112" : "P176x144";
                     break;
                 case "QQVGA":
-                    selected = mode ? "N160x112" : "P160x112";
+                    selected = ntsc ? "N160x112" : "P160x112";
                     break;
                 case "2048x1536":
                     selected = "N2048x1536";

@@ -19,9 +19,9 @@ namespace IP_Utility.Function
             if (keyLen.Equals(0)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             Console.WriteLine(@"Your Update Key = {0}", keyStr);
             var cmdStr = string.Format("http://{0}:{1}/cgi-bin/update?{2}_SAVE", o.Ip, o.Port, o.Cmd.Equals("CONFIG_SET") ? "CONFIG" : o.Cmd);
-            var stream = XData.FileToStream(o.File);
+            var data = XData.FileToStream(o.File);
             Console.WriteLine(@"Your Update Cmd = {0}", cmdStr);
-            return Send(cmdStr, keyStr, o.File, stream);
+            return Send(cmdStr, keyStr, o.File, data);
         }
 
         public static int GoEnr(Upgrade o)
@@ -33,9 +33,9 @@ namespace IP_Utility.Function
             if (keyLen.Equals(0)) return Parameter.Code.NEW_NOT_SUPPORT; //A0->26
             Console.WriteLine(@"ENR Your Update Key = {0}", keyStr);
             var cmdStr = string.Format("http://{0}:{1}/cgi-bin/update?{2}_SAVE", o.Ip, o.Port, o.Cmd);
-            var stream = XData.FileToStream(o.File);
+            var data = XData.FileToStream(o.File);
             Console.WriteLine(@"ENR Your Update Cmd = {0}", cmdStr);
-            return Send(cmdStr, keyStr, o.File, stream);
+            return Send(cmdStr, keyStr, o.File, data);
         }
 
         ///<summary>
@@ -54,8 +54,8 @@ namespace IP_Utility.Function
             var mac = (string)Data.QGet(o.Ip.ToString(), "DEVICE_MAC_ADDRESS", false);
             Wait.Ping(mac, o.Ip.ToString());
             Wait.Loop(120, mac);
-            var pro = (string)Data.QGet(mac, "DEVICE_STATUS_REPORT", false);
-            Wait.AutoScan(mac, pro);
+            var status = (string)Data.QGet(mac, "DEVICE_STATUS_REPORT", false);
+            Wait.AutoScan(mac, status);
             Upgrade.VerCheck(mac, o.File, o.Mode);
             return true;
         }
@@ -70,13 +70,13 @@ namespace IP_Utility.Function
                 if (CUrl.BadAccout(context, ip.ToString())) return Parameter.CText.IDS_ST_AUTH_FAIL;
                 var indexKeyOfName = context.IndexOf("input type=\"FILE\" name=", StringComparison.Ordinal);
                 if (indexKeyOfName == -1) return string.Empty;
-                var indexKeyOffValue = context.IndexOf("value=\"\"", indexKeyOfName, StringComparison.Ordinal);
-                if (indexKeyOffValue == -1) indexKeyOffValue = context.IndexOf("value", indexKeyOfName, StringComparison.Ordinal);
-                if (indexKeyOffValue == -1) return Parameter.CText.NEW_NOT_SUPPORT; //A0->26
+                var indexKeyOfValue = context.IndexOf("value=\"\"", indexKeyOfName, StringComparison.Ordinal);
+                if (indexKeyOfValue == -1) indexKeyOfValue = context.IndexOf("value", indexKeyOfName, StringComparison.Ordinal);
+                if (indexKeyOfValue == -1) return Parameter.CText.NEW_NOT_SUPPORT; //A0->26
                 if (context.Length <= indexKeyOfName + 24)
                     return Parameter.CText.NEW_NOT_SUPPORT; //A0->26
                 return context.Length > indexKeyOfName + 24
-                    ? context.Substring(indexKeyOfName + 24, indexKeyOffValue - indexKeyOfName - 26)
+                    ? context.Substring(indexKeyOfName + 24, indexKeyOfValue - indexKeyOfName - 26)
                     : Parameter.CText.NEW_NOT_SUPPORT; //A0->26
             }
         }
