@@ -30,10 +30,10 @@ namespace IP_Utility.Function
                         }
                     }
 
-                    var data =
+                    var pairs =
                         allMac.Zip(allIp, (mac, ip) => new {mac, ip});
 
-                    Parallel.ForEach(data, Default.ParallelMax, o =>
+                    Parallel.ForEach(pairs, Default.ParallelMax, o =>
                     {
                         var mac = o.mac;
                         Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_PROCESS, (int) CReport.Change);
@@ -78,33 +78,33 @@ namespace IP_Utility.Function
 
                     ICollection<string> allIp = new List<string>();
                     var allMac = Data.Select("DEVICE_MAC_ADDRESS", true);
-                    var data = Data.Select("DEVICE_WAN_IP", false);
-                    data.Add("255.255.255.255");
-                    data.Add(Default.Getway);
-                    data.Add(Default.Mask);
+                    var takenIps = Data.Select("DEVICE_WAN_IP", false);
+                    takenIps.Add("255.255.255.255");
+                    takenIps.Add(Default.Getway);
+                    takenIps.Add(Default.Mask);
                     foreach(var o in Net.LocationIp())
                     {
-                        data.Add(o.ToString());
+                        takenIps.Add(o.ToString());
                     }
 
                     foreach(var o in Net.LocationMasks())
                     {
-                        data.Add(o.ToString());
+                        takenIps.Add(o.ToString());
                     }
 
                     var ips = Default.WanIp.Split('.');
                     var pre = string.Format("{0}.{1}.{2}", ips[0], ips[1], ips[2]);
                     var suffix = ips[3];
-                    int x;
-                    int.TryParse(suffix, out x);
+                    int first;
+                    int.TryParse(suffix, out first);
 
                     for(var i = 0; i < 255; i++)
                     {
-                        var ip = string.Format("{0}.{1}", pre, i + x);
+                        var ip = string.Format("{0}.{1}", pre, i + first);
                         IPAddress address;
-                        var b = IPAddress.TryParse(ip, out address);
+                        var valid = IPAddress.TryParse(ip, out address);
 
-                        if(!b || data.Contains(ip))
+                        if(!valid || takenIps.Contains(ip))
                         {
                             continue;
                         }
@@ -117,10 +117,10 @@ namespace IP_Utility.Function
                         }
                     }
 
-                    var obj =
+                    var pairs =
                         allMac.Zip(allIp, (mac, ip) => new {mac, ip});
 
-                    Parallel.ForEach(obj, Default.ParallelMax, o =>
+                    Parallel.ForEach(pairs, Default.ParallelMax, o =>
                     {
                         var mac = o.mac;
                         Data.QUpdate(mac, "DEVICE_STATUS_REPORT", CText.IDS_ST_PROCESS, (int) CReport.Change);

@@ -164,8 +164,8 @@ namespace IP_Utility.Function
                 }
                 else
                 {
-                    string vpro = null;
-                    string vcha = null;
+                    string platform = null;
+                    string channels = null;
                     while (sr.Peek() >= 0)
                     {
                         string strSplit = sr.ReadLine();
@@ -194,11 +194,11 @@ namespace IP_Utility.Function
                             }
                             if (strRead.IndexOf("Platform = ", StringComparison.Ordinal) != -1)
                             {
-                                vpro = strRead.Replace("Platform = ", "").Trim();
+                                platform = strRead.Replace("Platform = ", "").Trim();
                             }
                             if (strRead.IndexOf("Channel", StringComparison.Ordinal) != -1)
                             {
-                                vcha = strRead.Replace("Channels = ", "").Replace("Channel = ", "").Trim();
+                                channels = strRead.Replace("Channels = ", "").Replace("Channel = ", "").Trim();
                             }
                             if (strRead.IndexOf("Unit Type = ", StringComparison.Ordinal) != -1)
                             {
@@ -208,7 +208,7 @@ namespace IP_Utility.Function
                     }
                     if (!failed)
                     {
-                        o.Platform = XData.PlatformBySysInfo(vpro, vcha);
+                        o.Platform = XData.PlatformBySysInfo(platform, channels);
                         if (o.Platform.Equals("00") || o.Mac == string.Empty)
                         {
                             o.Status = CText.IDS_ST_MANUALADD_FAIL;
