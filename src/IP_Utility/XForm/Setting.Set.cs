@@ -292,62 +292,62 @@ namespace IP_Utility.XForm
             radioButton_page3_stream2.Text = CText.IDC_RA_DUAL;
             radioButton_page3_stream3.Text = CText.IDC_RA_TRIPLE;
 
-            var arr1 = new[] { "H264", "MPEG4", "MJPEG" };
-            foreach (var arr in arr1)
+            var encoders = new[] { "H264", "MPEG4", "MJPEG" };
+            foreach (var item in encoders)
             {
-                comboBox_page3_encoder1.Items.Add(arr);
-                comboBox_page3_encoder2.Items.Add(arr);
-                comboBox_page3_encoder3.Items.Add(arr);
+                comboBox_page3_encoder1.Items.Add(item);
+                comboBox_page3_encoder2.Items.Add(item);
+                comboBox_page3_encoder3.Items.Add(item);
             }
             comboBox_page3_encoder1.SelectedIndex = 0;
             comboBox_page3_encoder2.SelectedIndex = 0;
             comboBox_page3_encoder3.SelectedIndex = 0;
 
-            var arr2 = new[] { CText.IDS_VAL_MAX, "1080P", "720P", "D1", "VGA", "CIF", "QVGA", "QCIF", "QQVGA", "2048x1536", "1440x1080", "1280x960", "800x600" };
-            foreach (var arr in arr2)
+            var resolutions = new[] { CText.IDS_VAL_MAX, "1080P", "720P", "D1", "VGA", "CIF", "QVGA", "QCIF", "QQVGA", "2048x1536", "1440x1080", "1280x960", "800x600" };
+            foreach (var item in resolutions)
             {
-                comboBox_page3_resolution1.Items.Add(arr);
-                comboBox_page3_resolution2.Items.Add(arr);
-                comboBox_page3_resolution3.Items.Add(arr);
+                comboBox_page3_resolution1.Items.Add(item);
+                comboBox_page3_resolution2.Items.Add(item);
+                comboBox_page3_resolution3.Items.Add(item);
             }
             comboBox_page3_resolution1.SelectedIndex = 0;
             comboBox_page3_resolution2.SelectedIndex = 0;
             comboBox_page3_resolution3.SelectedIndex = 0;
 
-            var arr3 = new[] { CText.IDS_VAL_MAX, CText.IDS_VAL_HALF, CText.IDS_VAL_QUARTER, "2", "1" };
-            foreach (var arr in arr3)
+            var frameRates = new[] { CText.IDS_VAL_MAX, CText.IDS_VAL_HALF, CText.IDS_VAL_QUARTER, "2", "1" };
+            foreach (var item in frameRates)
             {
-                comboBox_page3_fps1.Items.Add(arr);
-                comboBox_page3_fps2.Items.Add(arr);
-                comboBox_page3_fps3.Items.Add(arr);
+                comboBox_page3_fps1.Items.Add(item);
+                comboBox_page3_fps2.Items.Add(item);
+                comboBox_page3_fps3.Items.Add(item);
             }
             comboBox_page3_fps1.SelectedIndex = 0;
             comboBox_page3_fps2.SelectedIndex = 0;
             comboBox_page3_fps3.SelectedIndex = 0;
 
-            var arr4 = new[] { CText.IDS_VAL_CONSTANT, CText.IDS_VAL_VARIABLE };
-            foreach (var arr in arr4)
+            var rateModes = new[] { CText.IDS_VAL_CONSTANT, CText.IDS_VAL_VARIABLE };
+            foreach (var item in rateModes)
             {
-                comboBox_page3_datamode1.Items.Add(arr);
-                comboBox_page3_datamode2.Items.Add(arr);
-                comboBox_page3_datamode3.Items.Add(arr);
+                comboBox_page3_datamode1.Items.Add(item);
+                comboBox_page3_datamode2.Items.Add(item);
+                comboBox_page3_datamode3.Items.Add(item);
             }
             comboBox_page3_datamode1.SelectedIndex = 0;
             comboBox_page3_datamode2.SelectedIndex = 0;
             comboBox_page3_datamode3.SelectedIndex = 0;
 
-            var arr5 = new[] { "6M", "5.5M", "5M", "4.5M", "4M", "3.5M", "3M", "2.5M", "2M", "1.5M", "1.2M", "1M", "750K", "500K", "384K", "256K", "128K", "56K", "28K" };
+            var bitRates = new[] { "6M", "5.5M", "5M", "4.5M", "4M", "3.5M", "3M", "2.5M", "2M", "1.5M", "1.2M", "1M", "750K", "500K", "384K", "256K", "128K", "56K", "28K" };
             comboBox_page3_datarate1.Items.Add(CText.IDS_MAXBRATE_UNLIMITED);
             comboBox_page3_datarate2.Items.Add(CText.IDS_MAXBRATE_UNLIMITED);
             comboBox_page3_datarate3.Items.Add(CText.IDS_MAXBRATE_UNLIMITED);
-            foreach (var arr in arr5)
+            foreach (var item in bitRates)
             {
-                comboBox_page3_datarate1.Items.Add(arr);
-                comboBox_page3_datarate2.Items.Add(arr);
-                comboBox_page3_datarate3.Items.Add(arr);
-                comboBox_page3_avgdatarate1.Items.Add(arr);
-                comboBox_page3_avgdatarate2.Items.Add(arr);
-                comboBox_page3_avgdatarate3.Items.Add(arr);
+                comboBox_page3_datarate1.Items.Add(item);
+                comboBox_page3_datarate2.Items.Add(item);
+                comboBox_page3_datarate3.Items.Add(item);
+                comboBox_page3_avgdatarate1.Items.Add(item);
+                comboBox_page3_avgdatarate2.Items.Add(item);
+                comboBox_page3_avgdatarate3.Items.Add(item);
             }
             comboBox_page3_datarate1.SelectedIndex = 0;
             comboBox_page3_datarate2.SelectedIndex = 0;
