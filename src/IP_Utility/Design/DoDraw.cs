@@ -193,7 +193,7 @@ namespace IP_Utility.Design
         {
             if (o.InvokeRequired)
             {
-                var d = new Delegate(ChangSize);
+                var d = new ChangSizeHandler(ChangSize);
                 o.BeginInvoke(d, o, s, heigh);
             }
             else
@@ -203,7 +203,7 @@ namespace IP_Utility.Design
             }
         }
 
-        private delegate void Delegate(Control oControl, int value, bool type);
+        private delegate void ChangSizeHandler(Control oControl, int value, bool type);
 
         private static void SetDoubleBuffered(IDisposable control)
         {
