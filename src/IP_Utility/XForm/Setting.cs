@@ -8,7 +8,6 @@ using IP_Utility.Design;
 using IP_Utility.Function;
 using IP_Utility.Parameter;
 using IP_Utility.Properties;
-using Message = System.Windows.Forms.Message;
 
 
 namespace IP_Utility.XForm
