@@ -188,52 +188,52 @@ namespace EVVADEX.FUNC
             #region __Function__
             string TARGET = string.Format("http://{0}:{1}/cgi-bin/", xConnect.Ip, xConnect.Port);
             string URL = string.Format("?USER={0}&PWD={1}&CHANNEL={2}&", xConnect.User, xConnect.Pwd, xConnect.Ch);
-            string URL3 = string.Format("?USER={0}&PWD={1}&", xConnect.User, xConnect.Pwd);
+            string URL_NO_CHANNEL = string.Format("?USER={0}&PWD={1}&", xConnect.User, xConnect.Pwd);
             string VALUE = value == null ? "" : string.Format("={0}", value);
 
-            string URL_CMD = "";
+            string FULL_URL = "";
             switch (cmd)
             {
-                case global::URL_CMD.SYSTEM_INFO:
-                    URL_CMD = string.Format("{0}system{1}SYSTEM_INFO", TARGET, URL);
+                case URL_CMD.SYSTEM_INFO:
+                    FULL_URL = string.Format("{0}system{1}SYSTEM_INFO", TARGET, URL);
                     break;
-                case global::URL_CMD.SYSTEM_LOG:
-                    URL_CMD = string.Format("{0}system{1}SYSTEM_LOG", TARGET, URL);
+                case URL_CMD.SYSTEM_LOG:
+                    FULL_URL = string.Format("{0}system{1}SYSTEM_LOG", TARGET, URL);
                     break;
-                case global::URL_CMD.OEM_INFO:
-                    URL_CMD = string.Format("{0}system{1}OEM_INFO", TARGET, URL);
+                case URL_CMD.OEM_INFO:
+                    FULL_URL = string.Format("{0}system{1}OEM_INFO", TARGET, URL);
                     break;
-                case global::URL_CMD.AUDIO_MIC_TYPE:
-                    URL_CMD = string.Format("{0}system{1}AUDIO_MIC_TYPE{2}", TARGET, URL, VALUE);
+                case URL_CMD.AUDIO_MIC_TYPE:
+                    FULL_URL = string.Format("{0}system{1}AUDIO_MIC_TYPE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.V2_WAN_STATUS:
-                    URL_CMD = string.Format("{0}system{1}V2_WAN_STATUS{2}", TARGET, URL, VALUE);
+                case URL_CMD.V2_WAN_STATUS:
+                    FULL_URL = string.Format("{0}system{1}V2_WAN_STATUS{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.WAN_TYPE:
-                    URL_CMD = string.Format("{0}system{1}WAN_TYPE{2}", TARGET, URL, VALUE);
+                case URL_CMD.WAN_TYPE:
+                    FULL_URL = string.Format("{0}system{1}WAN_TYPE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.SAVE_REBOOT:
-                    URL_CMD = string.Format("{0}system{1}SAVE_REBOOT", TARGET, URL);
+                case URL_CMD.SAVE_REBOOT:
+                    FULL_URL = string.Format("{0}system{1}SAVE_REBOOT", TARGET, URL);
                     break;
-                case global::URL_CMD.WAN_IP:
-                    URL_CMD = string.Format("{0}system{1}WAN_IP{2}", TARGET, URL, VALUE);
+                case URL_CMD.WAN_IP:
+                    FULL_URL = string.Format("{0}system{1}WAN_IP{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.WAN_NETMASK:
-                    URL_CMD = string.Format("{0}system{1}WAN_NETMASK{2}", TARGET, URL, VALUE);
+                case URL_CMD.WAN_NETMASK:
+                    FULL_URL = string.Format("{0}system{1}WAN_NETMASK{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.WAN_GATEWAY:
-                    URL_CMD = string.Format("{0}system{1}WAN_GATEWAY{2}", TARGET, URL, VALUE);
+                case URL_CMD.WAN_GATEWAY:
+                    FULL_URL = string.Format("{0}system{1}WAN_GATEWAY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.DNS_PRIMARY:
-                    URL_CMD = string.Format("{0}system{1}DNS_PRIMARY{2}", TARGET, URL, VALUE);
+                case URL_CMD.DNS_PRIMARY:
+                    FULL_URL = string.Format("{0}system{1}DNS_PRIMARY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.DNS_SECONDARY:
-                    URL_CMD = string.Format("{0}system{1}DNS_SECONDARY{2}", TARGET, URL, VALUE);
+                case URL_CMD.DNS_SECONDARY:
+                    FULL_URL = string.Format("{0}system{1}DNS_SECONDARY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.V2_MULTICAST_IP:
-                    URL_CMD = string.Format("{0}system{1}V2_MULTICAST_IP{2}", TARGET, URL, VALUE);
+                case URL_CMD.V2_MULTICAST_IP:
+                    FULL_URL = string.Format("{0}system{1}V2_MULTICAST_IP{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.MACDEV:
+                case URL_CMD.MACDEV:
                     if (value == null)
                     {
                         xres.STATUS = URL_STATUS.NG;
@@ -241,10 +241,10 @@ namespace EVVADEX.FUNC
                     }
                     var str = default(SETMAC_REQ);
                     str = (SETMAC_REQ) value;
-                    URL_CMD = string.Format("{0}macdev?mac={1}&dev={2}&serial={3}&model={4}",
+                    FULL_URL = string.Format("{0}macdev?mac={1}&dev={2}&serial={3}&model={4}",
                         TARGET, str.MAC.Replace(":", ""), str.DEV, str.SN, str.MODEL);
                     break;
-                case global::URL_CMD.MACDEV_ENR:
+                case URL_CMD.MACDEV_ENR:
                     if (value == null)
                     {
                         xres.STATUS = URL_STATUS.NG;
@@ -252,208 +252,208 @@ namespace EVVADEX.FUNC
                     }
                     var str2 = default(SETMAC_ENR_REQ);
                     str2 = (SETMAC_ENR_REQ) value;
-                    URL_CMD = string.Format("{0}macdev?mac1={1}&mac2={2}&serial={3}", TARGET, str2.MAC1.Replace(":", ""), str2.MAC2.Replace(":", ""), str2.SN);
+                    FULL_URL = string.Format("{0}macdev?mac1={1}&mac2={2}&serial={3}", TARGET, str2.MAC1.Replace(":", ""), str2.MAC2.Replace(":", ""), str2.SN);
                     break;
-                case global::URL_CMD.DATE_CONFIG:
-                    URL_CMD = string.Format("{0}system{1}DATE_CONFIG{2}", TARGET, URL, VALUE);
+                case URL_CMD.DATE_CONFIG:
+                    FULL_URL = string.Format("{0}system{1}DATE_CONFIG{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.DAYLIGHT_SAVING_CONFIG:
-                    URL_CMD = string.Format("{0}system{1}DAYLIGHT_SAVING_CONFIG{2}", TARGET, URL, VALUE);
+                case URL_CMD.DAYLIGHT_SAVING_CONFIG:
+                    FULL_URL = string.Format("{0}system{1}DAYLIGHT_SAVING_CONFIG{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.MOTION_CONFIG:
-                    URL_CMD = string.Format("{0}encoder{1}MOTION_CONFIG{2}", TARGET, URL, VALUE);
+                case URL_CMD.MOTION_CONFIG:
+                    FULL_URL = string.Format("{0}encoder{1}MOTION_CONFIG{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.OBJ_MD_REGION:
-                    URL_CMD = string.Format("{0}encoder{1}OBJ_MD_REGION{2}", TARGET, URL, VALUE);
+                case URL_CMD.OBJ_MD_REGION:
+                    FULL_URL = string.Format("{0}encoder{1}OBJ_MD_REGION{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.OBJ_MD_EXCLUDE_REGIONS:
-                    URL_CMD = string.Format("{0}encoder{1}OBJ_MD_EXCLUDE_REGIONS{2}", TARGET, URL, VALUE);
+                case URL_CMD.OBJ_MD_EXCLUDE_REGIONS:
+                    FULL_URL = string.Format("{0}encoder{1}OBJ_MD_EXCLUDE_REGIONS{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_RESOLUTION:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_RESOLUTION{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_RESOLUTION:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_RESOLUTION{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_ENCODER:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_ENCODER{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_ENCODER:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_ENCODER{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_FPS_NUM:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_FPS_NUM{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_FPS_NUM:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_FPS_NUM{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_MAX_BITRATE:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MAX_BITRATE{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_MAX_BITRATE:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_MAX_BITRATE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_BITRATE:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_BITRATE{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_BITRATE:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_BITRATE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_MJPEG_QUALITY:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MJPEG_QUALITY{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_MJPEG_QUALITY:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_MJPEG_QUALITY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_MPEG4_QUALITY:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_MPEG4_QUALITY{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_MPEG4_QUALITY:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_MPEG4_QUALITY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_H264_QUALITY:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_H264_QUALITY{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_H264_QUALITY:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_H264_QUALITY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_H265_QUALITY:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_H265_QUALITY{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_H265_QUALITY:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_H265_QUALITY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_GOP:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_GOP{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_GOP:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_GOP{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_GOP_LENGTH:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_GOP_LENGTH{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_GOP_LENGTH:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_GOP_LENGTH{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.V2_AUDIO_ENABLED:
+                case URL_CMD.V2_AUDIO_ENABLED:
                     if (value != null)
                     {
                         var oo = (ONOFF) value;
-                        URL_CMD = string.Format("{0}system{1}V2_AUDIO_ENABLED={2}", TARGET, URL, (int) oo);
+                        FULL_URL = string.Format("{0}system{1}V2_AUDIO_ENABLED={2}", TARGET, URL, (int) oo);
                     }
                     else
-                        URL_CMD = string.Format("{0}system{1}V2_AUDIO_ENABLED", TARGET, URL);
+                        FULL_URL = string.Format("{0}system{1}V2_AUDIO_ENABLED", TARGET, URL);
                     break;
 
-                case global::URL_CMD.AUDIO_OUT_VOLUME:
-                    URL_CMD = string.Format("{0}system{1}AUDIO_OUT_VOLUME{2}", TARGET, URL, VALUE);
+                case URL_CMD.AUDIO_OUT_VOLUME:
+                    FULL_URL = string.Format("{0}system{1}AUDIO_OUT_VOLUME{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.AUDIO_IN_SENSITIVITY:
-                    URL_CMD = string.Format("{0}system{1}AUDIO_IN_SENSITIVITY{2}", TARGET, URL, VALUE);
+                case URL_CMD.AUDIO_IN_SENSITIVITY:
+                    FULL_URL = string.Format("{0}system{1}AUDIO_IN_SENSITIVITY{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.AUDIO_IN_LEVEL:
-                    URL_CMD = string.Format("{0}system{1}AUDIO_IN_LEVEL{2}", TARGET, URL, VALUE);
+                case URL_CMD.AUDIO_IN_LEVEL:
+                    FULL_URL = string.Format("{0}system{1}AUDIO_IN_LEVEL{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_CAMERA_NAME:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_CAMERA_NAME", TARGET, URL);
+                case URL_CMD.VIDEO_CAMERA_NAME:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_CAMERA_NAME", TARGET, URL);
                     break;
-                case global::URL_CMD.PORT:
-                    URL_CMD = string.Format("{0}system{1}PORT", TARGET, URL);
+                case URL_CMD.PORT:
+                    FULL_URL = string.Format("{0}system{1}PORT", TARGET, URL);
                     break;
-                case global::URL_CMD.V2_PORT_RTSP:
-                    URL_CMD = string.Format("{0}system{1}V2_PORT_RTSP", TARGET, URL);
+                case URL_CMD.V2_PORT_RTSP:
+                    FULL_URL = string.Format("{0}system{1}V2_PORT_RTSP", TARGET, URL);
                     break;
-                case global::URL_CMD.DIO_OUTPUT:
-                    URL_CMD = string.Format("{0}encoder{1}DIO_OUTPUT{2}", TARGET, URL, VALUE);
+                case URL_CMD.DIO_OUTPUT:
+                    FULL_URL = string.Format("{0}encoder{1}DIO_OUTPUT{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.DIO_STATUS:
-                    URL_CMD = string.Format("{0}encoder{1}DIO_STATUS", TARGET, URL);
+                case URL_CMD.DIO_STATUS:
+                    FULL_URL = string.Format("{0}encoder{1}DIO_STATUS", TARGET, URL);
                     break;
-                case global::URL_CMD.DIO_PORT_CONFIG:
+                case URL_CMD.DIO_PORT_CONFIG:
                     if (value is DIO_PORT_CONFIG)
                     {
                         var str3 = (DIO_PORT_CONFIG) value;
-                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL3, str3.DIO, (int) str3.VALUE);
+                        FULL_URL = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL_NO_CHANNEL, str3.DIO, (int) str3.VALUE);
                     }
                     else
-                        URL_CMD = string.Format("{0}system{1}DIO_PORT_CONFIG{2}", TARGET, URL3, VALUE); // e.g. "DO,1" as FLOW_DIO gives it
+                        FULL_URL = string.Format("{0}system{1}DIO_PORT_CONFIG{2}", TARGET, URL_NO_CHANNEL, VALUE); // e.g. "DO,1" as FLOW_DIO gives it
                     break;
-                case global::URL_CMD.SERIAL_HEX:
-                    URL_CMD = string.Format("{0}encoder{1}SERIAL_HEX{2}", TARGET, URL, VALUE);
+                case URL_CMD.SERIAL_HEX:
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_HEX{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.SERIAL_HEX_VPLATFORM:
+                case URL_CMD.SERIAL_HEX_VPLATFORM:
                     if (value == null)
                     {
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
                     var str4 = (SET_VALUE_VPLATFORM) value;
-                    URL_CMD = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_HEX{3}", TARGET, URL, str4.CH, str4.VALUE);
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_HEX{3}", TARGET, URL, str4.CH, str4.VALUE);
                     break;
-                case global::URL_CMD.SERIAL_SETTING:
-                    URL_CMD = string.Format("{0}encoder{1}SERIAL_SETTING{2}", TARGET, URL, VALUE);
+                case URL_CMD.SERIAL_SETTING:
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_SETTING{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.SERIAL_SETTING_VPLATFORM:
+                case URL_CMD.SERIAL_SETTING_VPLATFORM:
                     if (value == null)
                     {
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
                     var str5 = (SET_VALUE_VPLATFORM) value;
-                    URL_CMD = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_SETTING{3}", TARGET, URL, str5.CH, str5.VALUE);
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_SETTING{3}", TARGET, URL, str5.CH, str5.VALUE);
                     break;
-                case global::URL_CMD.SERIAL_PORT:
-                    URL_CMD = string.Format("{0}system{1}SERIAL_PORT{2}", TARGET, URL, VALUE);
+                case URL_CMD.SERIAL_PORT:
+                    FULL_URL = string.Format("{0}system{1}SERIAL_PORT{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_STREAM:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_STREAM{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_STREAM:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_STREAM{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIEW_MODE:
-                    URL_CMD = string.Format("{0}encoder{1}VIEW_MODE{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIEW_MODE:
+                    FULL_URL = string.Format("{0}encoder{1}VIEW_MODE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.FISHEYE_INSTALL:
-                    URL_CMD = string.Format("{0}encoder{1}FISHEYE_INSTALL{2}", TARGET, URL, VALUE);
+                case URL_CMD.FISHEYE_INSTALL:
+                    FULL_URL = string.Format("{0}encoder{1}FISHEYE_INSTALL{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.AUDIO_ECHO:
-                    URL_CMD = string.Format("{0}test{1}AUDIO_ECHO{2}", TARGET, URL, VALUE);
+                case URL_CMD.AUDIO_ECHO:
+                    FULL_URL = string.Format("{0}test{1}AUDIO_ECHO{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_DAYNIGHT_MODE:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_DAYNIGHT_MODE{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_DAYNIGHT_MODE:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_DAYNIGHT_MODE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.VIDEO_DN_IRLED:
-                    URL_CMD = string.Format("{0}encoder{1}VIDEO_DN_IRLED{2}", TARGET, URL, VALUE);
+                case URL_CMD.VIDEO_DN_IRLED:
+                    FULL_URL = string.Format("{0}encoder{1}VIDEO_DN_IRLED{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.ADAPT_LR_LED:
+                case URL_CMD.ADAPT_LR_LED:
                     if (value == null)
                     {
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
                     var str6 = (SET_ADAPT_LR_LED) value;
-                    URL_CMD = string.Format("{0}test{1}reg_Set{2}", TARGET, URL, string.Format("{0},{1}", str6.TYPE.ToString("X").Replace("0000", "0x"), str6.ONOFF.ToString("X").Replace("000000", "0x")));
+                    FULL_URL = string.Format("{0}test{1}reg_Set{2}", TARGET, URL, string.Format("{0},{1}", str6.TYPE.ToString("X").Replace("0000", "0x"), str6.ONOFF.ToString("X").Replace("000000", "0x")));
                     break;
-                case global::URL_CMD.DATE_MANUAL_ZONE:
-                    URL_CMD = string.Format("{0}system{1}DATE_MANUAL_ZONE{2}", TARGET, URL, VALUE);
+                case URL_CMD.DATE_MANUAL_ZONE:
+                    FULL_URL = string.Format("{0}system{1}DATE_MANUAL_ZONE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.FACTORY_DEFAULT:
-                    URL_CMD = string.Format("{0}system{1}FACTORY_DEFAULT", TARGET, URL);
+                case URL_CMD.FACTORY_DEFAULT:
+                    FULL_URL = string.Format("{0}system{1}FACTORY_DEFAULT", TARGET, URL);
                     break;
-                case global::URL_CMD.OEM_REMOVE:
-                    URL_CMD = string.Format("{0}80503736?OEM_REMOVE", TARGET);
+                case URL_CMD.OEM_REMOVE:
+                    FULL_URL = string.Format("{0}80503736?OEM_REMOVE", TARGET);
                     break;
-                case global::URL_CMD.POSITION:
-                    URL_CMD = string.Format("{0}encoder{1}POSITION{2}", TARGET, URL, VALUE);
+                case URL_CMD.POSITION:
+                    FULL_URL = string.Format("{0}encoder{1}POSITION{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PTZ_PRESET_SET:
-                    URL_CMD = string.Format("{0}encoder{1}PTZ_PRESET_SET{2}", TARGET, URL, VALUE);
+                case URL_CMD.PTZ_PRESET_SET:
+                    FULL_URL = string.Format("{0}encoder{1}PTZ_PRESET_SET{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PTZ_TOUR_SET:
-                    URL_CMD = string.Format("{0}encoder{1}PTZ_TOUR_SET{2}", TARGET, URL, VALUE);
+                case URL_CMD.PTZ_TOUR_SET:
+                    FULL_URL = string.Format("{0}encoder{1}PTZ_TOUR_SET{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PTZ_TOUR_STATE:
-                    URL_CMD = string.Format("{0}encoder{1}PTZ_TOUR_STATE{2}", TARGET, URL, VALUE);
+                case URL_CMD.PTZ_TOUR_STATE:
+                    FULL_URL = string.Format("{0}encoder{1}PTZ_TOUR_STATE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PTZ_AUTO_SPEED:
-                    URL_CMD = string.Format("{0}encoder{1}PTZ_AUTO_SPEED{2}", TARGET, URL, VALUE);
+                case URL_CMD.PTZ_AUTO_SPEED:
+                    FULL_URL = string.Format("{0}encoder{1}PTZ_AUTO_SPEED{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.FOCUS:
-                    URL_CMD = string.Format("{0}encoder{1}FOCUS{2}", TARGET, URL, VALUE);
+                case URL_CMD.FOCUS:
+                    FULL_URL = string.Format("{0}encoder{1}FOCUS{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PT_ERROR_IN_STEPS:
-                    URL_CMD = string.Format("{0}test{1}&reg_set=0x20a5,0x05,0x05,0xbb,0x40,0x11,0x94", TARGET, URL3);
-                    var xsend = xConnect.SEND_URL_DIRECT(URL_CMD);
+                case URL_CMD.PT_ERROR_IN_STEPS:
+                    FULL_URL = string.Format("{0}test{1}&reg_set=0x20a5,0x05,0x05,0xbb,0x40,0x11,0x94", TARGET, URL_NO_CHANNEL);
+                    var xsend = xConnect.SEND_URL_DIRECT(FULL_URL);
                     if (xsend.STATUS != URL_STATUS.OK)
                     {
                         return xsend;
                     }
-                    URL_CMD = string.Format("{0}test{1}PT_ERROR_IN_STEPS", TARGET, URL3);
+                    FULL_URL = string.Format("{0}test{1}PT_ERROR_IN_STEPS", TARGET, URL_NO_CHANNEL);
                     break;
-                case global::URL_CMD.INVERT_DI:
-                    URL_CMD = string.Format("{0}system{1}INVERT_DI{2}", TARGET, URL, VALUE);
+                case URL_CMD.INVERT_DI:
+                    FULL_URL = string.Format("{0}system{1}INVERT_DI{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.PTZ_VENDOR:
-                    URL_CMD = string.Format("{0}encoder{1}PTZ_VENDOR{2}", TARGET, URL, VALUE);
+                case URL_CMD.PTZ_VENDOR:
+                    FULL_URL = string.Format("{0}encoder{1}PTZ_VENDOR{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.ADDR:
-                    URL_CMD = string.Format("{0}encoder{1}ADDR{2}", TARGET, URL, VALUE);
+                case URL_CMD.ADDR:
+                    FULL_URL = string.Format("{0}encoder{1}ADDR{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.MOVE:
-                    URL_CMD = string.Format("{0}encoder{1}MOVE{2}", TARGET, URL, VALUE);
+                case URL_CMD.MOVE:
+                    FULL_URL = string.Format("{0}encoder{1}MOVE{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.ZOOM:
-                    URL_CMD = string.Format("{0}encoder{1}ZOOM{2}", TARGET, URL, VALUE);
+                case URL_CMD.ZOOM:
+                    FULL_URL = string.Format("{0}encoder{1}ZOOM{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.V2_STREAMING_METHOD:
-                    URL_CMD = string.Format("{0}system{1}V2_STREAMING_METHOD{2}", TARGET, URL, VALUE);
+                case URL_CMD.V2_STREAMING_METHOD:
+                    FULL_URL = string.Format("{0}system{1}V2_STREAMING_METHOD{2}", TARGET, URL, VALUE);
                     break;
-                case global::URL_CMD.GET_CTRL_MSG:
+                case URL_CMD.GET_CTRL_MSG:
                     #region __SPECIAL_CASE__
                     if (value == null)
                     {
@@ -461,29 +461,29 @@ namespace EVVADEX.FUNC
                         return xres;
                     }
                     var str8 = (SET_ASYNC_URL) value;
-                    URL_CMD = string.Format("{0}encoder{1}GET_CTRL_MSG={2}", TARGET, URL, str8.CMD);
-                    return xConnect.SEND_URL_ASYNC(URL_CMD, str8.FILTER);
+                    FULL_URL = string.Format("{0}encoder{1}GET_CTRL_MSG={2}", TARGET, URL, str8.CMD);
+                    return xConnect.SEND_URL_ASYNC(FULL_URL, str8.FILTER);
                     #endregion
-                case global::URL_CMD.CHECK_NEW_FIRMWARE:
-                    URL_CMD = string.Format("{0}update{1}CHECK_NEW_FIRMWARE", TARGET, URL3);
+                case URL_CMD.CHECK_NEW_FIRMWARE:
+                    FULL_URL = string.Format("{0}update{1}CHECK_NEW_FIRMWARE", TARGET, URL_NO_CHANNEL);
                     break;
-                case global::URL_CMD.FIRMWARE_NETWORK:
-                    URL_CMD = string.Format("{0}update{1}FIRMWARE_NETWORK", TARGET, URL3);
+                case URL_CMD.FIRMWARE_NETWORK:
+                    FULL_URL = string.Format("{0}update{1}FIRMWARE_NETWORK", TARGET, URL_NO_CHANNEL);
                     break;
-                case global::URL_CMD.VIDEO_FPS_CAP:
-                    URL_CMD = string.Format("{0}system{1}VIDEO_FPS_CAP", TARGET, URL3);
+                case URL_CMD.VIDEO_FPS_CAP:
+                    FULL_URL = string.Format("{0}system{1}VIDEO_FPS_CAP", TARGET, URL_NO_CHANNEL);
                     break;
-                case global::URL_CMD.VIDEO_RESOLUTION_CAP:
-                    URL_CMD = string.Format("{0}system{1}VIDEO_RESOLUTION_CAP", TARGET, URL);
+                case URL_CMD.VIDEO_RESOLUTION_CAP:
+                    FULL_URL = string.Format("{0}system{1}VIDEO_RESOLUTION_CAP", TARGET, URL);
                     break;
-                case global::URL_CMD.FIRMWARE_NETWORK_TEST:
-                    URL_CMD = string.Format("{0}test{1}FIRMWARE_NETWORK_TEST{2}", TARGET, URL3, VALUE);
+                case URL_CMD.FIRMWARE_NETWORK_TEST:
+                    FULL_URL = string.Format("{0}test{1}FIRMWARE_NETWORK_TEST{2}", TARGET, URL_NO_CHANNEL, VALUE);
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("cmd", cmd, null);
             }
 
-            xres = xConnect.SEND_URL_DIRECT(URL_CMD);
+            xres = xConnect.SEND_URL_DIRECT(FULL_URL);
             #endregion
             return xres;
         }
