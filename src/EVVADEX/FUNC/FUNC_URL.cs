@@ -148,11 +148,11 @@ namespace EVVADEX.FUNC
             {
                 var charBuffer = new char[param.BufferSize];
                 var len = param.StreamDecode.GetChars(param.BufferRead, 0, read, charBuffer, 0);
-                var str = new string(charBuffer, 0, len);
+                var piece = new string(charBuffer, 0, len);
                 param.RequestData.Append(Encoding.ASCII.GetString(param.BufferRead, 0, read));
-                var tmp = str.Replace("\n", "");
-                h.CONSOLE(string.Format("[AYSNC]\r\n{0}", tmp));
-                if (tmp.IndexOf(param.FILTER, StringComparison.Ordinal) == -1)
+                var pieceOneLine = piece.Replace("\n", "");
+                h.CONSOLE(string.Format("[AYSNC]\r\n{0}", pieceOneLine));
+                if (pieceOneLine.IndexOf(param.FILTER, StringComparison.Ordinal) == -1)
                 {
                     stream.BeginRead(param.BufferRead, 0, param.BufferSize, READ_ASYNC_DATA, param);
                     return;
@@ -162,12 +162,11 @@ namespace EVVADEX.FUNC
 
                 stream.Close(); // the awaited text came: nothing more is read, the connection is let go
 
-                var keyip = param.XConnect.Ip.ToString();
-                h.COM_STATUS.CD_STORE(keyip, param.URL);
+                h.COM_STATUS.CD_STORE(param.XConnect.Ip, param.URL);
                 if (h.URL == null) return;
-                param.URL.STATUS = tmp.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
-                    tmp.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
-                param.URL.RESULT = tmp.Replace("'", "");
+                param.URL.STATUS = pieceOneLine.IS_BADACCOUNT() ? URL_STATUS.BAD_ACCOUNT :
+                    pieceOneLine.IS_URL_ERROR() ? URL_STATUS.URL_ERROR : URL_STATUS.OK;
+                param.URL.RESULT = pieceOneLine.Replace("'", "");
                 h.URL.Invoke((h.URL_CALLBACK_USER_PARAM), param.URL);
                 #endregion
             }
@@ -239,10 +238,9 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str = default(SETMAC_REQ);
-                    str = (SETMAC_REQ) value;
+                    var macReq = (SETMAC_REQ) value;
                     FULL_URL = string.Format("{0}macdev?mac={1}&dev={2}&serial={3}&model={4}",
-                        TARGET, str.MAC.Replace(":", ""), str.DEV, str.SN, str.MODEL);
+                        TARGET, macReq.MAC.Replace(":", ""), macReq.DEV, macReq.SN, macReq.MODEL);
                     break;
                 case URL_CMD.MACDEV_ENR:
                     if (value == null)
@@ -250,9 +248,8 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str2 = default(SETMAC_ENR_REQ);
-                    str2 = (SETMAC_ENR_REQ) value;
-                    FULL_URL = string.Format("{0}macdev?mac1={1}&mac2={2}&serial={3}", TARGET, str2.MAC1.Replace(":", ""), str2.MAC2.Replace(":", ""), str2.SN);
+                    var enrMacReq = (SETMAC_ENR_REQ) value;
+                    FULL_URL = string.Format("{0}macdev?mac1={1}&mac2={2}&serial={3}", TARGET, enrMacReq.MAC1.Replace(":", ""), enrMacReq.MAC2.Replace(":", ""), enrMacReq.SN);
                     break;
                 case URL_CMD.DATE_CONFIG:
                     FULL_URL = string.Format("{0}system{1}DATE_CONFIG{2}", TARGET, URL, VALUE);
@@ -305,8 +302,8 @@ namespace EVVADEX.FUNC
                 case URL_CMD.V2_AUDIO_ENABLED:
                     if (value != null)
                     {
-                        var oo = (ONOFF) value;
-                        FULL_URL = string.Format("{0}system{1}V2_AUDIO_ENABLED={2}", TARGET, URL, (int) oo);
+                        var audioEnabled = (ONOFF) value;
+                        FULL_URL = string.Format("{0}system{1}V2_AUDIO_ENABLED={2}", TARGET, URL, (int) audioEnabled);
                     }
                     else
                         FULL_URL = string.Format("{0}system{1}V2_AUDIO_ENABLED", TARGET, URL);
@@ -339,8 +336,8 @@ namespace EVVADEX.FUNC
                 case URL_CMD.DIO_PORT_CONFIG:
                     if (value is DIO_PORT_CONFIG)
                     {
-                        var str3 = (DIO_PORT_CONFIG) value;
-                        FULL_URL = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL_NO_CHANNEL, str3.DIO, (int) str3.VALUE);
+                        var dioConfig = (DIO_PORT_CONFIG) value;
+                        FULL_URL = string.Format("{0}system{1}DIO_PORT_CONFIG={2},{3}", TARGET, URL_NO_CHANNEL, dioConfig.DIO, dioConfig.VALUE);
                     }
                     else
                         FULL_URL = string.Format("{0}system{1}DIO_PORT_CONFIG{2}", TARGET, URL_NO_CHANNEL, VALUE); // e.g. "DO,1" as FLOW_DIO gives it
@@ -354,8 +351,8 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str4 = (SET_VALUE_VPLATFORM) value;
-                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_HEX{3}", TARGET, URL, str4.CH, str4.VALUE);
+                    var serialHex = (SET_VALUE_VPLATFORM) value;
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_HEX{3}", TARGET, URL, serialHex.CH, serialHex.VALUE);
                     break;
                 case URL_CMD.SERIAL_SETTING:
                     FULL_URL = string.Format("{0}encoder{1}SERIAL_SETTING{2}", TARGET, URL, VALUE);
@@ -366,8 +363,8 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str5 = (SET_VALUE_VPLATFORM) value;
-                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_SETTING{3}", TARGET, URL, str5.CH, str5.VALUE);
+                    var serialSetting = (SET_VALUE_VPLATFORM) value;
+                    FULL_URL = string.Format("{0}encoder{1}SERIAL_PORT_CHANNEL={2}&SERIAL_SETTING{3}", TARGET, URL, serialSetting.CH, serialSetting.VALUE);
                     break;
                 case URL_CMD.SERIAL_PORT:
                     FULL_URL = string.Format("{0}system{1}SERIAL_PORT{2}", TARGET, URL, VALUE);
@@ -396,8 +393,8 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str6 = (SET_ADAPT_LR_LED) value;
-                    FULL_URL = string.Format("{0}test{1}reg_Set{2}", TARGET, URL, string.Format("{0},{1}", str6.TYPE.ToString("X").Replace("0000", "0x"), str6.ONOFF.ToString("X").Replace("000000", "0x")));
+                    var lrLed = (SET_ADAPT_LR_LED) value;
+                    FULL_URL = string.Format("{0}test{1}reg_Set{2}", TARGET, URL, string.Format("{0},{1}", lrLed.TYPE.ToString("X").Replace("0000", "0x"), lrLed.ONOFF.ToString("X").Replace("000000", "0x")));
                     break;
                 case URL_CMD.DATE_MANUAL_ZONE:
                     FULL_URL = string.Format("{0}system{1}DATE_MANUAL_ZONE{2}", TARGET, URL, VALUE);
@@ -460,9 +457,9 @@ namespace EVVADEX.FUNC
                         xres.STATUS = URL_STATUS.NG;
                         return xres;
                     }
-                    var str8 = (SET_ASYNC_URL) value;
-                    FULL_URL = string.Format("{0}encoder{1}GET_CTRL_MSG={2}", TARGET, URL, str8.CMD);
-                    return xConnect.SEND_URL_ASYNC(FULL_URL, str8.FILTER);
+                    var ctrlMsg = (SET_ASYNC_URL) value;
+                    FULL_URL = string.Format("{0}encoder{1}GET_CTRL_MSG={2}", TARGET, URL, ctrlMsg.CMD);
+                    return xConnect.SEND_URL_ASYNC(FULL_URL, ctrlMsg.FILTER);
                     #endregion
                 case URL_CMD.CHECK_NEW_FIRMWARE:
                     FULL_URL = string.Format("{0}update{1}CHECK_NEW_FIRMWARE", TARGET, URL_NO_CHANNEL);
