@@ -24,14 +24,12 @@ namespace EVVADEX.FUNC
 
         public static string GET_STATUS(this URL_RESULT r)
         {
-            string result = r.STATUS.ToString();
-            return result;
+            return r.STATUS.ToString();
         }
 
         public static string GET_VALUE(this URL_RESULT r)
         {
-            string value = r.RESULT.IndexOf("=", StringComparison.Ordinal) == -1 ? r.RESULT.Replace("\n", "").Trim() : r.RESULT.Split('=').ElementAt(1).Replace("\n", "").Trim();
-            return value;
+            return r.RESULT.IndexOf("=", StringComparison.Ordinal) == -1 ? r.RESULT.Replace("\n", "").Trim() : r.RESULT.Split('=').ElementAt(1).Replace("\n", "").Trim();
         }
 
         public static SYSTEM_INFO SYSTEM_INFO(this URL_RESULT r)
@@ -281,28 +279,24 @@ namespace EVVADEX.FUNC
             Type type = value.GetType();
             FieldInfo fieldInfo = type.GetField(value.ToString());
             StringValueAttribute[] valueAttributes = fieldInfo.GetCustomAttributes(typeof(StringValueAttribute), false) as StringValueAttribute[];
-            string result = valueAttributes != null && valueAttributes.Length > 0 ? valueAttributes[0].StringValue : null;
-            return result;
+            return valueAttributes != null && valueAttributes.Length > 0 ? valueAttributes[0].StringValue : null;
         }
 
         public static string SRIGHT(this string sSource, int iLength)
         {
-            string value = (sSource.Trim().Length > 0) ? sSource.Substring((iLength > sSource.Length) ? 0 : (sSource.Length - iLength)) : string.Empty;
-            return value;
+            return (sSource.Trim().Length > 0) ? sSource.Substring((iLength > sSource.Length) ? 0 : (sSource.Length - iLength)) : string.Empty;
         }
 
         public static string ElementValueNull(this XElement element)
         {
-            string value = element != null ? element.Value : string.Empty;
-            return value;
+            return element != null ? element.Value : string.Empty;
         }
 
         public static string AttributeValueNull(this XElement element, string attributeName = "VALUE")
         {
             if (element == null) return string.Empty;
             XAttribute attr = element.Attribute(attributeName);
-            string value = attr == null ? string.Empty : attr.Value.Trim();
-            return value;
+            return attr == null ? string.Empty : attr.Value.Trim();
         }
 
         public static DIO_STATUS DIO_STATUS(this URL_RESULT r)
@@ -320,12 +314,11 @@ namespace EVVADEX.FUNC
                     di += part;
                 ++i;
             }
-            var result = new DIO_STATUS
-                         {
-                             DI = Convert.ToString(Convert.ToInt32(di.Trim(), 16), 2).PadLeft(16, '0'),
-                             DO = Convert.ToString(Convert.ToInt32(dd.Trim(), 16), 2).PadLeft(16, '0')
-                         };
-            return result;
+            return new DIO_STATUS
+                   {
+                       DI = Convert.ToString(Convert.ToInt32(di.Trim(), 16), 2).PadLeft(16, '0'),
+                       DO = Convert.ToString(Convert.ToInt32(dd.Trim(), 16), 2).PadLeft(16, '0')
+                   };
         }
 
         public static bool IS_BIT_HI_LEVEL(this string str, int bit)
@@ -373,66 +366,56 @@ namespace EVVADEX.FUNC
 
         public static string EncodeTo64(this string toEncode)
         {
-            var result = Convert.ToBase64String(Encoding.ASCII.GetBytes(toEncode));
-            return result;
+            return Convert.ToBase64String(Encoding.ASCII.GetBytes(toEncode));
         }
 
         public static string BHS(this byte[] data) //byte[] to String 
         {
-            var result = data.B2S().H2S();
-            return result;
+            return data.B2S().H2S();
         }
 
         public static string SearchMac(this byte[] data) //byte[] to mac 
         {
-            var result = data.B2S().H2S().Substring(0, 17).ToUpper();
-            return result;
+            return data.B2S().H2S().Substring(0, 17).ToUpper();
         }
 
         public static int BHI(this byte[] data) //byte[] to Int in Hex 
         {
-            var result = data.B2S().H2I();
-            return result;
+            return data.B2S().H2I();
         }
 
         public static byte[] S2B(this string str) //String to btye[]
         {
-            var result = Encoding.ASCII.GetBytes(str);
-            return result;
+            return Encoding.ASCII.GetBytes(str);
         }
 
         public static string S2H(this string str) //strring to Hex
         {
             var bytes = Encoding.Default.GetBytes(str);
             var value = BitConverter.ToString(bytes);
-            var result = value.Replace("-", "");
-            return result;
+            return value.Replace("-", "");
         }
 
         public static byte[] I2B(this int Int) //Int to btye[]
         {
-            var result = BitConverter.GetBytes(Int);
-            return result;
+            return BitConverter.GetBytes(Int);
         }
 
         public static string B2S(this byte[] b) //byte[] to string
         {
-            var result = b.Equals(null) ? string.Empty : BitConverter.ToString(b).Replace("-00", string.Empty).Replace("-", string.Empty);
-            return result;
+            return b.Equals(null) ? string.Empty : BitConverter.ToString(b).Replace("-00", string.Empty).Replace("-", string.Empty);
         }
 
         public static int B2I(this byte[] b) //byte[] to Int
         {
-            var result = b.Equals(null) ? 0 : BitConverter.ToInt32(b, 0);
-            return result;
+            return b.Equals(null) ? 0 : BitConverter.ToInt32(b, 0);
         }
 
         public static int BSI(this byte[] b) //byte[] to String to Int
         {
             int value;
             int.TryParse(b.B2S(), out value);
-            var result = value;
-            return result;
+            return value;
         }
 
         public static int H2I(this string hexValue) //01 to 1
@@ -477,21 +460,19 @@ namespace EVVADEX.FUNC
 
         public static bool CK_ENR_DATA(this string data, G h)
         {
-            var result = data.IndexOf(h.SCAN_REQ, StringComparison.Ordinal) == -1 && data.IndexOf("<ENR>", StringComparison.Ordinal) != -1 && data.IndexOf("</ENR>", StringComparison.Ordinal) != -1;
-            return result;
+            return data.IndexOf(h.SCAN_REQ, StringComparison.Ordinal) == -1 && data.IndexOf("<ENR>", StringComparison.Ordinal) != -1 && data.IndexOf("</ENR>", StringComparison.Ordinal) != -1;
         }
 
         public static string MODIFY_ENR_DATA(this string data)
         {
-            var result = data.Replace(">>", ">");
-            return result;
+            return data.Replace(">>", ">");
         }
 
         public static ENR_INFO ENR_INFO(this string str)
         {
             var enr = XElement.Parse(str);
             var firmware = enr.Element("Firmware").ElementValueNull();
-            var result = new ENR_INFO
+            return new ENR_INFO
             {
                 Manufacture = enr.Element("Manufacture").ElementValueNull(),
                 Model = enr.Element("Model").ElementValueNull(),
@@ -504,25 +485,21 @@ namespace EVVADEX.FUNC
                 Serial = enr.Element("Serial").ElementValueNull(),
                 HttpPort = enr.Element("HttpPort").ElementValueNull()
             };
-            return result;
         }
 
         public static DevSearchResp1Pkt SEARCH_RESP_PKT_1(this byte[] data)
         {
-            var result = (DevSearchResp1Pkt)data.BYTESTRUCT(new DevSearchResp1Pkt());
-            return result;
+            return (DevSearchResp1Pkt)data.BYTESTRUCT(new DevSearchResp1Pkt());
         }
 
         public static DevSearchResp2Pkt SEARCH_RESP_PKT_2(this byte[] data)
         {
-            var result = (DevSearchResp2Pkt)data.BYTESTRUCT(new DevSearchResp2Pkt());
-            return result;
+            return (DevSearchResp2Pkt)data.BYTESTRUCT(new DevSearchResp2Pkt());
         }
 
         public static DevIPChgRespPkt IP_CHANGE_RESP_PKT(this byte[] data)
         {
-            var result = (DevIPChgRespPkt)data.BYTESTRUCT(new DevIPChgRespPkt());
-            return result;
+            return (DevIPChgRespPkt)data.BYTESTRUCT(new DevIPChgRespPkt());
         }
 
         public static DevIPChgReqPkt IP_CHG_PATTERN(this IPChgReq req, G h)
@@ -595,8 +572,7 @@ namespace EVVADEX.FUNC
             try
             {
                 Marshal.Copy(buffer, 0, ptr, size);
-                var result = Marshal.PtrToStructure(ptr, type);
-                return result;
+                return Marshal.PtrToStructure(ptr, type);
             }
             finally
             {
@@ -606,8 +582,7 @@ namespace EVVADEX.FUNC
 
         public static object INTPTRSTRUCT(this IntPtr bff, object Struct)
         {
-            var result = Marshal.PtrToStructure(bff, Struct.GetType());
-            return result;
+            return Marshal.PtrToStructure(bff, Struct.GetType());
         }
 
         public static byte[] INTPTRBYTE(this IntPtr bff, int size)
@@ -619,7 +594,7 @@ namespace EVVADEX.FUNC
 
         public static Task<byte[]> FILESTREAM(this string path)
         {
-            var steam = Task.Factory.StartNew(() => 
+            return Task.Factory.StartNew(() => 
             {
                 using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                 {
@@ -628,69 +603,58 @@ namespace EVVADEX.FUNC
                     return image;
                 }
             });
-            return steam;
         }
 
         public static bool IsMaxStremOK(this int ch, string max_stream)
         {
             int stream;
             int.TryParse(max_stream, out stream);
-            var result = ch <= stream;
-            return result;
+            return ch <= stream;
         }
 
         public static bool IsEncoderCapOK(this string cap, string encoder)
         {
-            var result = cap != string.Empty && cap.IndexOf(encoder, StringComparison.Ordinal) != -1;
-            return result;
+            return cap != string.Empty && cap.IndexOf(encoder, StringComparison.Ordinal) != -1;
         }
 
         public static bool IsBitrateCapOK(this string cap, string bitrate)
         {
-            var result = cap.IndexOf(bitrate, StringComparison.Ordinal) != -1 || bitrate == VIDEO_MAX_BITRATE.UNLIMITED.GET_STRING();
-            return result;
+            return cap.IndexOf(bitrate, StringComparison.Ordinal) != -1 || bitrate == VIDEO_MAX_BITRATE.UNLIMITED.GET_STRING();
         }
 
         public static bool IsErrorIP(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.ERROR_IP_FORMAT;
-            return result;
+            return r.STATUS == URL_STATUS.ERROR_IP_FORMAT;
         }
 
         public static bool IsUrlTm(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.URL_TIMEOUT;
-            return result;
+            return r.STATUS == URL_STATUS.URL_TIMEOUT;
         }
 
         public static bool IsConnectNg(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.CONNECT_FAIL;
-            return result;
+            return r.STATUS == URL_STATUS.CONNECT_FAIL;
         }
 
         public static bool IsBadAccunt(this URL_RESULT r)
         {
-            var result = r.STATUS == URL_STATUS.BAD_ACCOUNT;
-            return result;
+            return r.STATUS == URL_STATUS.BAD_ACCOUNT;
         }
 
         public static bool IsUrkNg(this URL_RESULT r)
         {
-            var result = r.STATUS != URL_STATUS.OK;
-            return result;
+            return r.STATUS != URL_STATUS.OK;
         }
 
         public static bool IsBootOff(this STATUS s)
         {
-            var result = s == STATUS.BOOT_OFF;
-            return result;
+            return s == STATUS.BOOT_OFF;
         }
 
         public static bool IsBootOn(this STATUS s)
         {
-            var result = s == STATUS.BOOT_ON;
-            return result;
+            return s == STATUS.BOOT_ON;
         }
 
         public static string SELECT_RESOLUTION(this string video_cap, VIDEO_RESOLUTION_UI_ITEM key)
@@ -744,8 +708,7 @@ namespace EVVADEX.FUNC
                 default:
                     throw new ArgumentOutOfRangeException("key", key, null);
             }
-            var result = caps.Contains(reso) ? reso : string.Empty;
-            return result;
+            return caps.Contains(reso) ? reso : string.Empty;
         }
 
         public static string SELECT_FPS(this string fps_cap, int streamnum, VIDEO_FPS_UI_ITEM key)
@@ -784,23 +747,20 @@ namespace EVVADEX.FUNC
                 if (a <= maxfps) continue;
                 return a.ToString();
             }
-            var result = fps[fps.Length - 1];
-            return result;
+            return fps[fps.Length - 1];
         }
 
         public static string GetNameFormPath(this string str)
         {
             var path = str.Split('\\', '/');
-            var result = path.Length == 0 ? str : path[path.Length - 1];
-            return result;
+            return path.Length == 0 ? str : path[path.Length - 1];
         }
 
         public static bool CK_UPG_FILE_FORMAT(this string s1, string s2, int i1, int i2)
         {
             if (i1 > i2) return false;
             if (s1.Length < i2 || s2.Length < i2) return false;
-            var result = s1.Substring(i1, i2 - i1) == s2.Substring(i1, i2 - i1);
-            return result;
+            return s1.Substring(i1, i2 - i1) == s2.Substring(i1, i2 - i1);
         }
 
         public static string GET_UPG_KEY(this URL_RESULT r)
@@ -811,23 +771,20 @@ namespace EVVADEX.FUNC
             var i2 = rs.IndexOf("value=\"\"", i1, StringComparison.Ordinal);
             if (i2 == -1) i2 = rs.IndexOf("value", i1, StringComparison.Ordinal);
             if (i2 == -1) return string.Empty;
-            var result = rs.Length > i1 + 24 ? rs.Substring(i1 + 24, i2 - i1 - 26) : string.Empty;
-            return result;
+            return rs.Length > i1 + 24 ? rs.Substring(i1 + 24, i2 - i1 - 26) : string.Empty;
         }
 
         public static string IPAddrToBinary(this IPAddress ip)
         {
             var addr = ip.ToString();
-            var result = string.Join(".", addr.Split('.').Select(x => Convert.ToString(int.Parse(x), 2).PadLeft(8, '0')).ToArray());
-            return result;
+            return string.Join(".", addr.Split('.').Select(x => Convert.ToString(int.Parse(x), 2).PadLeft(8, '0')).ToArray());
         }
 
         public static bool IsInSameSubnet(this IPAddress address2, IPAddress address, IPAddress subnetMask)
         {
             var network1 = address.GetNetworkAddress(subnetMask);
             var network2 = address2.GetNetworkAddress(subnetMask);
-            var result = network1.Equals(network2);
-            return result;
+            return network1.Equals(network2);
         }
 
         public static IPAddress GetNetworkAddress(this IPAddress address, IPAddress subnetMask)
@@ -840,8 +797,7 @@ namespace EVVADEX.FUNC
             {
                 network[i] = (byte)(ip[i] & netmask[i]);
             }
-            var result = new IPAddress(network);
-            return result;
+            return new IPAddress(network);
         }
 
         public static V2_WAN_STATUS V2_WAN_STATUS(this URL_RESULT r)

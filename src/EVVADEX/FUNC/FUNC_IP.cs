@@ -10,8 +10,7 @@ namespace EVVADEX.FUNC
         public static bool IS_IP(this string ip)
         {
             IPAddress address;
-            var result = ip != null && ip.Split('.').Length == 4 && IPAddress.TryParse(ip, out address);
-            return result;
+            return ip != null && ip.Split('.').Length == 4 && IPAddress.TryParse(ip, out address);
         }
     }
 }

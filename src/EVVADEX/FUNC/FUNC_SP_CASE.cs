@@ -6,8 +6,7 @@ namespace EVVADEX.FUNC
     {
         public static bool CHECK_NET_VER()
         {
-            var result = Environment.Version.Major >= 4;
-            return result;
+            return Environment.Version.Major >= 4;
         }
 
         /// <summary>
@@ -22,8 +21,7 @@ namespace EVVADEX.FUNC
             if (r.IsUrkNg()) return false;
             var isp = r.SYSTEM_LOG().ISP_FIRMWARE;
             c.H.CONSOLE(string.Format("{0} ISP = {1} FW = {2}", c.Ip, isp, file));
-            var result = isp != null && isp.PLATFORM_BY_ISP() != platform;
-            return result;
+            return isp != null && isp.PLATFORM_BY_ISP() != platform;
         }
     }
 }
