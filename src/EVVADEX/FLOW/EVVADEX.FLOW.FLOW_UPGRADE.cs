@@ -165,8 +165,7 @@ namespace EVVADEX.FLOW
       if (!bCanUpgTwoTimesForIsp)
       {
         FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.CHECKING));
-        var result12 = CK_UPG_VERR(file_fw, REQ, xConnect);
-        return result12;
+        return CK_UPG_VERR(file_fw, REQ, xConnect);
       }
 
       /////////////////////////////////////////////////
@@ -214,8 +213,7 @@ namespace EVVADEX.FLOW
 
       /////////////////////////////////////////////////
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.CHECKING));
-      var result1 = CK_UPG_VERR(file_fw, REQ, xConnect);
-      return result1;
+      return CK_UPG_VERR(file_fw, REQ, xConnect);
     }
 
     /// <summary>

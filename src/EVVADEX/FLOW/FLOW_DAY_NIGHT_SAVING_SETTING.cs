@@ -43,9 +43,7 @@ namespace EVVADEX.FLOW
             // 0=Manual,dd/mm/yyyy(01/01/2009).hh:mm(00:00), 1=auto,[IP or Domain]:[port] (ntp2.sinica.edu.tw:123)/DST,TimeZone(28), 2=Internel/DST,Timezone(28)
             // 0=Manual,01/01/2009,00:00,0, 
 
-            string CMD = string.Format("{0},{1},{2},{3}", REQ.TYPE, REQ.CMD1, REQ.CMD2, REQ.ZONE);
-
-            return CMD;
+            return string.Format("{0},{1},{2},{3}", REQ.TYPE, REQ.CMD1, REQ.CMD2, REQ.ZONE);
         }
 
         private static string GET_CMD(this DAYLIGHT_SAVING_CONFIG REQ)
@@ -63,9 +61,7 @@ namespace EVVADEX.FLOW
             if (REQ.END.TYPE == 1 && REQ.END.DAY != 0)
                 END = string.Format("{0},{1}", END, REQ.END.DAY);
 
-            string CMD = string.Format("{0},{1},{2}", (int)REQ.ONOFF, START, END);
-
-            return CMD;
+            return string.Format("{0},{1},{2}", (int)REQ.ONOFF, START, END);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace EVVADEX.FLOW
                 () =>
                 {
                     //------------------------------------------------------
-                    ParallelLoopResult result = Parallel.ForEach(H.UID_MDEVICE.Values, (connect) =>
+                    return Parallel.ForEach(H.UID_MDEVICE.Values, (connect) =>
                     {
                         //................................
                         CONNECT xConnect = (CONNECT)connect;
@@ -57,7 +57,6 @@ namespace EVVADEX.FLOW
                         return;
                         //................................
                     });
-                    return result;
                     //------------------------------------------------------
                 }
             );

@@ -54,7 +54,7 @@ namespace EVVADEX.FLOW
 
         private static string GET_CMD(this MOTION_CONFIG req)
         {
-            string s = string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}",
+            return string.Format("{0},{1},{2},{3},{4},{5},{6},{7},{8}",
                                         req.REGION_NO,
                                         (int)req.ONOFF,
                                         req.START_PONIT.X,
@@ -64,7 +64,6 @@ namespace EVVADEX.FLOW
                                         req.SEN,
                                         req.TIME,
                                         req.THD);
-            return s;
         }
 
         private static string GET_CMD(this OBJ_MD_REGION req)
@@ -97,13 +96,12 @@ namespace EVVADEX.FLOW
 
         private static string GET_CMD(this OBJ_MD_EXCLUDE_REGIONS req)
         {
-            string s = string.Format("{0},{1},{2},{3},{4}",
+            return string.Format("{0},{1},{2},{3},{4}",
                                         (int)req.ONOFF,
                                         req.TIMER,
                                         req.OBJX,
                                         req.OBJY,
                                         req.OBJTHD);
-            return s;
         }
     }
 }

@@ -29,9 +29,7 @@ namespace EVVADEX.FLOW
 
             byte[] formData = GetMultipartFormData(postParameters, formDataBoundary);
 
-            HttpWebResponse rp = PostForm(req.H, req.PostUrl, contentType, formData);
-
-            return rp;
+            return PostForm(req.H, req.PostUrl, contentType, formData);
         }
 
         private static HttpWebResponse PostForm(G h, string postUrl, string contentType, byte[] formData)
