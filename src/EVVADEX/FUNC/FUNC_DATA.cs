@@ -302,22 +302,22 @@ namespace EVVADEX.FUNC
         public static DIO_STATUS DIO_STATUS(this URL_RESULT r)
         {
             var status = r.GET_VALUE().Replace("0x", "");
-            var di = string.Empty;
-            var dd = string.Empty;
+            var diDigits = string.Empty;
+            var doDigits = string.Empty;
             var i = 0;
             while (i < status.Length)
             {
                 var part = status.Substring(i, 1);
-                if (Convert.ToInt32(i) % 2 == 0)
-                    dd += part;
+                if (i % 2 == 0)
+                    doDigits += part;
                 else
-                    di += part;
+                    diDigits += part;
                 ++i;
             }
             return new DIO_STATUS
                    {
-                       DI = Convert.ToString(Convert.ToInt32(di.Trim(), 16), 2).PadLeft(16, '0'),
-                       DO = Convert.ToString(Convert.ToInt32(dd.Trim(), 16), 2).PadLeft(16, '0')
+                       DI = Convert.ToString(Convert.ToInt32(diDigits.Trim(), 16), 2).PadLeft(16, '0'),
+                       DO = Convert.ToString(Convert.ToInt32(doDigits.Trim(), 16), 2).PadLeft(16, '0')
                    };
         }
 
@@ -401,7 +401,7 @@ namespace EVVADEX.FUNC
             return BitConverter.GetBytes(Int);
         }
 
-        public static string B2S(this byte[] b) //byte[] to string
+        public static string B2S(this byte[] b) //byte[] to hex digits
         {
             return b.Equals(null) ? string.Empty : BitConverter.ToString(b).Replace("-00", string.Empty).Replace("-", string.Empty);
         }
@@ -553,21 +553,21 @@ namespace EVVADEX.FUNC
 
         public static byte[] STRUCTBYTE(this object Struct)
         {
-            var Structsize = Marshal.SizeOf(Struct);
-            var ptr = Marshal.AllocHGlobal(Structsize);
+            var size = Marshal.SizeOf(Struct);
+            var ptr = Marshal.AllocHGlobal(size);
             Marshal.StructureToPtr(Struct, ptr, true);
-            var result = new byte[Structsize];
-            Marshal.Copy(ptr, result, 0, Structsize);
+            var result = new byte[size];
+            Marshal.Copy(ptr, result, 0, size);
             Marshal.FreeHGlobal(ptr);
             return result;
         }
 
-        public static object BYTESTRUCT(this byte[] bff, object Struct)
+        public static object BYTESTRUCT(this byte[] bytes, object sample)
         {
-            var type = Struct.GetType();
-            var size = Math.Max(bff.Length, Marshal.SizeOf(type));
+            var type = sample.GetType();
+            var size = Math.Max(bytes.Length, Marshal.SizeOf(type));
             var buffer = new byte[size];
-            Array.Copy(bff, buffer, bff.Length);
+            Array.Copy(bytes, buffer, bytes.Length);
             var ptr = Marshal.AllocHGlobal(size);
             try
             {
@@ -661,34 +661,34 @@ namespace EVVADEX.FUNC
         {
             var caps = video_cap.Split(',');
             if (caps.Length < 1) return string.Empty;
-            var f = caps[0];
-            var inte = f.IndexOf("N", StringComparison.Ordinal) != -1;
+            var firstCap = caps[0];
+            var ntsc = firstCap.IndexOf("N", StringComparison.Ordinal) != -1;
             string reso;
             switch (key)
             {
                 case VIDEO_RESOLUTION_UI_ITEM.P1080:
-                    reso = inte ? "N1920x1080" : "P1920x1080";
+                    reso = ntsc ? "N1920x1080" : "P1920x1080";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.P720:
-                    reso = inte ? "N1280x720" : "P1280x720";
+                    reso = ntsc ? "N1280x720" : "P1280x720";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.D1:
-                    reso = inte ? "N720x480" : "P720x576";
+                    reso = ntsc ? "N720x480" : "P720x576";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.VGA:
-                    reso = inte ? "N640x480" : "P640x480";
+                    reso = ntsc ? "N640x480" : "P640x480";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.CIF:
-                    reso = inte ? "N352x240" : "P352x288";
+                    reso = ntsc ? "N352x240" : "P352x288";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.QVGA:
-                    reso = inte ? "N320x240" : "P320x240";
+                    reso = ntsc ? "N320x240" : "P320x240";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.QCIF:
-                    reso = inte ? "N176x112" : "P176x144";
+                    reso = ntsc ? "N176x112" : "P176x144";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.QQVGA:
-                    reso = inte ? "N160x112" : "P160x112";
+                    reso = ntsc ? "N160x112" : "P160x112";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.N2048x1536:
                     reso = "N2048x1536";
@@ -703,7 +703,7 @@ namespace EVVADEX.FUNC
                     reso = "N800x600";
                     break;
                 case VIDEO_RESOLUTION_UI_ITEM.MAX:
-                    reso = f;
+                    reso = firstCap;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("key", key, null);
@@ -713,10 +713,10 @@ namespace EVVADEX.FUNC
 
         public static string SELECT_FPS(this string fps_cap, int streamnum, VIDEO_FPS_UI_ITEM key)
         {
-            var sz = fps_cap.Split(';');
-            if (sz.Length < streamnum) return string.Empty;
-            var f = sz[streamnum - 1];
-            var fps = f.Split(',');
+            var streamCaps = fps_cap.Split(';');
+            if (streamCaps.Length < streamnum) return string.Empty;
+            var streamCap = streamCaps[streamnum - 1];
+            var fps = streamCap.Split(',');
             if (fps.Length < 1) return string.Empty;
             int maxfps;
             int.TryParse(fps[fps.Length - 1], out maxfps);
@@ -742,10 +742,10 @@ namespace EVVADEX.FUNC
             if (fps.Contains(maxfps.ToString())) return maxfps.ToString();
             foreach (var t in fps)
             {
-                int a;
-                int.TryParse(t, out a);
-                if (a <= maxfps) continue;
-                return a.ToString();
+                int rate;
+                int.TryParse(t, out rate);
+                if (rate <= maxfps) continue;
+                return rate.ToString();
             }
             return fps[fps.Length - 1];
         }
@@ -756,22 +756,22 @@ namespace EVVADEX.FUNC
             return path.Length == 0 ? str : path[path.Length - 1];
         }
 
-        public static bool CK_UPG_FILE_FORMAT(this string s1, string s2, int i1, int i2)
+        public static bool CK_UPG_FILE_FORMAT(this string file, string version, int start, int end)
         {
-            if (i1 > i2) return false;
-            if (s1.Length < i2 || s2.Length < i2) return false;
-            return s1.Substring(i1, i2 - i1) == s2.Substring(i1, i2 - i1);
+            if (start > end) return false;
+            if (file.Length < end || version.Length < end) return false;
+            return file.Substring(start, end - start) == version.Substring(start, end - start);
         }
 
         public static string GET_UPG_KEY(this URL_RESULT r)
         {
-            var rs = r.RESULT;
-            var i1 = rs.IndexOf("input type=\"FILE\" name=", StringComparison.Ordinal);
-            if (i1 == -1) return string.Empty;
-            var i2 = rs.IndexOf("value=\"\"", i1, StringComparison.Ordinal);
-            if (i2 == -1) i2 = rs.IndexOf("value", i1, StringComparison.Ordinal);
-            if (i2 == -1) return string.Empty;
-            return rs.Length > i1 + 24 ? rs.Substring(i1 + 24, i2 - i1 - 26) : string.Empty;
+            var page = r.RESULT;
+            var fileInputAt = page.IndexOf("input type=\"FILE\" name=", StringComparison.Ordinal);
+            if (fileInputAt == -1) return string.Empty;
+            var valueAt = page.IndexOf("value=\"\"", fileInputAt, StringComparison.Ordinal);
+            if (valueAt == -1) valueAt = page.IndexOf("value", fileInputAt, StringComparison.Ordinal);
+            if (valueAt == -1) return string.Empty;
+            return page.Length > fileInputAt + 24 ? page.Substring(fileInputAt + 24, valueAt - fileInputAt - 26) : string.Empty;
         }
 
         public static string IPAddrToBinary(this IPAddress ip)
