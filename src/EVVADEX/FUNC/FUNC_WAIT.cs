@@ -22,86 +22,86 @@ namespace EVVADEX.FUNC
                 timer.Dispose();
                 tcs.SetResult(null);
             });
-            timer.Change(milliseconds, -1);
+            timer.Change(milliseconds, System.Threading.Timeout.Infinite);
             return tcs.Task;
         }
         #endregion
 
-        public static STATUS BOOT_OFF(this UID UID)
+        public static STATUS BOOT_OFF(this UID uid)
         {
-            var h = UID.H;
+            var h = uid.H;
             var cnt = h.BOOT_OFF_CHECK_TIME;
             while (cnt > 0)
             {
                 if (!h.STOP_ALL)
-                    DELAY(1000).ContinueWith((obj) => { h.STATUS(new FILL_STATUS(UID, STATUS.WATING, cnt.ToString())); }).Wait();
+                    DELAY(1000).ContinueWith((obj) => { h.STATUS(new FILL_STATUS(uid, STATUS.WATING, cnt.ToString())); }).Wait();
                 else
                     break;
-                if (FUNC_NET.IS_PING(UID.IP, h))
+                if (FUNC_NET.IS_PING(uid.IP, h))
                 {
                     cnt--;
                     continue;
                 }
-                h.STATUS(new FILL_STATUS(UID, STATUS.BOOT_OFF));
-                h.CONSOLE(string.Format("======[ {0} ] WAIT_FINISH  ======", UID.IP));
+                h.STATUS(new FILL_STATUS(uid, STATUS.BOOT_OFF));
+                h.CONSOLE(string.Format("======[ {0} ] WAIT_FINISH  ======", uid.IP));
                 return STATUS.BOOT_OFF;
             }
             return STATUS.BOOT_OFF_TM;
         }
 
-        public static STATUS BOOT_ON(this UID UID)
+        public static STATUS BOOT_ON(this UID uid)
         {
-            var h = UID.H;
-            h.UID_SCAN.CD_KILL(UID.MAC);
-            h.CONSOLE(string.Format("======[ {0} ] DELETE BOOT_ON_ID======", UID.MAC));
+            var h = uid.H;
+            h.UID_SCAN.CD_KILL(uid.MAC);
+            h.CONSOLE(string.Format("======[ {0} ] DELETE BOOT_ON_ID======", uid.MAC));
             var cnt = h.BOOT_ON_WAIT_TIME;
             while (cnt >= 0)
             {
                 if (!h.STOP_ALL)
-                    DELAY(1000).ContinueWith((obj) => h.STATUS(new FILL_STATUS(UID, STATUS.WATING, cnt.ToString()))).Wait();
+                    DELAY(1000).ContinueWith((obj) => h.STATUS(new FILL_STATUS(uid, STATUS.WATING, cnt.ToString()))).Wait();
                 else
                     break;
                 cnt--;
             }
-            h.STATUS(new FILL_STATUS(UID, STATUS.AUTO_SCAN));
+            h.STATUS(new FILL_STATUS(uid, STATUS.AUTO_SCAN));
             //  RE-SCAN
-            cnt = UID.H.BOOT_ON_CHECK_TIME.TIME_2_TIMES(UID.H.SCAN_WAIT_TIME);
+            cnt = uid.H.BOOT_ON_CHECK_TIME.TIME_2_TIMES(uid.H.SCAN_WAIT_TIME);
             while (cnt > 0)
             {
                 if (!h.STOP_ALL)
                 {
-                    var num = cnt + 1;
+                    var shownCount = cnt + 1;
                     FUNC_SCAN.SEND(h);
                     FLOW_MDEVICE_SCAN.MDEVICE_SCAN(h);
                     DELAY(h.SCAN_WAIT_TIME * 1000).ContinueWith(
-                        (obj) => h.STATUS(new FILL_STATUS(UID, STATUS.WATING, num.ToString()))).Wait();
+                        (obj) => h.STATUS(new FILL_STATUS(uid, STATUS.WATING, shownCount.ToString()))).Wait();
                 }
                 else
                     break;
 
-                if (!h.UID_SCAN.CD_FIND(UID.MAC))
+                if (!h.UID_SCAN.CD_FIND(uid.MAC))
                 {
                     cnt--;
                     continue;
                 }
-                h.STATUS(new FILL_STATUS(UID, STATUS.BOOT_ON));
+                h.STATUS(new FILL_STATUS(uid, STATUS.BOOT_ON));
                 DELAY(500).Wait();
-                h.CONSOLE(string.Format("======[ {0} ] AUTO_SCAN_FINISH ======", UID.MAC));
+                h.CONSOLE(string.Format("======[ {0} ] AUTO_SCAN_FINISH ======", uid.MAC));
                 return STATUS.BOOT_ON;
             }
             return STATUS.BOOT_ON_TM;
         }
 
-        public static void NORMAL_WAIT(this UID UID, int sec)
+        public static void NORMAL_WAIT(this UID uid, int sec)
         {
-            var h = UID.H;
+            var h = uid.H;
             var cnt = sec;
             while (cnt >= 0)
             {
                 if (!h.STOP_ALL)
                 {
-                    var num = cnt;
-                    DELAY(1000).ContinueWith((obj) => { h.STATUS(new FILL_STATUS(UID, STATUS.WATING, num.ToString())); }).Wait();
+                    var shownCount = cnt;
+                    DELAY(1000).ContinueWith((obj) => { h.STATUS(new FILL_STATUS(uid, STATUS.WATING, shownCount.ToString())); }).Wait();
                 }
                 else
                     break;
