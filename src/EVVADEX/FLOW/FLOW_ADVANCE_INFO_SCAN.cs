@@ -40,32 +40,32 @@ namespace EVVADEX.FLOW
             G h = xConnect.H;
             //..............................................
             URL_RESULT RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.VIDEO_CAMERA_NAME);
-            STATUS XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_VIDEO_CAMERA_NAME_NG);
-            if (XX != STATUS.OK)
+            STATUS STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_VIDEO_CAMERA_NAME_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
             string CAMERA_NAME = FUNC.FUNC_DATA.GET_VALUE(RES);
             //---------------------------------------------------
             RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.SYSTEM_INFO);
-            XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_INFO_NG);
-            if (XX != STATUS.OK)
+            STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_INFO_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
             SYSTEM_INFO SYSINFO = FUNC.FUNC_DATA.SYSTEM_INFO(RES);
             //---------------------------------------------------
             RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.V2_AUDIO_ENABLED);
-            XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_AUDIO_ENABLED_NG);
-            if (XX != STATUS.OK)
+            STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_AUDIO_ENABLED_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
             string V2_AUDIO_ENABLED = FUNC.FUNC_DATA.GET_VALUE(RES);
             //---------------------------------------------------
             RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.PORT);
-            XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_PORT_NG);
-            if (XX != STATUS.OK)
+            STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_PORT_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
@@ -74,8 +74,8 @@ namespace EVVADEX.FLOW
             if (PORT_INFO.V2_PORT_RTSP == 0)
             {
                 RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.V2_PORT_RTSP);
-                XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_PORT_RTSP_NG);
-                if (XX != STATUS.OK)
+                STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_PORT_RTSP_NG);
+                if (STATE != STATUS.OK)
                 {
                     goto GO_END;
                 }
@@ -104,10 +104,10 @@ namespace EVVADEX.FLOW
                 h.ADVANCE_INFO(h.ADVANCE_INFO_CALLBACK_USER_PARAM, Data);
             }
             //==================================================
-            XX = STATUS.ADVANCE_INFO_SCAN_OK;
+            STATE = STATUS.ADVANCE_INFO_SCAN_OK;
             //==================================================
         GO_END:
-            return XX;
+            return STATE;
         }
 
         #endregion

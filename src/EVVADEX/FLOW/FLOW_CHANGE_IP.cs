@@ -16,9 +16,9 @@ namespace EVVADEX.FLOW
                 var status = CHANGE_IP_GO(REQ);
 
                 // 放入 GUI 
-                var rr = new FILL_STATUS(uid, status);
+                var gui_status = new FILL_STATUS(uid, status);
 
-                FUNC_OUTPUT.STATUS(ctx, rr);
+                FUNC_OUTPUT.STATUS(ctx, gui_status);
             });
         }
 
@@ -67,9 +67,9 @@ namespace EVVADEX.FLOW
                 var status = CHANGE_IP_WITH_DHCP(xConnect);
 
                 // 放入 GUI 
-                var rr = new FILL_STATUS(uid, status);
+                var gui_status = new FILL_STATUS(uid, status);
 
-                FUNC_OUTPUT.STATUS(ctx, rr);
+                FUNC_OUTPUT.STATUS(ctx, gui_status);
             });
         }
 
@@ -88,9 +88,9 @@ namespace EVVADEX.FLOW
             var V2_WAN_STATUS = FUNC_DATA.V2_WAN_STATUS(http_result);
 
             // 放入 GUI 
-            var rr = new FILL_STATUS(uid, STATUS.SETTING);
+            var gui_status = new FILL_STATUS(uid, STATUS.SETTING);
 
-            FUNC_OUTPUT.STATUS(ctx, rr);
+            FUNC_OUTPUT.STATUS(ctx, gui_status);
 
             bool ok;
 
@@ -133,9 +133,9 @@ namespace EVVADEX.FLOW
                 uid = (UID)FUNC_DATA.CD_GET(ctx.UID_SCAN, uid.MAC);
 
                 // 放入 GUI 
-                rr = new FILL_STATUS(uid, STATUS.CHECKING);
+                gui_status = new FILL_STATUS(uid, STATUS.CHECKING);
 
-                FUNC_OUTPUT.STATUS(ctx, rr);
+                FUNC_OUTPUT.STATUS(ctx, gui_status);
 
                 http_result = FUNC_URL.SEND_URL(xConnect, URL_CMD.V2_WAN_STATUS, null);
 
@@ -214,9 +214,9 @@ namespace EVVADEX.FLOW
             uid = (UID)FUNC_DATA.CD_GET(ctx.UID_SCAN, uid.MAC);
 
             // 放入 GUI 
-            rr = new FILL_STATUS(uid, STATUS.CHECKING);
+            gui_status = new FILL_STATUS(uid, STATUS.CHECKING);
 
-            FUNC_OUTPUT.STATUS(ctx, rr);
+            FUNC_OUTPUT.STATUS(ctx, gui_status);
 
             http_result = FUNC_URL.SEND_URL(xConnect, URL_CMD.V2_WAN_STATUS, null);
 

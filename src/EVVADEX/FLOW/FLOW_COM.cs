@@ -37,14 +37,14 @@ namespace EVVADEX.FLOW
                 if (status != STATUS.OK) return status;
             }
 
-            SET_ASYNC_URL REQ1 = new SET_ASYNC_URL()
+            SET_ASYNC_URL ctrl_msg_req = new SET_ASYNC_URL()
             {
                 CMD = "SERIAL,1",
                 FILTER = REQ.SEND_TEXT,
             };
 
             //    設置 GET CTRL MSG
-            http_result = FUNC_URL.SEND_URL(xConnect, URL_CMD.GET_CTRL_MSG, REQ1);
+            http_result = FUNC_URL.SEND_URL(xConnect, URL_CMD.GET_CTRL_MSG, ctrl_msg_req);
 
             status = FUNC_URL.CK_URL(http_result, STATUS.SET_GET_CTRL_MSG_NG);
 

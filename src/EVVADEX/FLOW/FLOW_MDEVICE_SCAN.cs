@@ -95,24 +95,24 @@ namespace EVVADEX.FLOW
             G H = xConnect.H;
             //..............................................
             URL_RESULT RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.SYSTEM_INFO);
-            STATUS XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_INFO_NG);
-            if (XX != STATUS.OK)
+            STATUS STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_INFO_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
             SYSTEM_INFO SYSTEM_INFO = FUNC.FUNC_DATA.SYSTEM_INFO(RES);
             //---------------------------------------------------
             RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.SYSTEM_LOG);
-            XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_LOG_NG);
-            if (XX != STATUS.OK)
+            STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_SYSTEM_LOG_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
             SYSTEM_LOG SYSTEM_LOG = FUNC.FUNC_DATA.SYSTEM_LOG(RES);
             //---------------------------------------------------
             RES = FUNC.FUNC_URL.SEND_URL(xConnect, URL_CMD.V2_MULTICAST_IP);
-            XX = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_MULTICAST_IP_NG);
-            if (XX != STATUS.OK)
+            STATE = FUNC.FUNC_URL.CK_URL(RES, STATUS.GET_V2_MULTICAST_IP_NG);
+            if (STATE != STATUS.OK)
             {
                 goto GO_END;
             }
@@ -135,10 +135,10 @@ namespace EVVADEX.FLOW
                 H.MDEVICE(H.MDEVICE_CALLBACK_USER_PARAM, Data);
             }
             //==================================================
-            XX = STATUS.MDEVICE_SCAN_OK;
+            STATE = STATUS.MDEVICE_SCAN_OK;
             //==================================================
         GO_END:
-            return XX;
+            return STATE;
         }
 
         #endregion

@@ -110,8 +110,8 @@ namespace EVVADEX.FLOW
       }
 
       var url_result = FUNC_URL.SEND_URL_DIRECT(xConnect, uUpgrade_Temp.UPG_KEY);
-      var result2 = FUNC_URL.CK_URL(url_result, STATUS.UPGRADE_NOT_SUPPORT);
-      if (result2 != STATUS.OK) return result2;
+      var upg_key_result = FUNC_URL.CK_URL(url_result, STATUS.UPGRADE_NOT_SUPPORT);
+      if (upg_key_result != STATUS.OK) return upg_key_result;
 
       ////////////////////////////////////////////////
 
@@ -131,9 +131,9 @@ namespace EVVADEX.FLOW
 
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.LONG_WATING_START));
 
-      var upload_result1 = uplaod_req.DO_UPGRADE();
+      var upload_result = uplaod_req.DO_UPGRADE();
 
-      FUNC_OUTPUT.CONSOLE(xG, $"{xConnect.MAC} UPLOAD_RESULT : {upload_result1}");
+      FUNC_OUTPUT.CONSOLE(xG, $"{xConnect.MAC} UPLOAD_RESULT : {upload_result}");
 
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.LONG_WATING_END));
 
@@ -180,9 +180,9 @@ namespace EVVADEX.FLOW
 
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.LONG_WATING_START));
 
-      upload_result1 = uplaod_req.DO_UPGRADE();
+      upload_result = uplaod_req.DO_UPGRADE();
 
-      FUNC_OUTPUT.CONSOLE(xG, $"{xConnect.MAC} UPLOAD_RESULT : {upload_result1}");
+      FUNC_OUTPUT.CONSOLE(xG, $"{xConnect.MAC} UPLOAD_RESULT : {upload_result}");
 
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.LONG_WATING_END));
 
@@ -235,8 +235,8 @@ namespace EVVADEX.FLOW
       if (!bCanAutoUpg) return STATUS.UPGRADE_NOT_SUPPORT;
 
       var url_result_check_new_firmware = FUNC_URL.SEND_URL(xConnect, URL_CMD.CHECK_NEW_FIRMWARE);
-      var result1 = FUNC_URL.CK_URL(url_result_check_new_firmware, STATUS.DOWNLOAD_CENTER_NG);
-      if (result1 != STATUS.OK) return result1;
+      var check_new_firmware_result = FUNC_URL.CK_URL(url_result_check_new_firmware, STATUS.DOWNLOAD_CENTER_NG);
+      if (check_new_firmware_result != STATUS.OK) return check_new_firmware_result;
       var xAUTO_FIRMWARE = FUNC_DATA.AUTO_FIRMWARE_INFO(url_result_check_new_firmware);
 
       FUNC_OUTPUT.CONSOLE(xG, $"NEW_FIRMWARE_COUNT={xAUTO_FIRMWARE.NEW_FIRMWARE_COUNT}");
@@ -247,11 +247,11 @@ namespace EVVADEX.FLOW
       var tmp_url_timeout_mtime = xG.URL_TIMEOUT_MTIME;
       xG.URL_TIMEOUT_MTIME = xG.UPLOAD_TIMEOUT_MTIME;
       var url_result_firmware_network = FUNC_URL.SEND_URL(xConnect, URL_CMD.FIRMWARE_NETWORK);
-      var result2 = FUNC_URL.CK_URL(url_result_firmware_network, STATUS.DOWNLOAD_CENTER_NG);
-      if (result2 != STATUS.OK)
+      var firmware_network_result = FUNC_URL.CK_URL(url_result_firmware_network, STATUS.DOWNLOAD_CENTER_NG);
+      if (firmware_network_result != STATUS.OK)
       {
         xG.URL_TIMEOUT_MTIME = tmp_url_timeout_mtime;
-        return result2;
+        return firmware_network_result;
       }
       xG.URL_TIMEOUT_MTIME = tmp_url_timeout_mtime;
 
@@ -262,8 +262,8 @@ namespace EVVADEX.FLOW
       FUNC_OUTPUT.STATUS(xG, new FILL_STATUS(xUID, STATUS.UPLOAD_END));
       /////////////////////////////////////////////////
 
-      var result_boot_off1 = FUNC_WAIT.BOOT_OFF(xUID);
-      if (!FUNC_DATA.IsBootOff(result_boot_off1)) return STATUS.BOOT_OFF_TM;
+      var result_boot_off = FUNC_WAIT.BOOT_OFF(xUID);
+      if (!FUNC_DATA.IsBootOff(result_boot_off)) return STATUS.BOOT_OFF_TM;
 
       /////////////////////////////////////////////////
       /// SP.別等太久
@@ -274,8 +274,8 @@ namespace EVVADEX.FLOW
         FUNC_WAIT.NORMAL_WAIT(xUID, SP_J20_J30_SwitchCase);
       }
 
-      var result_boot_on1 = FUNC_WAIT.BOOT_ON(xUID);
-      return FUNC_DATA.IsBootOn(result_boot_on1)
+      var result_boot_on = FUNC_WAIT.BOOT_ON(xUID);
+      return FUNC_DATA.IsBootOn(result_boot_on)
         ? STATUS.AUTO_DOWNLOAD_AND_PASS
         : STATUS.AUTO_DOWNLOAD_AND_FAIL;
     }
@@ -583,15 +583,15 @@ namespace EVVADEX.FLOW
         var url_result_system_info = FUNC_URL.SEND_URL(xConnect, URL_CMD.SYSTEM_INFO);
         var url_result_system_log = FUNC_URL.SEND_URL(xConnect, URL_CMD.SYSTEM_LOG);
 
-        var result11 = FUNC_URL.CK_URL(url_result_system_info, STATUS.CHECK_SOURCE_NOT_FOUND);
-        if (result11 != STATUS.OK) return result11;
-        var result12 = FUNC_URL.CK_URL(url_result_system_log, STATUS.CHECK_SOURCE_NOT_FOUND);
-        if (result12 != STATUS.OK && (REQ.UPGRADE_CMD == UPGRADE_CMD.ISP_IMAGE || REQ.UPGRADE_CMD == UPGRADE_CMD.BOOTLOADER)) return result12;
+        var system_info_result = FUNC_URL.CK_URL(url_result_system_info, STATUS.CHECK_SOURCE_NOT_FOUND);
+        if (system_info_result != STATUS.OK) return system_info_result;
+        var system_log_result = FUNC_URL.CK_URL(url_result_system_log, STATUS.CHECK_SOURCE_NOT_FOUND);
+        if (system_log_result != STATUS.OK && (REQ.UPGRADE_CMD == UPGRADE_CMD.ISP_IMAGE || REQ.UPGRADE_CMD == UPGRADE_CMD.BOOTLOADER)) return system_log_result;
         xSYSTME_INFO = FUNC_DATA.SYSTEM_INFO(url_result_system_info);
         xSYSTEM_LOG = FUNC_DATA.SYSTEM_LOG(url_result_system_log);
 
-        var b22 = xSYSTME_INFO.MAC_ADDRESS == string.Empty;
-        if (b22) return STATUS.CHECK_SOURCE_NOT_FOUND;
+        var bNo_MAC = xSYSTME_INFO.MAC_ADDRESS == string.Empty;
+        if (bNo_MAC) return STATUS.CHECK_SOURCE_NOT_FOUND;
       }
 
       switch (REQ.UPGRADE_CMD)
