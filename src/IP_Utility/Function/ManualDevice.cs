@@ -256,7 +256,7 @@ namespace IP_Utility.Function
             else
                 RealFill(o);
             //--
-            if (!o.Code.Equals(31)) return;
+            if (!o.Code.Equals(Code.IDS_ST_MANUALADD_OK)) return;
             //--
             Console.WriteLine("ADD DEVICE DONE");
             if (G.OnLoadManualDevice) return;
@@ -283,7 +283,7 @@ namespace IP_Utility.Function
             if (o.Mac == string.Empty) return;
             if (passonly)
             {
-                if (!o.Code.Equals(31)) return;
+                if (!o.Code.Equals(Code.IDS_ST_MANUALADD_OK)) return;
             }
             //--
             G.Mip.Add(o.Ip);

@@ -527,13 +527,13 @@ namespace IP_Utility.Function
                 {
                     string msg = (string)(Data.QGet(mac, "DEVICE_STATUS_REPORT", false));
                     if (!noshow) msg = CText.IDS_ST_OK;
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",msg, 20);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",msg, Code.IDS_ST_OK);
                 }
                 else
                 {
                     string msg = (string)(Data.QGet(mac, "DEVICE_STATUS_REPORT", false));
                     if (!noshow) msg = CText.IDS_ST_UPG_FAIL;
-                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",msg, 30);
+                    Data.QUpdate(mac, "DEVICE_STATUS_REPORT",msg, Code.IDS_ST_UPG_FAIL);
                 }
             }
         }
