@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using IP_Utility.Function;
 using IP_Utility.Parameter;
 using IP_Utility.XForm;
 using Xunit;
@@ -79,6 +80,35 @@ namespace IP_Utility.Tests
             Lab.Ui(() => again.RadioManual.Checked = true);
             Assert.Equal(file, Lab.Ui(() => again.PathBox.Text));
             Lab.Ui(() => again.Close());
+        }
+
+        [Fact]
+        public void LatestInFolderUpgradesADeviceAddedByHandWhichComesBackWithItsVersion()
+        {
+            var d = Lab.Devices(new Device(Family.ZalvaRel, "10.77.0.78", 80, "04"))[0];
+            try
+            {
+                Lab.Ui(() =>
+                {
+                    CTextBox.Ip1.Text = "10";
+                    CTextBox.Ip2.Text = "77";
+                    CTextBox.Ip3.Text = "0";
+                    CTextBox.Ip4.Text = "78";
+                    CTextBox.Port.Text = "80";
+                    MDevice.Add(null, EventArgs.Empty);
+                });
+                Assert.True(Lab.WaitFor(() => Lab.Cell(d.Mac, VCol.Status) == CText.IDS_ST_MANUALADD_OK), "the device was not added");
+                Assert.True(Lab.WaitFor(() => !CForm.SimpleWait.Visible, 10), "the wait window stayed open");
+                Lab.Select(d);
+                Run(Open(), false, NewFolder("A1D-500-V1.00.09.upg"), FormUpdate.ItemFirmware, 300);
+                Assert.Equal("A1D-500-V1.00.09", d.Firmware);
+                Assert.Equal("A1D-500-V1.00.09", Lab.Cell(d.Mac, VCol.Fw));
+                Assert.Equal(CText.IDS_ST_OK, Lab.Cell(d.Mac, VCol.Status));
+            }
+            finally
+            {
+                Lab.Ui(() => MDevice.Remove(null, EventArgs.Empty)); // saved, it would come back with every search
+            }
         }
 
         [Fact]

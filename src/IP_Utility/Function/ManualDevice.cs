@@ -291,6 +291,7 @@ namespace IP_Utility.Function
             {
                 if (G.Lmac.Contains(o.Mac))
                 {
+                    Data.QUpdate(o.Mac, "DEVICE_FIRMWARE_VERSION", o.Fw);
                     Data.QUpdate(o.Mac, "DEVICE_STATUS_REPORT", o.Status, o.Code);
                 }
                 else
